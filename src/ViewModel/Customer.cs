@@ -1,0 +1,10 @@
+namespace FenneFen.ViewModel
+{
+    /// <summary>
+    /// Holds only a display name.
+    /// </summary>
+    public class Customer
+    {
+        public string Name { get; set; }      
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Windows.Data;
+using System.Globalization;
+
+namespace FenneFen.ViewModel
+{
+    public class IsLessThanConverter : IValueConverter
+    {
+        public object Convert(object Value, System.Type TargetType, object Parameter, CultureInfo Culture)
+        {
+            System.Double val = System.Convert.ToDouble(Value);
+            // The parameter must be a number string; Double.Parse uses the current thread culture,
+            // not the converter's culture argument.
+            System.Double limit = System.Double.Parse(Parameter as System.String);
+
+            // Strictly less: a value of 5 with limit "5" gives false.
+            return val < limit;
+        }
+
+        public object ConvertBack(object Value, System.Type TargetType, object Parameter, CultureInfo Culture)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
+}
