@@ -255,15 +255,15 @@ namespace FenneFen.Model
                             tasks.Clear();
                             foreach (var unit in mUpdateGroup)
                             {
-                                if (await unit.Device.GetSystemVersionAsync() != ResponseResult.RES_SUCCESS)
+                                if (await unit.Device.GetSystemVersionAsync() != DanteControl.DapiErrorCode.AUD_SUCCESS)
                                 {
                                     unit.Device.UpdateErrorCode = LA1DeviceUpdateError.DANTE_UPDATE_ERROR;
                                 }
-                                if (await unit.Device.GetDanteVersionAsync() != ResponseResult.RES_SUCCESS)
+                                if (await unit.Device.GetDanteVersionAsync() != DanteControl.DapiErrorCode.AUD_SUCCESS)
                                 {
                                     unit.Device.UpdateErrorCode = LA1DeviceUpdateError.DANTE_UPDATE_ERROR;
                                 }
-                                if (await unit.Device.GetHostVersionAsync() != ResponseResult.RES_SUCCESS)
+                                if (await unit.Device.GetHostVersionAsync() != DanteControl.DapiErrorCode.AUD_SUCCESS)
                                 {
                                     unit.Device.UpdateErrorCode = LA1DeviceUpdateError.DANTE_UPDATE_ERROR;
                                 }
@@ -271,7 +271,7 @@ namespace FenneFen.Model
                                 {
                                     unit.Device.UpdateErrorCode = LA1DeviceUpdateError.DANTE_UPDATE_ERROR;
                                 }
-                                if(unit.Device.UpdateErrorCode == LA1DeviceUpdateError.NOT_ERROR)
+                                if(unit.Device.UpdateErrorCode == LA1DeviceUpdateError.NOT_EXECUTED)
                                 {
                                     unit.Device.UpdateErrorCode = LA1DeviceUpdateError.SUCCESS;
                                 }

@@ -99,20 +99,31 @@ namespace FenneFen.Model
             return readed;
         }
 
-        public override async Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
+        public override Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
         {
+            cancellationToken.ThrowIfCancellationRequested();
+            // Read clamps to the part end and advances the part position once.
+            return Task.FromResult(Read(buffer, offset, count));
+        }
+
+        public override void CopyTo(Stream destination, int bufferSize)
+        {
+            byte[] buffer = new byte[bufferSize];
             int readed;
-
-            if (_partReadPos + count >= _partLength)
+            while ((readed = Read(buffer, 0, buffer.Length)) > 0)
             {
-                count = (int)(_partLength - _partReadPos);
+                destination.Write(buffer, 0, readed);
             }
+        }
 
-            readed = await base.ReadAsync(buffer, offset, count, cancellationToken);
-
-            _partReadPos += readed;
-
-            return readed;
+        public override async Task CopyToAsync(Stream destination, int bufferSize, CancellationToken cancellationToken)
+        {
+            byte[] buffer = new byte[bufferSize];
+            int readed;
+            while ((readed = Read(buffer, 0, buffer.Length)) > 0)
+            {
+                await destination.WriteAsync(buffer, 0, readed, cancellationToken);
+            }
         }
 
         public override long Seek(long offset, SeekOrigin origin)
