@@ -74,7 +74,7 @@ namespace FenneFen.View
         private async void Window_ContentRendered(object sender, EventArgs e)
         {
             //Viewモデルで初期化通信処理を行い、失敗したらウィンドウを自ら閉じる
-            if (await ViewModel.InitializeCommunication(this) != (int)ConstClass.DeviceOpsError.Success)
+            if (await ViewModel.InitializeCommunication(this) != DapiErrorCode.AUD_SUCCESS)
             {
                 this.Close();
                 return;

@@ -22,6 +22,14 @@ namespace FenneFen.View
         /// Starts false on every new window; this file never sets it to anything else.
         /// </summary>
         public bool BackDisplay;
+        /// <summary>
+        /// True when the apply succeeded and so changed the devices; the main list must then be
+        /// read again.
+        /// </summary>
+        public bool UpdateCheckRequired
+        {
+            get { return DialogResult == true; }
+        }
 
         public ImportWindow2(DeviceManagement deviceManager, List<LA1Device> devices, Dictionary<EnumImportValid, bool> importValid, DeviceParams deviceParams, int nameWidth, double wScale)
         {

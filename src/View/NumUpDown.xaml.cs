@@ -76,7 +76,7 @@ namespace FenneFen.View
         #endregion
 
         #region delegate
-        public event MouseChangeHandler MouseChange;
+        public event FUpDown.MouseChangeHandler MouseChange;
         #endregion
         public NumUpDown()
         {

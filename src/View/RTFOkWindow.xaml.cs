@@ -1,6 +1,4 @@
 using Microsoft.Win32;
-using Microsoft.WindowsAPICodePack.Shell;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using FenneFen.ViewModel;
 using System;
 using System.IO;

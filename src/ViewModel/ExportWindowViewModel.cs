@@ -127,7 +127,7 @@ namespace FenneFen.ViewModel
                                 {
                                     strUnknownPreset += ",";
                                 }
-                                strUnknownPreset += $"{global::FenneFen.Properties.Resources.Preset__}" + (i + 1).ToString();
+                                strUnknownPreset += $"{(global::FenneFen.Properties.Resources.Preset__)}" + (i + 1).ToString();
                             }
                         }
                     }

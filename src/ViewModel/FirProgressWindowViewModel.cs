@@ -1,4 +1,5 @@
 using FenneFen.Model;
+using DanteControl = FenneFen.Model.DanteControl;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

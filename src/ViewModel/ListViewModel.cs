@@ -1,5 +1,3 @@
-using Microsoft.WindowsAPICodePack.Shell;
-using Microsoft.WindowsAPICodePack.Shell.Interop;
 using FenneFen.Model;
 using FenneFen.Model.DanteControl;
 using FenneFen.Properties;

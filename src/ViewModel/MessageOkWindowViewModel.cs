@@ -56,4 +56,13 @@ namespace FenneFen.ViewModel
             this.WScale = WScale;
         }
     }
+
+    /// <summary>
+    /// View model of the RTF message box; it is the same as the plain message box.
+    /// </summary>
+    internal class RTFOkWindowViewModel : MessageOkWindowViewModel
+    {
+        public RTFOkWindowViewModel(string Message, double WScale) : base(Message, WScale) {
+        }
+    }
 }
