@@ -21,7 +21,7 @@
  *   dante_ip_mode <0|1>        (0 = automatic, 1 = manual, as the program reads it)
  *   sample_rate <Hz>           sample_rates <Hz> <Hz> ... (up to 6, the available ones)
  *   lock <n>  status <n>  power <n>  led <n>  position <n>  audio_spec <n>  preset_mode <n>
- *   bank <n>  delay <n>  analog_gain <n>
+ *   bank <0..9>  delay <n>  analog_gain <n>
  *   host_mac <xx:xx:xx:xx:xx:xx>
  *   host_ip_mode <0|1>         (0 = automatic, 1 = manual)
  *   host_auto_ip <a.b.c.d>  host_manual_ip <a.b.c.d>  host_mask <a.b.c.d>  host_gateway <a.b.c.d>
