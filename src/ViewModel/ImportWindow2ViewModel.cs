@@ -863,38 +863,7 @@ namespace FenneFen.ViewModel
                         if ((SourceDevices[index].Param.DanteIPAuto == 1) ||
                             (SourceDevices[index].Param.HostIPAuto == 1))
                         {
-                            bool ipDuplicated = false;
-
-                            foreach (var dstDevice in _devices)
-                            {
-                                if (SourceDevices[index].Param.DanteIPAuto == 1)
-                                {
-                                    if (SourceDevices[index].Param.DanteIPAddress == dstDevice.HostIPAddress)
-                                    {
-                                        ipDuplicated = true;
-                                        break;
-                                    }
-                                    if (SourceDevices[index].Param.DanteIPAddress == dstDevice.DanteIPAddress)
-                                    {
-                                        ipDuplicated = true;
-                                        break;
-                                    }
-                                }
-
-                                if (SourceDevices[index].Param.HostIPAuto == 1)
-                                {
-                                    if (SourceDevices[index].Param.HostIPAddress == dstDevice.HostIPAddress)
-                                    {
-                                        ipDuplicated = true;
-                                        break;
-                                    }
-                                    if (SourceDevices[index].Param.HostIPAddress == dstDevice.DanteIPAddress)
-                                    {
-                                        ipDuplicated = true;
-                                        break;
-                                    }
-                                }
-                            }
+                            bool ipDuplicated = IPAddressConflicting(SourceDevices[index].Param, _devices);
 
                             if (ipDuplicated == true)
                             {
@@ -940,6 +909,48 @@ namespace FenneFen.ViewModel
             }
 
             ApplyEnabled = status;
+        }
+
+        /// <summary>
+        /// True when a fixed address of param (a value of 1) matches the host or Dante address of
+        /// any of the devices. NetworkWindowViewModel checks its settings with it as well.
+        /// </summary>
+        public static bool IPAddressConflicting(DeviceParam param, List<LA1Device> devices)
+        {
+            bool ipDuplicated = false;
+
+            foreach (var dstDevice in devices)
+            {
+                if (param.DanteIPAuto == 1)
+                {
+                    if (param.DanteIPAddress == dstDevice.HostIPAddress)
+                    {
+                        ipDuplicated = true;
+                        break;
+                    }
+                    if (param.DanteIPAddress == dstDevice.DanteIPAddress)
+                    {
+                        ipDuplicated = true;
+                        break;
+                    }
+                }
+
+                if (param.HostIPAuto == 1)
+                {
+                    if (param.HostIPAddress == dstDevice.HostIPAddress)
+                    {
+                        ipDuplicated = true;
+                        break;
+                    }
+                    if (param.HostIPAddress == dstDevice.DanteIPAddress)
+                    {
+                        ipDuplicated = true;
+                        break;
+                    }
+                }
+            }
+
+            return ipDuplicated;
         }
 
         /// <summary>
@@ -1897,36 +1908,7 @@ namespace FenneFen.ViewModel
             {
                 Parallel.ForEach(importDevices, (device, state, index) =>
                 {
-                    // A value of 0 means automatic addressing. The Dante address is set first, and
-                    // the host address is set only if that succeeded.
-                    if (_params.Params[(int)index].DanteIPAuto == 0)
-                    {
-                        errorCodes[(int)index] = device.Dante.SetDanteIPAuto();
-                    }
-                    else
-                    {
-                        errorCodes[(int)index] = device.Dante.SetDanteIP(_params.Params[(int)index].DanteIPAddress, _params.Params[(int)index].DanteSubnetMask, _params.Params[(int)index].DanteGateway);
-                    }
-
-                    if (errorCodes[(int)index] == DapiErrorCode.AUD_SUCCESS)
-                    {
-                        if (_params.Params[(int)index].HostIPAuto == 0)
-                        {
-                            errorCodes[(int)index] = device.Dante.SetVendorHostIP(0, 0, 0, 0);
-                        }
-                        else
-                        {
-                            IPAddress ipAddress      = IPAddress.Parse(_params.Params[(int)index].HostIPAddress);
-                            IPAddress subnetMask     = IPAddress.Parse(_params.Params[(int)index].HostSubnetMask);
-                            IPAddress defaultGateway = IPAddress.Parse(_params.Params[(int)index].HostGateway);
-
-                            uint  ipAddressValue  = BitConverter.ToUInt32(ipAddress.GetAddressBytes().Reverse().ToArray());
-                            uint  subnetMaskValue = BitConverter.ToUInt32(subnetMask.GetAddressBytes().Reverse().ToArray());
-                            uint  gatewayValue    = BitConverter.ToUInt32(defaultGateway.GetAddressBytes().Reverse().ToArray());
-
-                            errorCodes[(int)index] = device.Dante.SetVendorHostIP(1, ipAddressValue, subnetMaskValue, gatewayValue);
-                        }
-                    }
+                    errorCodes[(int)index] = SetIPSettings(device, _params.Params[(int)index]);
                 });
             });
 
@@ -1944,6 +1926,47 @@ namespace FenneFen.ViewModel
             await Task.Delay(100);
 
             return true;
+        }
+        /// <summary>
+        /// Writes one device's IP settings from param, as the import does; NetworkWindowViewModel
+        /// writes its settings with it as well.
+        /// </summary>
+        public static DapiErrorCode SetIPSettings(LA1Device device, DeviceParam param)
+        {
+            DapiErrorCode errorCode;
+
+            // A value of 0 means automatic addressing. The Dante address is set first, and
+            // the host address is set only if that succeeded.
+            if (param.DanteIPAuto == 0)
+            {
+                errorCode = device.Dante.SetDanteIPAuto();
+            }
+            else
+            {
+                errorCode = device.Dante.SetDanteIP(param.DanteIPAddress, param.DanteSubnetMask, param.DanteGateway);
+            }
+
+            if (errorCode == DapiErrorCode.AUD_SUCCESS)
+            {
+                if (param.HostIPAuto == 0)
+                {
+                    errorCode = device.Dante.SetVendorHostIP(0, 0, 0, 0);
+                }
+                else
+                {
+                    IPAddress ipAddress      = IPAddress.Parse(param.HostIPAddress);
+                    IPAddress subnetMask     = IPAddress.Parse(param.HostSubnetMask);
+                    IPAddress defaultGateway = IPAddress.Parse(param.HostGateway);
+
+                    uint  ipAddressValue  = BitConverter.ToUInt32(ipAddress.GetAddressBytes().Reverse().ToArray());
+                    uint  subnetMaskValue = BitConverter.ToUInt32(subnetMask.GetAddressBytes().Reverse().ToArray());
+                    uint  gatewayValue    = BitConverter.ToUInt32(defaultGateway.GetAddressBytes().Reverse().ToArray());
+
+                    errorCode = device.Dante.SetVendorHostIP(1, ipAddressValue, subnetMaskValue, gatewayValue);
+                }
+            }
+
+            return errorCode;
         }
         private async Task<bool> ImportLEDDisplay(List<LA1Device> importDevices, List<DapiErrorCode> errorCodes, ProgressAsyncWindowViewModel progressVM)
         {
