@@ -98,6 +98,10 @@ namespace FenneFen.View
         /// </summary>
         private void ScrollViewerItem_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
+            // The saved and target lists have one row per line and scroll together; the arrows
+            // follow them.
+            ScrollViewerItem2.ScrollToVerticalOffset(ScrollViewerItem.VerticalOffset);
+            ScrollViewerItem3.ScrollToVerticalOffset(ScrollViewerItem.VerticalOffset);
             if (ScrollViewerItem.VerticalOffset == 0)
             {
                 ScrollViewerItem.Tag = "Up";
@@ -130,6 +134,8 @@ namespace FenneFen.View
 
         private void ScrollViewerItem3_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
+            ScrollViewerItem.ScrollToVerticalOffset(ScrollViewerItem3.VerticalOffset);
+            ScrollViewerItem2.ScrollToVerticalOffset(ScrollViewerItem3.VerticalOffset);
             if (ScrollViewerItem3.VerticalOffset == 0)
             {
                 ScrollViewerItem3.Tag = "Up";
