@@ -531,12 +531,13 @@ namespace FenneFen.ViewModel
 
                                 // If no saved entry fills this slot, a placeholder source row
                                 // (type 4) is added. The destination row is still a selectable
-                                // member (type 2), but no parameters are added and no arrow is
-                                // shown.
+                                // member (type 2), but no parameters are added and its arrow is
+                                // hidden.
                                 if (grpMemberExist == false)
                                 {
                                     SourceDevices.Add(new ImportSourceDevice(null, 4, backColorGray, WScale));
                                     DestinationDevices.Add(new ImportDestinationDevice(_devices, 2, backColorGray, WScale, groupMacCount, index));
+                                    ArrowDevices.Add(new ImportArrow(Visibility.Hidden, WScale));
                                 }
                             }
                         }
