@@ -3,7 +3,6 @@ using FenneFen.Properties;
 using FenneFen.View;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -11,95 +10,19 @@ using System.Windows;
 
 namespace FenneFen.ViewModel
 {
-    class ProgressWindowViewModel : INotifyPropertyChanged
+    /// <summary>
+    /// The firmware update of ProgressWindow: progress, its state and a message, as
+    /// ProgressAsyncWindowViewModel holds them.
+    /// </summary>
+    class ProgressWindowViewModel : ProgressAsyncWindowViewModel
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-        void RaisePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string PropertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(PropertyName));
-        }
-
-        // プロパティ
-        private int _Progress;
-        public int Progress
-        {
-            get
-            {
-                return _Progress;
-            }
-            set
-            {
-                if (_Progress != value)
-                {
-                    _Progress = value;
-                    RaisePropertyChanged();
-                }
-            }
-        }
-
-        private ProgressBarState _ProgressState;
-        public ProgressBarState ProgressState
-        {
-            get
-            {
-                return _ProgressState;
-            }
-            set
-            {
-                if (_ProgressState != value)
-                {
-                    _ProgressState = value;
-                    RaisePropertyChanged();
-                }
-            }
-        }
-
-        private string _Message;
-        public string Message
-        {
-            get
-            {
-                return _Message;
-            }
-            set
-            {
-                if (_Message != value)
-                {
-                    _Message = value;
-                    RaisePropertyChanged();
-                }
-            }
-        }
-
-        private double _WScale;
-        public double WScale
-        {
-            get
-            {
-                return _WScale;
-            }
-            set
-            {
-                if (_WScale != value)
-                {
-                    _WScale = value;
-                    RaisePropertyChanged();
-                }
-            }
-        }
-
         private readonly List<LA1Device> Devices;
         private readonly string FileName;
 
-        public ProgressWindowViewModel(List<LA1Device> Devices, string FileName, double WScale)
+        public ProgressWindowViewModel(List<LA1Device> Devices, string FileName, double WScale) : base(WScale)
         {
             this.Devices = Devices;
             this.FileName = FileName;
-            this.WScale = WScale;
-
-            Progress = 0;
-            ProgressState = ProgressBarState.ProgressNotReady;
-            Message = string.Empty;
         }
 
         /// <summary>
