@@ -370,10 +370,11 @@ namespace FenneFen.ViewModel
                 foreach (ImportDestinationDevice destinationDevice in DestinationDevices)
                 {
                     // The device lists are refreshed and the default match is made again by host
-                    // MAC. Header rows (type 1) are skipped because they have no parameters.
+                    // MAC. Header rows (type 1) and placeholder rows for a missing group member
+                    // (type 4) are skipped because they have no parameters.
                     destinationDevice.DeviceNameUpdate(_devices);
 
-                    if (SourceDevices[rowIndex].RowType != 1)
+                    if ((SourceDevices[rowIndex].RowType != 1) && (SourceDevices[rowIndex].RowType != 4))
                     {
                         foreach (LA1Device device in _devices)
                         {
