@@ -19,8 +19,11 @@ namespace FenneFen.Model
             if (str == null)
                 return false;
 
-            if ((CurrentIndex = str.IndexOf("<meta http-equiv=")) < 0)
+            // The refresh tag, wherever it stands among the page's other meta tags.
+            var refresh = Regex.Match(str, "<meta http-equiv=[\"']?(?i:refresh)");
+            if (!refresh.Success)
                 return false;
+            CurrentIndex = refresh.Index;
 
             if ((lastpos = str.IndexOf(">", CurrentIndex)) < 0)
                 return false;
@@ -33,7 +36,7 @@ namespace FenneFen.Model
             lastpos = s2.IndexOf("URL");
             CurrentIndex = s2.IndexOf("content");
 
-            if ((CurrentIndex < 0) || (lastpos < 0))
+            if ((CurrentIndex < 0) || (lastpos < CurrentIndex))
                 return false;
 
             // Keeps only the digits between "content" and "URL". Any other digits in that span are
@@ -65,7 +68,7 @@ namespace FenneFen.Model
 
         /// <summary>
         /// For '&lt;progress value="30" max="100"&gt;' this gives value 30 and max 100. It expects
-        /// value before max, and the max digits are taken from max to the closing tag.
+        /// value before max, and the max digits are taken from max to the end of the opening tag.
         /// </summary>
         public static bool ProgressTryParser(string str, out int value, out int max)
         {
@@ -85,6 +88,8 @@ namespace FenneFen.Model
 
             var s2 = str.Substring(start, stop - start);
             
+            // Only the opening tag: the text inside the element may show digits too.
+            s2 = s2.Substring(0, s2.IndexOf('>') + 1);
             int value_pos;
             int max_pos;
             string s_value;
@@ -93,7 +98,7 @@ namespace FenneFen.Model
             value_pos = s2.IndexOf("value");
             max_pos = s2.IndexOf("max");
 
-            if ((value_pos < 0) || (max_pos < 0))
+            if ((value_pos < 0) || (max_pos < value_pos))
                 return false;            
 
             s_value = s2.Substring(value_pos, max_pos-value_pos);

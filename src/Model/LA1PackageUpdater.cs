@@ -69,6 +69,7 @@ namespace FenneFen.Model
 
             mProgessReporter = progress;
             mCt = cancellationToken;
+            mUpdateGroup.Clear();
             foreach (var item in updateList)
             {
                 LA1UnitUpdate update = new LA1UnitUpdate();
@@ -339,8 +340,8 @@ namespace FenneFen.Model
 
                         foreach (var unit in mUpdateGroup)
                         {
-                            unit.Fs_dante.Close();
-                            unit.Fs_la1.Close();
+                            unit.Fs_dante?.Close();
+                            unit.Fs_la1?.Close();
 
                         }
                     }
@@ -544,7 +545,7 @@ namespace FenneFen.Model
         static private uint InverseOperationDSPVer(uint sys_ver, uint host_ver, uint dante_ver)
         {
 
-            return sys_ver - 700 - host_ver - dante_ver;
+            return sys_ver > 700 + host_ver + dante_ver ? sys_ver - 700 - host_ver - dante_ver : 0;
         }
         static private uint ConvertVerString(string ver_str)
         {

@@ -38,7 +38,7 @@ namespace FenneFen.Model
             else if(State == PackageUpdateEnum.PACKAGE_UPDATE)
             {
                 if (_total != 0)
-                    progress = PackageCheck_ratio + ((float)_bytes / (float)_total) * PackageResult_ratio;
+                    progress = PackageCheck_ratio + ((float)_bytes / (float)_total) * PackageUpdate_ratio;
                 else
                     progress = PackageCheck_ratio;
             }

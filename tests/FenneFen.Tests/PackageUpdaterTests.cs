@@ -77,5 +77,30 @@ namespace FenneFen.Tests
             Assert.Equal("30", ContentsPaser.GetRebootTime("Update Completed. The device will reboot in 30 seconds."));
             Assert.Equal("", ContentsPaser.GetRebootTime("Update Completed."));
         }
+
+        [Fact]
+        public void RedirectIsReadFromTheRefreshTagOnly()
+        {
+            string page = "<meta http-equiv=\"Content-Type\" content=\"text/html\">"
+                + "<meta http-equiv=\"refresh\" content=\"5; URL=/next.html\">";
+            Assert.True(ContentsPaser.RedirectorTryParser(page, out int content, out string target));
+            Assert.Equal(5, content);
+            Assert.Equal("/next.html", target);
+            Assert.False(ContentsPaser.RedirectorTryParser("<meta http-equiv=\"refresh\" URL=\"/next.html\" content=\"5\">", out _, out _));
+        }
+
+        [Fact]
+        public void ProgressIsReadFromTheTagsAttributesOnly()
+        {
+            Assert.True(ContentsPaser.ProgressTryParser("<progress value=\"30\" max=\"100\">30%</progress>", out int value, out int max));
+            Assert.Equal(new[] { 30, 100 }, new[] { value, max });
+        }
+
+        [Fact]
+        public void PackageProgressScalesTheUpdatePhaseByItsOwnShare()
+        {
+            var progress = new UploadPackageProgress(PackageUpdateEnum.PACKAGE_UPDATE, new List<LA1UnitUpdate>(), 50, 100);
+            Assert.Equal(0.45f, progress.Progress, 3);
+        }
     }
 }
