@@ -806,7 +806,7 @@ namespace FenneFen.ViewModel
                     else
                     {
                         NowSignalLevel = Device.Dante.GetSignalLevel(0);
-                        SetSignalLevelToolTip(new List<float>() { SignalLevel });
+                        SetSignalLevelToolTip(new List<float>() { NowSignalLevel });
                     }
 
                     TimeSpan DiffTs = DateTime.Now - Last1s;
@@ -1457,7 +1457,11 @@ namespace FenneFen.ViewModel
                 foreach (ListViewModel View in VM.ListViewModels)
                 {
                     View.CyclicTimerStart();
-                    View.TestToneTimerStart();
+                    // Only device rows whose tone is on (selection 0) had a running refresh.
+                    if (View.RowType != 1 && View.RowType != 4 && View.TestToneSel == 0)
+                    {
+                        View.TestToneTimerStart();
+                    }
                 }
                 Activity = true;
             },
@@ -2557,16 +2561,16 @@ namespace FenneFen.ViewModel
                         List<string> LockNames = new();
                         for (int i = 0; i < Devices.Count; i++)
                         {
-                            // Both failed and locked devices show their last known rate again.
+                            // Failed, locked and devices without that rate show their last known rate again.
                             // Locked devices are reported in a separate dialog.
-                            if (ErrorCodes[i] != DapiErrorCode.AUD_SUCCESS || Locks[i] == 1)
+                            if (ErrorCodes[i] != DapiErrorCode.AUD_SUCCESS || Locks[i] == 1 || !Devices[i].AvailSRates.Contains(Rate))
                             {
                                 if (ErrorCodes[i] != DapiErrorCode.AUD_SUCCESS)
                                 {
                                     Names.Add(Devices[i].Dante.DeviceName);
                                     ErrorCode = ErrorCodes[i];
                                 }
-                                else
+                                else if (Locks[i] == 1)
                                 {
                                     LockNames.Add(Devices[i].Dante.DeviceName);
                                 }
@@ -3539,6 +3543,7 @@ namespace FenneFen.ViewModel
 
         public void TestToneTimerStart()
         {
+            TestToneTimerStop();
             TestToneTimer = new();
             TestToneTimer.Tick += TestToneTimerTick;
             TestToneTimer.Interval = new TimeSpan(0, 0, 0, 30);
