@@ -1147,27 +1147,15 @@ namespace FenneFen.ViewModel
                     }
 
                     //----- Applying Source 1.21 Start -----
-                    //ファイルを取得
-                    string[] Files_BeamData = Directory.GetFiles(FolderName, "*_??.csv");
-                    // User mode needs exactly eight coefficient files per group. Example: 3 groups
-                    // need 24 files.
-                    if (Files_BeamData == null || Files_BeamData.Length != GroupCount * 8)
-                    {
-                        //エラーメッセージ
-                        ErrorMessage.ShowErrorSettingConditionsDoNotCorrespondToTheNumberOfGroups(WScale, Obj);
-                        //アクティブ有効
-                        Activity = true;
-                        return;
-                    }
-                    List<string> Files_SortedFiles_BeamData = new List<string>();
-                    // Files are picked by their numeric suffix "_1" to "_N", not by directory
-                    // order. Each index must match exactly one file, so coefficient list k belongs
-                    // to output k.
-                    for (int ii = 1; ii <= GroupCount * 8; ii++)
+                    // A folder that cannot be read or a malformed CSV line is reported like other
+                    // bad data instead of escaping the command.
+                    try
                     {
                         //ファイルを取得
-                        string[] fileData = Directory.GetFiles(FolderName, "*_" + ii.ToString() + ".csv");
-                        if (fileData == null || fileData.Length != 1)
+                        string[] Files_BeamData = Directory.GetFiles(FolderName, "*_??.csv");
+                        // User mode needs exactly eight coefficient files per group. Example: 3 groups
+                        // need 24 files.
+                        if (Files_BeamData == null || Files_BeamData.Length != GroupCount * 8)
                         {
                             //エラーメッセージ
                             ErrorMessage.ShowErrorSettingConditionsDoNotCorrespondToTheNumberOfGroups(WScale, Obj);
@@ -1175,84 +1163,109 @@ namespace FenneFen.ViewModel
                             Activity = true;
                             return;
                         }
-                        Files_SortedFiles_BeamData.Add(fileData[0]);
-                    }
-
-                    //ファイル存在するだけループ
-                    for (int ii = 0; ii < GroupCount * 8; ii++)
-                    {
-                        if (Files_SortedFiles_BeamData.Count < ii + 1)
+                        List<string> Files_SortedFiles_BeamData = new List<string>();
+                        // Files are picked by their numeric suffix "_1" to "_N", not by directory
+                        // order. Each index must match exactly one file, so coefficient list k belongs
+                        // to output k.
+                        for (int ii = 1; ii <= GroupCount * 8; ii++)
                         {
-                            //エラーメッセージ
-                            ErrorMessage.ShowErrorSettingConditionsDoNotCorrespondToTheNumberOfGroups(WScale, Obj);
-                            //アクティブ有効
-                            Activity = true;
-                            return;
-                        }
-                        string FileName = Files_SortedFiles_BeamData[ii];
-
-                        //ファイルを開く
-                        if (!File.Exists(FileName))
-                        {
-                            //エラーメッセージ
-                            ErrorMessage.ShowErrorSettingConditionsDoNotCorrespondToTheNumberOfGroups(WScale, Obj);
-                            //アクティブ有効
-                            Activity = true;
-                            return;
-                        }
-
-                        //ステアリング考慮リスト
-                        Coefficients.Add(new List<float>());
-
-                        //テキストフィールとしてオープン
-                        using (TextFieldParser Parser = new TextFieldParser(FileName))
-                        {
-                            //コメントトークン
-                            Parser.CommentTokens = new string[] { "#" };
-                            //区切り文字
-                            Parser.SetDelimiters(new string[] { "," });
-                            //フィールドはダブルクォーテーションで囲む
-                            Parser.HasFieldsEnclosedInQuotes = true;
-
-                            while (!Parser.EndOfData)
-                            {
-                                //フィールド取得
-                                string[] Value = Parser.ReadFields();
-                                //カラム数1ではあらず
-                                if (Value.Length != 1)
-                                {
-                                    //エラーメッセージ
-                                    ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
-                                    //アクティブ有効
-                                    Activity = true;
-                                    return;
-                                }
-
-                                //カラム1数字に変換
-                                float FieldCoefficient;
-                                if (!float.TryParse(Value[0], NumberStyles.Float | NumberStyles.AllowThousands | NumberStyles.AllowTrailingSign, Constant.CultureInformation, out FieldCoefficient))
-                                {
-                                    //エラーメッセージ
-                                    ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
-                                    //アクティブ有効
-                                    Activity = true;
-                                    return;
-                                }
-                                //Firデータ再生成
-                                Coefficients[Coefficients.Count - 1].Add(FieldCoefficient);
-                            }
-
-                            // Every file must hold exactly 1024 coefficients, one per line.
-                            // Comment lines starting with "#" are not counted.
-                            if (Coefficients[Coefficients.Count - 1].Count != 1024)
+                            //ファイルを取得
+                            string[] fileData = Directory.GetFiles(FolderName, "*_" + ii.ToString() + ".csv");
+                            if (fileData == null || fileData.Length != 1)
                             {
                                 //エラーメッセージ
-                                ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
+                                ErrorMessage.ShowErrorSettingConditionsDoNotCorrespondToTheNumberOfGroups(WScale, Obj);
                                 //アクティブ有効
                                 Activity = true;
                                 return;
                             }
+                            Files_SortedFiles_BeamData.Add(fileData[0]);
                         }
+
+                        //ファイル存在するだけループ
+                        for (int ii = 0; ii < GroupCount * 8; ii++)
+                        {
+                            if (Files_SortedFiles_BeamData.Count < ii + 1)
+                            {
+                                //エラーメッセージ
+                                ErrorMessage.ShowErrorSettingConditionsDoNotCorrespondToTheNumberOfGroups(WScale, Obj);
+                                //アクティブ有効
+                                Activity = true;
+                                return;
+                            }
+                            string FileName = Files_SortedFiles_BeamData[ii];
+
+                            //ファイルを開く
+                            if (!File.Exists(FileName))
+                            {
+                                //エラーメッセージ
+                                ErrorMessage.ShowErrorSettingConditionsDoNotCorrespondToTheNumberOfGroups(WScale, Obj);
+                                //アクティブ有効
+                                Activity = true;
+                                return;
+                            }
+
+                            //ステアリング考慮リスト
+                            Coefficients.Add(new List<float>());
+
+                            //テキストフィールとしてオープン
+                            using (TextFieldParser Parser = new TextFieldParser(FileName))
+                            {
+                                //コメントトークン
+                                Parser.CommentTokens = new string[] { "#" };
+                                //区切り文字
+                                Parser.SetDelimiters(new string[] { "," });
+                                //フィールドはダブルクォーテーションで囲む
+                                Parser.HasFieldsEnclosedInQuotes = true;
+
+                                while (!Parser.EndOfData)
+                                {
+                                    //フィールド取得
+                                    string[] Value = Parser.ReadFields();
+                                    //カラム数1ではあらず
+                                    if (Value.Length != 1)
+                                    {
+                                        //エラーメッセージ
+                                        ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
+                                        //アクティブ有効
+                                        Activity = true;
+                                        return;
+                                    }
+
+                                    //カラム1数字に変換
+                                    float FieldCoefficient;
+                                    if (!float.TryParse(Value[0], NumberStyles.Float | NumberStyles.AllowThousands | NumberStyles.AllowTrailingSign, Constant.CultureInformation, out FieldCoefficient))
+                                    {
+                                        //エラーメッセージ
+                                        ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
+                                        //アクティブ有効
+                                        Activity = true;
+                                        return;
+                                    }
+                                    //Firデータ再生成
+                                    Coefficients[Coefficients.Count - 1].Add(FieldCoefficient);
+                                }
+
+                                // Every file must hold exactly 1024 coefficients, one per line.
+                                // Comment lines starting with "#" are not counted.
+                                if (Coefficients[Coefficients.Count - 1].Count != 1024)
+                                {
+                                    //エラーメッセージ
+                                    ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
+                                    //アクティブ有効
+                                    Activity = true;
+                                    return;
+                                }
+                            }
+                        }
+                    }
+                    catch (System.Exception Ex) when (Ex is IOException || Ex is System.UnauthorizedAccessException || Ex is MalformedLineException)
+                    {
+                        //エラーメッセージ
+                        ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
+                        //アクティブ有効
+                        Activity = true;
+                        return;
                     }
 
                     //User選択時
@@ -1776,7 +1789,7 @@ namespace FenneFen.ViewModel
                 {
                     // Only the first device is read back. Its 5 bytes are mode, steering, spread,
                     // depth and type. Here a bank-switch failure does not stop the read, and a
-                    // read failure still applies the buffer's contents.
+                    // read failure leaves the displayed settings as they were.
                     ErrorCode = Devices[0].Dante.GetVendorFIRSelect(DataTj);
                 });
                 //エラーか
@@ -1784,6 +1797,10 @@ namespace FenneFen.ViewModel
                 {
                     //エラーメッセージ
                     ErrorMessage.ShowCommunicationError(new List<string>() { Devices[0].Dante.DeviceName }, WScale, Obj, ErrorCode);
+                    FolderName = Devices[0].GetBeamDirectryBank(Bank);
+                    //アクティブ有効
+                    Activity = true;
+                    return;
                 }
 
                 //Steering set
@@ -2226,15 +2243,18 @@ namespace FenneFen.ViewModel
                             return;
                         }
 
-                        //カラム1数字に変換
+                        //カラム1、2数字に変換
                         double FieldXY;
                         // Fields that do not parse are skipped without error. Then the count check
                         // below shows "-" for everything. The file must therefore hold one row
                         // with exactly two numbers.
-                        if (double.TryParse(Value[0], NumberStyles.Float | NumberStyles.AllowThousands | NumberStyles.AllowTrailingSign, Constant.CultureInformation, out FieldXY))
+                        foreach (string Field in Value)
                         {
-                            //XYリストに追加
-                            XYList.Add(FieldXY);
+                            if (double.TryParse(Field, NumberStyles.Float | NumberStyles.AllowThousands | NumberStyles.AllowTrailingSign, Constant.CultureInformation, out FieldXY))
+                            {
+                                //XYリストに追加
+                                XYList.Add(FieldXY);
+                            }
                         }
                     }
                     //Inputデータ全てが設定できているか

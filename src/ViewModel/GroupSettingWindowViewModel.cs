@@ -525,7 +525,7 @@ namespace FenneFen.ViewModel
                         {
                             if (LA1Device.Custom)
                             {
-                                if ((Devices == null) || (LA1Device.Dante.DeviceName != this.Devices[0].Dante.DeviceName))
+                                if ((Devices == null) || (Devices.Count == 0) || (LA1Device.Dante.DeviceName != this.Devices[0].Dante.DeviceName))
                                 {
                                     this.GroupSets.Add(new GroupSet(this.AllLA1Devices, LA1Device.Dante.DeviceName, this.WScale, false));
                                 }
@@ -733,9 +733,10 @@ namespace FenneFen.ViewModel
                     }
                 }
 
-                // At least two filled slots are needed before group settings are written. With
-                // fewer, nothing is sent, but the dialog result is still set to true below.
-                if (Ct >= 2)
+                // At least two filled slots are needed before group settings are written for a new
+                // group. An existing group is written with fewer too, so that its removed units
+                // are reset below.
+                if ((Ct >= 2) || (this.Devices != null))
                 {
                     List<LA1Device> Devices = new List<LA1Device>();
 

@@ -299,8 +299,8 @@ namespace FenneFen.ViewModel
 
                 await Task.Run(() =>
                 {
-                    // Holds the device manager lock while the device list is rebuilt from
-                    // LA1Devices.
+                    // Waits until no update or lookup holds the device manager lock, then
+                    // rebuilds the device list from LA1Devices.
                     _deviceManager.WaitLock();
 
                     _devices = new List<LA1Device>();
@@ -364,6 +364,22 @@ namespace FenneFen.ViewModel
                         });
                     }
                 });
+
+                // A device whose queries failed is reported; the last failing code is shown.
+                List<string>          deviceError = new List<string>();
+                DapiErrorCode         errorValue  = DapiErrorCode.AUD_SUCCESS;
+                for (int i = 0; i < _devices.Count; i++)
+                {
+                    if (MacErrorCodes[i] != DapiErrorCode.AUD_SUCCESS)
+                    {
+                        deviceError.Add(_devices[i].Dante.DeviceName);
+                        errorValue = MacErrorCodes[i];
+                    }
+                }
+                if (deviceError.Count > 0)
+                {
+                    ErrorMessage.ShowCommunicationError(deviceError, WScale, wnd, errorValue);
+                }
 
                 Int32 rowIndex = 0;
 
@@ -2078,7 +2094,16 @@ namespace FenneFen.ViewModel
                 errorCodes.Add(DapiErrorCode.AUD_SUCCESS);
             }
 
-            return await importTask(importDevices, errorCodes, progressVM);
+            // A beam folder that cannot be read or a malformed CSV line fails the step instead of
+            // escaping the import command.
+            try
+            {
+                return await importTask(importDevices, errorCodes, progressVM);
+            }
+            catch (AggregateException Ex) when (Ex.InnerExceptions.All(e => e is System.IO.IOException || e is UnauthorizedAccessException || e is MalformedLineException))
+            {
+                return false;
+            }
         }
         /// <summary>
         /// Left-hand row. Types 1 (group header) and 4 (missing member) have an empty name and may

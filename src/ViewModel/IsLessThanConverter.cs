@@ -8,10 +8,10 @@ namespace FenneFen.ViewModel
     {
         public object Convert(object Value, System.Type TargetType, object Parameter, CultureInfo Culture)
         {
-            System.Double val = System.Convert.ToDouble(Value);
-            // The parameter must be a number string; Double.Parse uses the current thread culture,
-            // not the converter's culture argument.
-            System.Double limit = System.Double.Parse(Parameter as System.String);
+            System.Double val = System.Convert.ToDouble(Value, Culture);
+            // The parameter must be a number string written in XAML, so it is parsed with the
+            // invariant culture, not the current thread culture.
+            System.Double limit = System.Double.Parse(Parameter as System.String, CultureInfo.InvariantCulture);
 
             // Strictly less: a value of 5 with limit "5" gives false.
             return val < limit;

@@ -27,7 +27,7 @@ namespace FenneFen.ViewModel
 
             DispatcherTimer = new();
             DispatcherTimer.Tick += DispatcherTimerTick;
-            DispatcherTimer.Interval = new(0, 0, SubWindowTimerPeriod, 0);
+            DispatcherTimer.Interval = new(0, 0, 0, SubWindowTimerPeriod);
         }
 
         /// <summary>

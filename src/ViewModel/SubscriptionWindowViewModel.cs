@@ -530,6 +530,15 @@ namespace FenneFen.ViewModel
                     byte RefLock = 0;
                     await Task.Run(() => ErrorCode = Model.Device.GetDeviceLock(ref RefLock));
 
+                    if (ErrorCode is not DapiErrorCode.AUD_SUCCESS)
+                    {
+                        ErrorMessage.ShowCommunicationError(new() { Model.Device.DeviceName }, this.WScale, Obj, ErrorCode);
+
+                        Processing = false;
+                        Activity = true;
+                        return;
+                    }
+
                     // A locked source device cannot be changed, so the apply stops here before
                     // anything is written.
                     if (RefLock == 1)
