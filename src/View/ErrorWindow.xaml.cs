@@ -45,8 +45,10 @@ namespace FenneFen.View
             // screen this window opens on.
             WindowInteropHelper Helper = new WindowInteropHelper(System.Windows.Application.Current.MainWindow);
             Screen screen = Screen.FromHandle(Helper.Handle);
-            this.MaxWidth = screen.WorkingArea.Width;
-            this.MaxHeight = screen.WorkingArea.Height;
+            // The working area is in device pixels and is turned into WPF units.
+            DpiScale Dpi = System.Windows.Media.VisualTreeHelper.GetDpi(System.Windows.Application.Current.MainWindow);
+            this.MaxWidth = screen.WorkingArea.Width / Dpi.DpiScaleX;
+            this.MaxHeight = screen.WorkingArea.Height / Dpi.DpiScaleY;
         }
         #region タイトルバーのマウス操作イベント
         private void CommandBinding_CanExecute(object sender, CanExecuteRoutedEventArgs e) { e.CanExecute = true; }

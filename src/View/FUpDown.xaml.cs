@@ -72,8 +72,8 @@ namespace FenneFen.View
 
 
         /// <summary>
-        /// Last value accepted through the text box; invalid or out-of-range text falls back to it.
-        /// Stepping with the arrows does not update it.
+        /// Last value accepted through the text box. Invalid or out-of-range text falls back to
+        /// the current Value instead, which also follows the arrows.
         /// </summary>
         private double PrevVal = 0;
 
@@ -171,7 +171,7 @@ namespace FenneFen.View
         /// <summary>
         /// Commits typed text. A value equal to the current one only reformats the text and does
         /// not raise MouseChange. An in-range value is accepted; an out-of-range value or
-        /// unparsable text reverts to PrevVal.
+        /// unparsable text reverts to the current Value.
         /// </summary>
         private void TextBlockValue_LostFocus(object sender, RoutedEventArgs e)
         {
@@ -223,8 +223,7 @@ namespace FenneFen.View
                     else
                     {
                         Multi = false;
-                        Value = PrevVal;
-                        thisControl.Text = PrevVal.ToString("F1", FenneFen.Model.Constant.CultureInformation);
+                        thisControl.Text = Value.ToString("F1", FenneFen.Model.Constant.CultureInformation);
                         if (thisControl.Text.Equals("-0.0"))
                         {
                             thisControl.Text = "0.0";
@@ -245,8 +244,7 @@ namespace FenneFen.View
                 }
                 else
                 {
-                    Value = PrevVal;
-                    thisControl.Text = PrevVal.ToString("F1",FenneFen.Model.Constant.CultureInformation);
+                    thisControl.Text = Value.ToString("F1",FenneFen.Model.Constant.CultureInformation);
                 }
             }
 
@@ -287,8 +285,9 @@ namespace FenneFen.View
             Constant.CultureInformation,
             out RetVal);
 
-            // When negatives are not allowed, every intermediate text must parse and be in range.
-            // Example: with Min 1, typing "0" before "5" is blocked.
+            // When negatives are not allowed, every intermediate text must parse, be non-negative
+            // and not exceed MaxValue; MinValue is checked when the entry is committed, since a
+            // first digit such as "1" of "15" may still be below it.
             if (MinValue >= 0)
             {
                 //負の数がない場合でも桁数制限は違反しないようにする
@@ -300,7 +299,7 @@ namespace FenneFen.View
                 }
                 else
                 {
-                    if ((MinValue <= RetVal) && (RetVal <= MaxValue))
+                    if ((0 <= RetVal) && (RetVal <= MaxValue))
                     {
                         string[] Dec = buf.Split('.');
                         // A candidate with more than one decimal point is rejected, as is one with

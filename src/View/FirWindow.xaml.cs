@@ -55,6 +55,8 @@ namespace FenneFen.View
                 FontFamily = (System.Windows.Media.FontFamily)this.FindResource("SstUI");
             //データコンテキスト作成
             ViewModel = FirWindowViewModel.Create(DeviceManager, Devices, WScale, MainWindowObj, DispUnit);
+            if (ViewModel == null)
+                return;
             //言語
             if (Culture.Name.Equals("zh-CN"))
                 ViewModel.VisibleLang = Visibility.Hidden;
@@ -83,15 +85,19 @@ namespace FenneFen.View
             // Size caps are taken from the screen holding the main window.
             WindowInteropHelper Helper = new WindowInteropHelper(System.Windows.Application.Current.MainWindow);
             Screen screen = Screen.FromHandle(Helper.Handle);
+            // The working area is in device pixels and is turned into WPF units before comparing.
+            DpiScale Dpi = System.Windows.Media.VisualTreeHelper.GetDpi(this);
+            double WorkWidth = screen.WorkingArea.Width / Dpi.DpiScaleX;
+            double WorkHeight = screen.WorkingArea.Height / Dpi.DpiScaleY;
 
             // The maximum width is the rendered width, limited to the working area, so the window
             // can shrink but never grow past its laid-out size.
-            if (this.Width < screen.WorkingArea.Width) this.MaxWidth = this.Width;
-            else this.MaxWidth = screen.WorkingArea.Width;
+            if (this.Width < WorkWidth) this.MaxWidth = this.Width;
+            else this.MaxWidth = WorkWidth;
 
             // The maximum height follows the same rule as the width.
-            if (this.Height < screen.WorkingArea.Height) this.MaxHeight = this.Height;
-            else this.MaxHeight = screen.WorkingArea.Height;
+            if (this.Height < WorkHeight) this.MaxHeight = this.Height;
+            else this.MaxHeight = WorkHeight;
         }
         #endregion
         

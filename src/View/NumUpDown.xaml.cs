@@ -193,8 +193,8 @@ namespace FenneFen.View
                         }
                         else n = n - (n % StepValue);
                     }
-                    // Out-of-range input reverts to PrevVal, the last value accepted in this
-                    // method; it starts at 0 and is not updated by the up/down buttons.
+                    // Out-of-range input reverts to the current Value, which also follows the
+                    // up/down buttons.
                     if (MinValue <= n && n <= MaxValue)
                     {
                         this.Multi = false;
@@ -205,8 +205,7 @@ namespace FenneFen.View
                     else
                     {
                         this.Multi = false;
-                        this.Value = PrevVal;
-                        tb.Text = PrevVal.ToString(Constant.CultureInformation);
+                        tb.Text = Value.ToString(Constant.CultureInformation);
                     }
                 }
             }

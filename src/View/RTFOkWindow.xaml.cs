@@ -57,9 +57,8 @@ namespace FenneFen.View
             {
                 // The range spans the whole document, so loading replaces all existing content.
                 TextRange TR = new TextRange(RTB.Document.ContentStart, RTB.Document.ContentEnd);
-                // OpenOrCreate never creates here since Exists was checked, but a read/write open
-                // fails if the file is read only or locked.
-                FileStream Fs = new FileStream(FileName, FileMode.OpenOrCreate);
+                // Opened for reading only, so a read-only file or folder still loads.
+                FileStream Fs = new FileStream(FileName, FileMode.Open, FileAccess.Read);
                 TR.Load(Fs, System.Windows.DataFormats.Rtf);
                 // An exception in Load skips this Close and leaves the stream open.
                 Fs.Close();

@@ -56,10 +56,11 @@ namespace FenneFen.View
             // window's monitor.
             WindowInteropHelper wih = new WindowInteropHelper(System.Windows.Application.Current.MainWindow);//メインウィンドウのハンドルを取得
             Screen sc = Screen.FromHandle(wih.Handle);//スクリーンの情報を取得
-            // WorkingArea is in device pixels while MaxWidth is in WPF units; they match only at
-            // 100% display scaling.
-            MaxWidth = sc.WorkingArea.Width;
-            MaxHeight = sc.WorkingArea.Height;
+            // WorkingArea is in device pixels while MaxWidth is in WPF units, so it is divided by
+            // the display scaling.
+            DpiScale Dpi = VisualTreeHelper.GetDpi(System.Windows.Application.Current.MainWindow);
+            MaxWidth = sc.WorkingArea.Width / Dpi.DpiScaleX;
+            MaxHeight = sc.WorkingArea.Height / Dpi.DpiScaleY;
 
         }
 
@@ -167,33 +168,36 @@ namespace FenneFen.View
 
                 WindowInteropHelper wih = new WindowInteropHelper(System.Windows.Application.Current.MainWindow);//メインウィンドウのハンドルを取得
                 Screen sc = Screen.FromHandle(wih.Handle);//スクリーンの情報を取得
+                // The working area in WPF units, to match Left, Top and the actual size.
+                DpiScale Dpi = VisualTreeHelper.GetDpi(this);
+                System.Windows.Rect WorkArea = new System.Windows.Rect(sc.WorkingArea.Left / Dpi.DpiScaleX, sc.WorkingArea.Top / Dpi.DpiScaleY, sc.WorkingArea.Width / Dpi.DpiScaleX, sc.WorkingArea.Height / Dpi.DpiScaleY);
                 double dif;
                 // Overhang past the working area's right edge; positive means the window sticks
                 // out.
-                dif = (Left + ActualWidth) - (sc.WorkingArea.Left + sc.WorkingArea.Width);
+                dif = (Left + ActualWidth) - (WorkArea.Left + WorkArea.Width);
                 if (0 < dif)
                 {
                     // Shift left by the overhang, but never past the working area's left edge.
-                    if (sc.WorkingArea.Left < (Left - dif))
+                    if (WorkArea.Left < (Left - dif))
                     {
                         Left -= dif;
                     }
                     else
                     {
-                        Left = sc.WorkingArea.Left;
+                        Left = WorkArea.Left;
                     }
                 }
                 // Same clamp vertically, keeping the top edge on the working area.
-                dif = (Top + ActualHeight) - (sc.WorkingArea.Top + sc.WorkingArea.Height);
+                dif = (Top + ActualHeight) - (WorkArea.Top + WorkArea.Height);
                 if (0 < dif)
                 {
-                    if (sc.WorkingArea.Top < (Top - dif))
+                    if (WorkArea.Top < (Top - dif))
                     {
                         Top -= dif;
                     }
                     else
                     {
-                        Top = sc.WorkingArea.Top;
+                        Top = WorkArea.Top;
                     }
                 }
 
