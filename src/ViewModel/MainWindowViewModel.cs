@@ -674,7 +674,10 @@ namespace FenneFen.ViewModel
 
 					foreach (var q in Models)
 					{
-						this.ListViewModels.Add(q);
+						lock (this.ListViewModelsLock)
+						{
+							this.ListViewModels.Add(q);
+						}
 					}
 				}
 			});
@@ -797,10 +800,18 @@ namespace FenneFen.ViewModel
 			this.Activity = true;
 		}
 		/// <summary>
+		/// Fire-and-forget form handed to the list rows; the import flow awaits
+		/// DeviceUpdateTask2Async instead.
+		/// </summary>
+		private async void DeviceUpdateTask2(object x)
+		{
+			await DeviceUpdateTask2Async(x);
+		}
+		/// <summary>
 		/// Same procedure as DeviceUpdateTask but without rediscovery or the detect dialog. The
 		/// import flow uses it to re-read the devices already known to DeviceManager.
 		/// </summary>
-		private async void DeviceUpdateTask2(object x)
+		private async Task DeviceUpdateTask2Async(object x)
 		{
 			MainWindow Obj;
 			DapiErrorCode Value;
@@ -1110,7 +1121,10 @@ namespace FenneFen.ViewModel
 
 					foreach (var q in Models)
 					{
-						this.ListViewModels.Add(q);
+						lock (this.ListViewModelsLock)
+						{
+							this.ListViewModels.Add(q);
+						}
 					}
 				}
 			});
@@ -1457,8 +1471,8 @@ namespace FenneFen.ViewModel
 							Parallel.ForEach(this.LA1Devices, (LA1Device Device, ParallelLoopState State, long Index) =>
 							{
 								// Bank is a loop variable of the for statement, so each await sees
-								// the current value; there is one error slot per device, and a
-								// later bank overwrites an earlier failure.
+								// the current value; there is one error slot per device, and the
+								// bank loop stops after the first bank with a failure.
 								ErrorCodes[(int)Index] = Device.SetTargetBankSync(Bank);
 								if (ErrorCodes[(int)Index] == DapiErrorCode.AUD_SUCCESS)
 								{
@@ -1485,6 +1499,10 @@ namespace FenneFen.ViewModel
 								}
 							});
 						});
+						if (ErrorCodes.Any(Code => Code != DapiErrorCode.AUD_SUCCESS))
+						{
+							break;
+						}
 					}
 
 					var DeviceError = new List<string>();
@@ -1590,7 +1608,7 @@ namespace FenneFen.ViewModel
 			// options, and an apply that requires it rescans the devices before the options are
 			// shown again.
 			this.FuncImport = new CommandActionObj(
-				x =>
+				async x =>
 				{
 					var Obj = x as MainWindow;
 					if (Obj == null)
@@ -1668,9 +1686,9 @@ namespace FenneFen.ViewModel
 							}
 							if (SecondWindow.UpdateCheckRequired)
 							{
-								// DeviceUpdateTask2 is async void and is not awaited, so the
-								// options dialog may open again before the rescan has finished.
-								DeviceUpdateTask2(Obj);
+								// The rescan is awaited, so the options dialog opens again only
+								// once the device list and rows have been rebuilt.
+								await DeviceUpdateTask2Async(Obj);
 								continue;
 							}
 						}
@@ -1774,8 +1792,8 @@ namespace FenneFen.ViewModel
 
 			this.ListViewModels = new ObservableCollection<ListViewModel>();
 			// Rows are added to this collection from worker threads, so cross-thread access is
-			// enabled with a dedicated lock object.
-			BindingOperations.EnableCollectionSynchronization(this.ListViewModels, new object());
+			// enabled with a dedicated lock object, which those adds take.
+			BindingOperations.EnableCollectionSynchronization(this.ListViewModels, this.ListViewModelsLock);
 		}
 		/// <summary>
 		/// Once a second, the routing column is resized to the current routing texts, using the
@@ -1824,6 +1842,7 @@ namespace FenneFen.ViewModel
 		}
 		bool StartUp;
 		DispatcherTimer DispatcherTimerName;
+		private readonly object ListViewModelsLock = new object();
 
 		public void CyclicPresetStopAll()
 		{
@@ -2239,7 +2258,10 @@ namespace FenneFen.ViewModel
 
 					foreach (var q in Models)
 					{
-						this.ListViewModels.Add(q);
+						lock (this.ListViewModelsLock)
+						{
+							this.ListViewModels.Add(q);
+						}
 					}
 				}
 			});
