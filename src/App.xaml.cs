@@ -28,7 +28,7 @@ namespace FenneFen
         /// </summary>
         private const int AddWorkThread = 30;
         /// <summary>
-        /// Value to be passed to API((Restore original window size)
+        /// Value to be passed to the API (restore the original window size)
         /// </summary>
         private const int SW_RESTORE = 9;
 
