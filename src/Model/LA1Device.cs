@@ -240,7 +240,7 @@ namespace FenneFen.Model
 		}
 
     	// Host MAC Address
-        private readonly byte[] _ByteArrayHostMacAddress = new byte[6];
+        private readonly byte[] _ByteArrayHostMacAddress = new byte[Constant.MacAddresByteSize];
     	public string HostMacAddress
     	{
     	    get
@@ -271,7 +271,7 @@ namespace FenneFen.Model
 				// Index 0 becomes the least significant byte. SetUnknownDeviceMacAddress unpacks
 				// in the same order, so a value written there and read back here comes out
 				// unchanged.
-				for( int Count=0; Count<6; Count++ ) { MacAddress += ((ulong)_ByteArrayHostMacAddress[Count]<<(Count*8)); }
+				for( int Count=0; Count<Constant.MacAddresByteSize; Count++ ) { MacAddress += ((ulong)_ByteArrayHostMacAddress[Count]<<(Count*8)); }
 				
 				return MacAddress;
 			}
@@ -298,7 +298,7 @@ namespace FenneFen.Model
 			{
 			    // When HostIPAuto is 0, the auto address is shown. Any other value shows the
 			    // manual address. The subnet mask and gateway do not depend on this flag.
-			    if( HostIPAuto == 0 ) {
+			    if( HostIPAuto == Constant.IPAuto ) {
 			        return ((byte)(_HostIPAddressAuto32	>> (8*3))).ToString() + "." +
                 		   ((byte)(_HostIPAddressAuto32	>> (8*2))).ToString() + "." +
                 		   ((byte)(_HostIPAddressAuto32	>> (8*1))).ToString() + "." +
@@ -539,10 +539,10 @@ namespace FenneFen.Model
         // ----------------------------------------------------------------------
         public DapiErrorCode GetStatusSync()
     	{
-    	    byte Status = 0x00;
+    	    byte Flag = 0x00;
     	    // The second value reported by the device is read into a local variable and thrown
     	    // away. Only _Status is kept.
-    	    return Dante.GetVendorStatus(ref _Status, ref Status);
+    	    return Dante.GetVendorStatus(ref _Status, ref Flag);
         }
 
 		public async Task<DapiErrorCode> GetStatusAsync()
@@ -635,7 +635,7 @@ namespace FenneFen.Model
 			// other five slots stay zero.
 			byte[] GroupMac = new byte[36];
 			
-			for(int Count = 0; Count < 6; Count++)
+			for(int Count = 0; Count < Constant.MacAddresByteSize; Count++)
 			{
 				GroupMac[Count] = ByteArrayHostMacAddress[Count];
 			}
@@ -648,7 +648,7 @@ namespace FenneFen.Model
 				_GroupMac = GroupMac;
 
 				/*Band Info Bank クリア*/
-				ErrorCode = SetTargetBankSync(255);
+				ErrorCode = SetTargetBankSync(Constant.BankAll);
 				if( ErrorCode != DapiErrorCode.AUD_SUCCESS )	{ return ErrorCode; }
 
 				/*Band Info Selector 初期化*/
@@ -657,7 +657,7 @@ namespace FenneFen.Model
 				if( ErrorCode != DapiErrorCode.AUD_SUCCESS )	{ return ErrorCode; }
 
 				/*Target BankとCurrent Bank合わせたいため0初期化*/
-				ErrorCode = SetBankSync(0);
+				ErrorCode = SetBankSync(Constant.Bank1);
 				if( ErrorCode != DapiErrorCode.AUD_SUCCESS )	{ return ErrorCode; }
 			}
 
@@ -841,7 +841,7 @@ namespace FenneFen.Model
 			{
 				// Preset modes 8 through 13 are the standard ones. Every other value marks the
 				// device as Custom. A failed read leaves Custom unchanged.
-				if(PresetMode != 8 && PresetMode != 9 && PresetMode != 10 && PresetMode != 11 && PresetMode != 12 && PresetMode != 13 )
+				if(PresetMode != Constant.PresetModeType1 && PresetMode != Constant.PresetModeType2 && PresetMode != Constant.PresetModeType3 && PresetMode != Constant.PresetModeType4 && PresetMode != Constant.PresetModeType5 && PresetMode != Constant.PresetModeType6 )
 				{
 				    _Custom = true;
 					ErrorCode = DapiErrorCode.AUD_SUCCESS;
@@ -1119,7 +1119,7 @@ namespace FenneFen.Model
 
 			// The lowest byte of MacAddress goes into index 0, matching the order HostMacAddress64
 			// uses.
-			for( int Count=0; Count<6; Count++ ) { _ByteArrayHostMacAddress[Count] = (byte)(MacAddress >> (Count * 8)); }
+			for( int Count=0; Count<Constant.MacAddresByteSize; Count++ ) { _ByteArrayHostMacAddress[Count] = (byte)(MacAddress >> (Count * 8)); }
 		}
 
         // Dante情報を得る

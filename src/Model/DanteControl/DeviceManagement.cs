@@ -63,15 +63,15 @@ namespace FenneFen.Model.DanteControl
                 {
                     string Manf;
                     string Model;
-                    DapiErrorCode buf = Item.GetDanteManfVersion(out Manf, out Model);
-                    if (buf == DapiErrorCode.Success)
+                    DapiErrorCode ErrorCode = Item.GetDanteManfVersion(out Manf, out Model);
+                    if (ErrorCode == DapiErrorCode.Success)
                     {
                         if (Manf.Equals("Sony Corporation"))
                         {
                             if (Model.Contains("SLS-1A"))
                             {
                                 //最大30台 90chまで
-                                if(LA1Devices.Count < 30)
+                                if(LA1Devices.Count < Constant.MaxLa1DeviceCount)
                                 {
                                     LA1Devices.Add(Item);
                                 }
@@ -81,7 +81,7 @@ namespace FenneFen.Model.DanteControl
                                 // The check runs before this device's channels are added, so the
                                 // last device admitted can push the total past 240. The total is
                                 // clamped afterwards.
-                                if (TxChNum < 240)
+                                if (TxChNum < Constant.MaxDanteTxChannelCount)
                                 {
                                     NotLA1Devices.Add(Item);
                                 }
@@ -89,7 +89,7 @@ namespace FenneFen.Model.DanteControl
                         }
                         else
                         {
-                            if(TxChNum < 240)
+                            if(TxChNum < Constant.MaxDanteTxChannelCount)
                             {
                                 NotLA1Devices.Add(Item);
                             }
@@ -110,9 +110,9 @@ namespace FenneFen.Model.DanteControl
                 // enumerated.
                 DanteList.RemoveAll(Item => (Item.Delete));
 
-                if (TxChNum > 240)
+                if (TxChNum > Constant.MaxDanteTxChannelCount)
                 {
-                    TxChNum = 240;
+                    TxChNum = Constant.MaxDanteTxChannelCount;
                 }
 
                 return ret;
