@@ -29,25 +29,25 @@ namespace FenneFen.Model
                 return false;
 
             lastpos++;
-            var s2 = str.Substring(CurrentIndex, lastpos - CurrentIndex);
+            var tag = str.Substring(CurrentIndex, lastpos - CurrentIndex);
 
             // Returns false if URL comes before content: that order would give a negative
             // Substring length.
-            lastpos = s2.IndexOf("URL");
-            CurrentIndex = s2.IndexOf("content");
+            lastpos = tag.IndexOf("URL");
+            CurrentIndex = tag.IndexOf("content");
 
             if ((CurrentIndex < 0) || (lastpos < CurrentIndex))
                 return false;
 
             // Keeps only the digits between "content" and "URL". Any other digits in that span are
             // joined into the number.
-            var temp = Regex.Replace(s2.Substring(CurrentIndex, lastpos - CurrentIndex), @"[^0-9]", "");
+            var temp = Regex.Replace(tag.Substring(CurrentIndex, lastpos - CurrentIndex), @"[^0-9]", "");
 
             if(int.TryParse(temp, out int timeout))
             {
                 content = timeout;
-                lastpos = s2.IndexOf(">");
-                CurrentIndex = s2.IndexOf("URL");
+                lastpos = tag.IndexOf(">");
+                CurrentIndex = tag.IndexOf("URL");
 
                 if ((CurrentIndex < 0) || (lastpos < 0))
                     return false;
@@ -57,7 +57,7 @@ namespace FenneFen.Model
                 CurrentIndex += 3;
 
                 char[] trimChars = { ';', '=', '\"', '\'', '<', '>', ' ' };
-                page = s2.Substring(CurrentIndex, lastpos - CurrentIndex).Trim(trimChars);
+                page = tag.Substring(CurrentIndex, lastpos - CurrentIndex).Trim(trimChars);
 
                 return true;
             }
@@ -86,23 +86,23 @@ namespace FenneFen.Model
             if ((stop = str.IndexOf("</progress>")) < 0)
                 return false;
 
-            var s2 = str.Substring(start, stop - start);
+            var tag = str.Substring(start, stop - start);
             
             // Only the opening tag: the text inside the element may show digits too.
-            s2 = s2.Substring(0, s2.IndexOf('>') + 1);
+            tag = tag.Substring(0, tag.IndexOf('>') + 1);
             int value_pos;
             int max_pos;
             string s_value;
             string s_max;
 
-            value_pos = s2.IndexOf("value");
-            max_pos = s2.IndexOf("max");
+            value_pos = tag.IndexOf("value");
+            max_pos = tag.IndexOf("max");
 
             if ((value_pos < 0) || (max_pos < value_pos))
                 return false;            
 
-            s_value = s2.Substring(value_pos, max_pos-value_pos);
-            s_max = s2.Substring(max_pos, s2.Length - max_pos);
+            s_value = tag.Substring(value_pos, max_pos-value_pos);
+            s_max = tag.Substring(max_pos, tag.Length - max_pos);
 
             if(int.TryParse(Regex.Replace(s_value, "[^0-9]", ""), out int value_) == false)
                 return false;

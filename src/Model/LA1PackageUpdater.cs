@@ -84,7 +84,7 @@ namespace FenneFen.Model
             }
             try
             {
-                FileAttributes attr = File.GetAttributes(filePath);
+                File.GetAttributes(filePath);
             }
             catch (IOException)
             {
@@ -223,7 +223,7 @@ namespace FenneFen.Model
                             tasks.Clear();
                             foreach (var unit in mUpdateGroup)
                             {
-                                tasks.Add(unit.Dante.DanteUpdateAysnc2());
+                                tasks.Add(unit.Dante.DanteUpdateResultAysnc());
                             }
                             res = await Task.WhenAll(tasks.ToArray());
                             stat_index = 0;
@@ -401,8 +401,8 @@ namespace FenneFen.Model
 
                     // 探測dante Header
                     fs.Seek(pos, SeekOrigin.Begin);
-                    BinaryReader reader1 = new BinaryReader(fs);
-                    Danteheader = ByteToType<HostDanteHeader>(reader1);
+                    BinaryReader danteReader = new BinaryReader(fs);
+                    Danteheader = ByteToType<HostDanteHeader>(danteReader);
                     Danteheader.DeviceID = BinaryPrimitives.ReverseEndianness(Danteheader.DeviceID);
                     Danteheader.Version = BinaryPrimitives.ReverseEndianness(Danteheader.Version);
                     Danteheader.FirmDataSize = BinaryPrimitives.ReverseEndianness(Danteheader.FirmDataSize);
@@ -433,11 +433,11 @@ namespace FenneFen.Model
                     {
                         throw new ArgumentException("Dante signature.");
                     }
-                    if (Hostheader.DeviceID != (int)Device.IDENTIFICATION.HOST)
+                    if (Hostheader.DeviceID != (uint)Device.IDENTIFICATION.HOST)
                     {
                         throw new ArgumentException("Host device id.");
                     }
-                    if (Danteheader.DeviceID != (int)Device.IDENTIFICATION.DANTE)
+                    if (Danteheader.DeviceID != (uint)Device.IDENTIFICATION.DANTE)
                     {
                         throw new ArgumentException("Dante device id.");
                     }

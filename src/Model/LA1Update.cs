@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -27,7 +26,7 @@ namespace FenneFen.Model
         /// </summary>
         private readonly Action<UploadBytesProgress> mUnitProgress;
         private readonly CancellationToken mCancellationToken;
-        private LA1UpdateEnum mDanteUpState;
+        private LA1UpdateEnum mUpdateState;
         private readonly PartFilestream mPfs;
         private bool _disposed;
 
@@ -84,7 +83,7 @@ namespace FenneFen.Model
             mPfs = fs;
             mUnitProgress = progressDelegate;
             mCancellationToken = cancellationToken;
-            mDanteUpState = LA1UpdateEnum.NOWORK;
+            mUpdateState = LA1UpdateEnum.NOWORK;
             mGroupObject = group;
 
             TargetLA1 = false;
@@ -113,8 +112,8 @@ namespace FenneFen.Model
                 // overall sequence can still run in order.
                 return await Task.Run(() =>
                 {
-                    mDanteUpState = LA1UpdateEnum.DANTE_UPLOADING;
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 100, 100, mGroupObject));
+                    mUpdateState = LA1UpdateEnum.DANTE_UPLOADING;
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 100, 100, mGroupObject));
                         return true;
                 });    
             }
@@ -123,22 +122,22 @@ namespace FenneFen.Model
             {
                 string bodyString = null;
 
-                mDanteUpState = LA1UpdateEnum.DANTE_CHECKING;
-                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, 0, mGroupObject));
+                mUpdateState = LA1UpdateEnum.DANTE_CHECKING;
+                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, 0, mGroupObject));
 
                 bodyString = await GetBody(DANTE_CHECK_CONTENT);
 
-                string str1 = ContentsPaser.GetResponesKeyword(bodyString, "Multiboot Select");
-                string str2 = ContentsPaser.GetResponesKeyword(bodyString, "Boot from");
+                string multibootSelect = ContentsPaser.GetResponesKeyword(bodyString, "Multiboot Select");
+                string bootFrom = ContentsPaser.GetResponesKeyword(bodyString, "Boot from");
 
                 // Both multiboot fields must be present before uploading. If either is missing,
                 // the step fails.
-                if ((str1 == "") || (str2 == ""))
+                if ((multibootSelect == "") || (bootFrom == ""))
                     throw new InvalidOperationException();
 
                 await Task.Delay(1);
 
-                mDanteUpState = LA1UpdateEnum.DANTE_UPLOADING;
+                mUpdateState = LA1UpdateEnum.DANTE_UPLOADING;
                 bodyString = await MultipartFilePost(DANTE_UPLOAD_CONTENT, mPfs, "la1_firmware", false);
 
                 if (bodyString.IndexOf("Upload OK") < 0)
@@ -164,8 +163,8 @@ namespace FenneFen.Model
             {
                 return await Task.Run(() =>
                 {
-                    mDanteUpState = LA1UpdateEnum.DANTE_FINISHED;
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 100, 100, mGroupObject));
+                    mUpdateState = LA1UpdateEnum.DANTE_FINISHED;
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 100, 100, mGroupObject));
                     return true;
                 });
             }
@@ -177,8 +176,8 @@ namespace FenneFen.Model
                 int old_value = 0;
                 string stage_state = "";
 
-                mDanteUpState = LA1UpdateEnum.DANTE_UPDATEING;
-                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, 100, mGroupObject));
+                mUpdateState = LA1UpdateEnum.DANTE_UPDATEING;
+                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, 100, mGroupObject));
 
                 string bodyString = await RequestPost(DANTE_REPROGRAM_CONTENT, false);
 
@@ -214,10 +213,10 @@ namespace FenneFen.Model
                         {
                             if (s_stage.Contains("write", StringComparison.CurrentCulture))
                             {
-                                mDanteUpState = LA1UpdateEnum.DANTE_UPDATEING;
+                                mUpdateState = LA1UpdateEnum.DANTE_UPDATEING;
                             }else if (s_stage.Contains("compare", StringComparison.CurrentCulture))
                             {
-                                mDanteUpState = LA1UpdateEnum.DANTE_VERIFYING;
+                                mUpdateState = LA1UpdateEnum.DANTE_VERIFYING;
                             }
                             stage_state = s_stage;
                         }
@@ -228,7 +227,7 @@ namespace FenneFen.Model
                         {
                             if (old_value != progress_value)
                             {
-                                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, progress_value, 100, mGroupObject));
+                                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, progress_value, 100, mGroupObject));
                                 old_value = progress_value;
                             }
                         }
@@ -254,7 +253,7 @@ namespace FenneFen.Model
             return bRet;
         }
 
-        public async Task<bool> DanteUpdateAysnc2()
+        public async Task<bool> DanteUpdateResultAysnc()
         {
             string bodyString = null;
             bool bRet = false;
@@ -262,8 +261,8 @@ namespace FenneFen.Model
             {
                 return await Task.Run(() =>
                 {
-                    mDanteUpState = LA1UpdateEnum.DANTE_FINISHED;
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 100, 100, mGroupObject));
+                    mUpdateState = LA1UpdateEnum.DANTE_FINISHED;
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 100, 100, mGroupObject));
                     return true;
                 });
             }
@@ -274,8 +273,8 @@ namespace FenneFen.Model
 
                 if (bodyString.IndexOf("Update Completed") < 0)
                 {
-                    mDanteUpState = LA1UpdateEnum.DANTE_FAILED;
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, 0, mGroupObject));
+                    mUpdateState = LA1UpdateEnum.DANTE_FAILED;
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, 0, mGroupObject));
                     throw new InvalidOperationException();
                 }
 
@@ -283,19 +282,19 @@ namespace FenneFen.Model
                 // used: a fixed 60-second wait follows.
                 if (ContentsPaser.GetRebootTime(bodyString) == "")
                 {
-                    mDanteUpState = LA1UpdateEnum.DANTE_FAILED;
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, 0, mGroupObject));
+                    mUpdateState = LA1UpdateEnum.DANTE_FAILED;
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, 0, mGroupObject));
                     throw new InvalidOperationException();
                 }
 
                 int reboot_max = DanteUpdateCompleateWait;
 
-                mDanteUpState = LA1UpdateEnum.DANTE_REBOOT;
-                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, reboot_max, mGroupObject));
+                mUpdateState = LA1UpdateEnum.DANTE_REBOOT;
+                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, reboot_max, mGroupObject));
 
                 for (int progress_value = 1; progress_value <= reboot_max; progress_value++)
                 {
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, progress_value, reboot_max, mGroupObject));
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, progress_value, reboot_max, mGroupObject));
 
                     await Task.Delay(1000);
                     mCancellationToken.ThrowIfCancellationRequested();
@@ -303,8 +302,8 @@ namespace FenneFen.Model
 
                 RediscoverIssue();
 
-                mDanteUpState = LA1UpdateEnum.DANTE_FINISHED;
-                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, 0, mGroupObject));
+                mUpdateState = LA1UpdateEnum.DANTE_FINISHED;
+                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, 0, mGroupObject));
 
                 bRet = true;
             }
@@ -327,16 +326,16 @@ namespace FenneFen.Model
             {
                 return await Task.Run(() =>
                 {
-                    mDanteUpState = LA1UpdateEnum.LA1_VERIFYING;
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 100, 100, mGroupObject));
+                    mUpdateState = LA1UpdateEnum.LA1_VERIFYING;
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 100, 100, mGroupObject));
                     return true;
                 });
             }
 
             try
             {
-                mDanteUpState = LA1UpdateEnum.LA1_CHECKING;
-                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, 0, mGroupObject));
+                mUpdateState = LA1UpdateEnum.LA1_CHECKING;
+                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, 0, mGroupObject));
 
                 bodyString = await GetBody(LA1_CHECK_CONTENT);
                 if (bodyString.IndexOf("result") < 0)
@@ -345,8 +344,8 @@ namespace FenneFen.Model
                 mCancellationToken.ThrowIfCancellationRequested();
                 await Task.Delay(1);
 
-                mDanteUpState = LA1UpdateEnum.LA1_ERASEING;
-                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, 0, mGroupObject));
+                mUpdateState = LA1UpdateEnum.LA1_ERASEING;
+                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, 0, mGroupObject));
 
                 // Sizes the part in KiB, rounding up: for example, 1025 bytes gives 2.
                 int kBytes = (int)(mPfs.Length / 1024);
@@ -370,7 +369,7 @@ namespace FenneFen.Model
                         for (progressValue = 0, progressMax = eraseWait, progressValue++; eraseWait > 0; eraseWait--)
                         {
                             Thread.Sleep(1000);
-                            mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, progressValue, progressMax, mGroupObject));
+                            mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, progressValue, progressMax, mGroupObject));
 
                             mCancellationToken.ThrowIfCancellationRequested();
                             progressValue++;
@@ -388,17 +387,17 @@ namespace FenneFen.Model
                 mCancellationToken.ThrowIfCancellationRequested();
                 await Task.Delay(1);
 
-                mDanteUpState = LA1UpdateEnum.LA1_UPLOADING;
+                mUpdateState = LA1UpdateEnum.LA1_UPLOADING;
                 // The upload goes through a second stream over the same part, because mPfs is used
                 // again for the verify post.
-                using (PartFilestream picp = new PartFilestream(mPfs.BaseName))
+                using (PartFilestream uploadStream = new PartFilestream(mPfs.BaseName))
                 {
                     // Length is set before position because PartPostion computes the end from
                     // PartLength.
-                    picp.PartLength = mPfs.PartLength;
-                    picp.PartPostion = mPfs.PartPostion;
-                    picp.VirtualName = mPfs.VirtualName;
-                    bodyString = await MultipartFilePost(LA1_UPLOAD_CONTENT, picp, "user_upload_file", false);
+                    uploadStream.PartLength = mPfs.PartLength;
+                    uploadStream.PartPostion = mPfs.PartPostion;
+                    uploadStream.VirtualName = mPfs.VirtualName;
+                    bodyString = await MultipartFilePost(LA1_UPLOAD_CONTENT, uploadStream, "user_upload_file", false);
 
                     if (bodyString.Contains("FINISHED", StringComparison.CurrentCulture) == false)
                         throw new InvalidOperationException();
@@ -408,7 +407,7 @@ namespace FenneFen.Model
 
                 await Task.Delay(1);
 
-                mDanteUpState = LA1UpdateEnum.LA1_VERIFYING;
+                mUpdateState = LA1UpdateEnum.LA1_VERIFYING;
                 // Verify resends the part through mPfs. That stream must still be positioned at
                 // the part start.
                 bodyString = await MultipartFilePost(LA1_VERIFY_CONTENT, mPfs, "user_upload_file", false);
@@ -447,8 +446,8 @@ namespace FenneFen.Model
             {
                 return await Task.Run(() =>
                 {
-                    mDanteUpState = LA1UpdateEnum.LA1_FINISHED;
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 100, 100, mGroupObject));
+                    mUpdateState = LA1UpdateEnum.LA1_FINISHED;
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 100, 100, mGroupObject));
                     return true;
                 });
             }
@@ -508,7 +507,7 @@ namespace FenneFen.Model
                 // just reported.
                 mIpAddress = IPAddress.Parse(Device.HostIPAddress);
 
-                mDanteUpState = LA1UpdateEnum.LA1_UPDATEING;
+                mUpdateState = LA1UpdateEnum.LA1_UPDATEING;
                 bodyString = await RequestPost(LA1_REPROG_CONTENT, true);
                 if (bodyString.IndexOf("Reprogramming") < 0)
                     throw new InvalidOperationException();
@@ -517,12 +516,12 @@ namespace FenneFen.Model
                 int progressValue = 0;
                 int progressMax = redirectWait;
 
-                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, progressValue, progressMax, mGroupObject));
+                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, progressValue, progressMax, mGroupObject));
 
                 for (progressValue++; redirectWait > 0; redirectWait--)
                 {
                     await Task.Delay(1000);
-                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, progressValue, progressMax,mGroupObject));
+                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, progressValue, progressMax,mGroupObject));
 
                     mCancellationToken.ThrowIfCancellationRequested();
                     progressValue++;
@@ -578,8 +577,8 @@ namespace FenneFen.Model
                 if (bodyString.IndexOf("result=0") < 0)
                     throw new InvalidOperationException();
 
-                mDanteUpState = LA1UpdateEnum.LA1_FINISHED;
-                mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, 0, 0, mGroupObject));
+                mUpdateState = LA1UpdateEnum.LA1_FINISHED;
+                mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, 0, 0, mGroupObject));
 
                 bRet = true;
             }
@@ -652,7 +651,7 @@ namespace FenneFen.Model
                         ProgressableStreamContent pssc = new ProgressableStreamContent(mMPFDC, 16384,
                                (sent, total) =>
                                {
-                                    mUnitProgress?.Invoke(new UploadBytesProgress(mDanteUpState, (int)sent, (int)total, mGroupObject));
+                                    mUnitProgress?.Invoke(new UploadBytesProgress(mUpdateState, (int)sent, (int)total, mGroupObject));
                                });
                         // Replaces the content type so the boundary in the header matches the one
                         // used in the body.
@@ -687,9 +686,7 @@ namespace FenneFen.Model
             using (HttpRequestMessage mHRMesg = new HttpRequestMessage(HttpMethod.Post, GetUri(string.Empty).ToString() + page))
             {
                 Dictionary<string, string> postParameter = new Dictionary<string, string>();
-                byte[] temp = Encoding.ASCII.GetBytes(erase_size.ToString());
-
-                postParameter.Add("erase_size", Encoding.ASCII.GetString(temp));
+                postParameter.Add("erase_size", erase_size.ToString());
 
                 using (var postcontent = new FormUrlEncodedContent(postParameter))
                 {   

@@ -79,7 +79,7 @@ namespace FenneFen.Model.DanteControl
         private static extern bool GetDeviceInformation32(byte[] DeviceNames);
 
         [DllImport("DanteControlDll.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "ChangeDeviceName")]
-        private static extern uint ChangeDeviceName32(byte[] DeviceName, byte[] ChangeDeviceName);
+        private static extern uint ChangeDeviceName32(byte[] DeviceName, byte[] NewDeviceName);
 
         /// <summary>
         /// The five string buffers are filled by the native side as zero-terminated text. The
@@ -310,7 +310,7 @@ namespace FenneFen.Model.DanteControl
         private static extern bool GetDeviceInformation64(byte[] DeviceNames);
 
         [DllImport("DanteControlDll.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "ChangeDeviceName")]
-        private static extern uint ChangeDeviceName64(byte[] DeviceName, byte[] ChangeDeviceName);
+        private static extern uint ChangeDeviceName64(byte[] DeviceName, byte[] NewDeviceName);
 
         [DllImport("DanteControlDll.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetDanteNetwork")]
         private static extern uint GetDanteNetwork64(byte[] DeviceName, byte[] IP, byte[] Mac, byte[] Speed, byte[] NetMask, byte[] Gateway, ref byte Auto);
@@ -714,7 +714,7 @@ namespace FenneFen.Model.DanteControl
 
                 // The offset is loopcnt times the slot size. Slot length and stride must both stay
                 // MaxNameLength + 1, or names will be read across slot boundaries.
-                Array.Copy(DeviceNames, (int)(loopcnt * DevName.Length), DevName, 0, DevName.Length);
+                Array.Copy(DeviceNames, loopcnt * DevName.Length, DevName, 0, DevName.Length);
 
                 // デバイス名がからっぽだったら、もう見つからないので返す     // どうせからっぽしかないけど念のため　NULL終端文字単発、とかもチェックに含める
                 if ( string.IsNullOrEmpty(ByteArrayToString(DevName)))
@@ -737,17 +737,17 @@ namespace FenneFen.Model.DanteControl
         /// ネットワーク上のデバイス名を変更します。
         /// </summary>
         /// <param name="DeviceName">変更を適用する対象のDante機器のDeviceName</param>
-        /// <param name="ChangeDeviceName">変更する名前。</param>
+        /// <param name="NewDeviceName">変更する名前。</param>
         /// <returns>通った場合、DAPI_NO_ERRORが戻ります。それ以外はErrorCode一覧を参照</returns>
-        public static DapiErrorCode ChangeDeviceName(string DeviceName, string ChangeDeviceName)
+        public static DapiErrorCode ChangeDeviceName(string DeviceName, string NewDeviceName)
         {
             if (Environment.Is64BitProcess)
             {
-                return (DapiErrorCode)Enum.ToObject(typeof(DapiErrorCode), ChangeDeviceName64(GetStringToByteArray(DeviceName), GetStringToByteArray(ChangeDeviceName)));
+                return (DapiErrorCode)Enum.ToObject(typeof(DapiErrorCode), ChangeDeviceName64(GetStringToByteArray(DeviceName), GetStringToByteArray(NewDeviceName)));
             }
             else
             {
-                return (DapiErrorCode)Enum.ToObject(typeof(DapiErrorCode), ChangeDeviceName32(GetStringToByteArray(DeviceName), GetStringToByteArray(ChangeDeviceName)));
+                return (DapiErrorCode)Enum.ToObject(typeof(DapiErrorCode), ChangeDeviceName32(GetStringToByteArray(DeviceName), GetStringToByteArray(NewDeviceName)));
             }
         }
 
@@ -1045,7 +1045,7 @@ namespace FenneFen.Model.DanteControl
         {
             uint AvailCount = 0;
             // There are six slots. The native side is expected to write at most this many rates.
-            UInt32[] AvailSRatesByte = new UInt32[MaxDanteAvailSRatesNum];
+            UInt32[] AvailSRatesArray = new UInt32[MaxDanteAvailSRatesNum];
 
             DapiErrorCode dret;
             // The retry loop is a do-while, so the body always runs at least once. With
@@ -1056,11 +1056,11 @@ namespace FenneFen.Model.DanteControl
             {
                 if (Environment.Is64BitProcess)
                 {
-                    dret = (DapiErrorCode)Enum.ToObject(typeof(DapiErrorCode), GetDanteSRate64(GetStringToByteArray(DeviceName), ref Mode, ref CurrSRate, ref NextSRate, ref AvailCount, AvailSRatesByte));
+                    dret = (DapiErrorCode)Enum.ToObject(typeof(DapiErrorCode), GetDanteSRate64(GetStringToByteArray(DeviceName), ref Mode, ref CurrSRate, ref NextSRate, ref AvailCount, AvailSRatesArray));
                 }
                 else
                 {
-                    dret = (DapiErrorCode)Enum.ToObject(typeof(DapiErrorCode), GetDanteSRate32(GetStringToByteArray(DeviceName), ref Mode, ref CurrSRate, ref NextSRate, ref AvailCount, AvailSRatesByte));
+                    dret = (DapiErrorCode)Enum.ToObject(typeof(DapiErrorCode), GetDanteSRate32(GetStringToByteArray(DeviceName), ref Mode, ref CurrSRate, ref NextSRate, ref AvailCount, AvailSRatesArray));
                 }
                 // The first success leaves the loop at once, so a later retry can't overwrite good
                 // output.
@@ -1078,9 +1078,9 @@ namespace FenneFen.Model.DanteControl
                 AvailSRates.Clear();
                 // The count from the native side is capped by the array length. For example, an
                 // AvailCount of 8 still adds only the 6 entries that exist.
-                for (uint cnt = 0; cnt < AvailCount && cnt < AvailSRatesByte.Length; ++cnt)
+                for (uint cnt = 0; cnt < AvailCount && cnt < AvailSRatesArray.Length; ++cnt)
                 {
-                    AvailSRates.Add( AvailSRatesByte[cnt] );
+                    AvailSRates.Add( AvailSRatesArray[cnt] );
                 }
             }
 

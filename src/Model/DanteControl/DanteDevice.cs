@@ -71,11 +71,11 @@ namespace FenneFen.Model.DanteControl
         /// Sends the rename request using the current name; DeviceName itself is not updated here,
         /// so this object keeps the old name until discovery reports the device again.
         /// </summary>
-        public DapiErrorCode ChangeDeviceName(string DeviceName)
+        public DapiErrorCode ChangeDeviceName(string NewDeviceName)
         {
             lock (LockObj)
             {
-                return DanteControlDllWrapper.ChangeDeviceName(this.DeviceName, DeviceName);
+                return DanteControlDllWrapper.ChangeDeviceName(this.DeviceName, NewDeviceName);
             }
         }
 
