@@ -97,7 +97,7 @@ namespace FenneFen.ViewModel
             // argument is ignored.
             CloseProc = new CommandActionWindow(x =>
             {
-                if (x as global::FenneFen.View.DetectWindow == null)
+                if (x as View.DetectWindow == null)
                 {
                     return;
                 }

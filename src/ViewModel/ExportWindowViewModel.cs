@@ -49,7 +49,7 @@ namespace FenneFen.ViewModel
                 string FileName = string.Empty;
                 using (var SaveFileDialog = new CommonSaveFileDialog())
                 {
-                    SaveFileDialog.Title = global::FenneFen.Properties.Resources.Save_as_new_file;
+                    SaveFileDialog.Title = Properties.Resources.Save_as_new_file;
                     SaveFileDialog.DefaultExtension = "xml";
                     SaveFileDialog.Filters.Add(new CommonFileDialogFilter("XML", "*.xml"));
                     // Cancelling the file dialog closes the export window with DialogResult false,
@@ -73,15 +73,15 @@ namespace FenneFen.ViewModel
                 {
                     if (err == DeviceParams.ExportError.ExportPathError)
                     {
-                        View.MessageOkWindow.ShowDialog(global::FenneFen.Properties.Resources.ExportFailedFileNameOrPath, WScale, ViewObj);
+                        View.MessageOkWindow.ShowDialog(Properties.Resources.ExportFailedFileNameOrPath, WScale, ViewObj);
                     }
                     else if (err == DeviceParams.ExportError.ExportVolumeError)
                     {
-                        View.MessageOkWindow.ShowDialog(global::FenneFen.Properties.Resources.ExportFailedFreeSpace, WScale, ViewObj);
+                        View.MessageOkWindow.ShowDialog(Properties.Resources.ExportFailedFreeSpace, WScale, ViewObj);
                     }
                     else 
                     {
-                        View.MessageOkWindow.ShowDialog(global::FenneFen.Properties.Resources.ExportFailedNotWriteable, WScale, ViewObj);
+                        View.MessageOkWindow.ShowDialog(Properties.Resources.ExportFailedNotWriteable, WScale, ViewObj);
                     }
                 }
 

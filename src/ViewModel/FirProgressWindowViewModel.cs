@@ -87,7 +87,7 @@ namespace FenneFen.ViewModel
         /// Sends every unit of every device in order and stops at the first failure. Devices sent
         /// before the failure keep their new data.
         /// </summary>
-        public async Task ExcecUpdate(global::FenneFen.View.FirProgressWindow WindowObj)
+        public async Task ExcecUpdate(View.FirProgressWindow WindowObj)
         {
             // ProgressReady is passed through before ProgressInProgress, so both changes are
             // raised.

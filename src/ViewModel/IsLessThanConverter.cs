@@ -6,20 +6,20 @@ namespace FenneFen.ViewModel
 {
     public class IsLessThanConverter : IValueConverter
     {
-        public object Convert(object Value, System.Type TargetType, object Parameter, CultureInfo Culture)
+        public object Convert(object Value, Type TargetType, object Parameter, CultureInfo Culture)
         {
-            System.Double val = System.Convert.ToDouble(Value, Culture);
+            double val = System.Convert.ToDouble(Value, Culture);
             // The parameter must be a number string written in XAML, so it is parsed with the
             // invariant culture, not the current thread culture.
-            System.Double limit = System.Double.Parse(Parameter as System.String, CultureInfo.InvariantCulture);
+            double limit = double.Parse(Parameter as string, CultureInfo.InvariantCulture);
 
             // Strictly less: a value of 5 with limit "5" gives false.
             return val < limit;
         }
 
-        public object ConvertBack(object Value, System.Type TargetType, object Parameter, CultureInfo Culture)
+        public object ConvertBack(object Value, Type TargetType, object Parameter, CultureInfo Culture)
         {
-            throw new System.NotSupportedException();
+            throw new NotSupportedException();
         }
     }
 }

@@ -29,7 +29,7 @@ namespace FenneFen.ViewModel
         /// Updates every device with the package file and then shows the result in a dialog owned
         /// by WindowObj. The window closes itself after this returns.
         /// </summary>
-        public async Task ExcecUpdate(global::FenneFen.View.ProgressWindow WindowObj)
+        public async Task ExcecUpdate(ProgressWindow WindowObj)
         {
             ProgressState = ProgressBarState.ProgressReady;
             ProgressState = ProgressBarState.ProgressInProgress;
