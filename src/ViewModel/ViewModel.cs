@@ -97,7 +97,7 @@ namespace FenneFen.ViewModel
                     Title = Select_File,
                     IsFolderPicker = false
                 };
-                using (var _Dialog = Dialog)
+                using (Dialog)
                 {
                     // Passing the window makes the file dialog modal to it.
                     if (Dialog.ShowDialog(x) == Microsoft.WindowsAPICodePack.Dialogs.CommonFileDialogResult.Ok)
