@@ -116,7 +116,7 @@ namespace FenneFen.ViewModel
                     // give the label for 1, then a comma, then the label for 3.
                     for(int i = 0; i < 10; ++i)
                     {
-                        if (((device.BeamDirectryObj.Filter[i] == 1)))
+                        if (device.BeamDirectryObj.Filter[i] == 1)
                         {
                             if (device.BeamDirectryObj.Directry[i].Equals(string.Empty))
                             {
@@ -127,7 +127,7 @@ namespace FenneFen.ViewModel
                                 {
                                     strUnknownPreset += ",";
                                 }
-                                strUnknownPreset += $"{(global::FenneFen.Properties.Resources.Preset__)}" + (i + 1).ToString();
+                                strUnknownPreset += Properties.Resources.Preset__ + (i + 1).ToString();
                             }
                         }
                     }
