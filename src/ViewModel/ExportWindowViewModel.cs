@@ -138,20 +138,20 @@ namespace FenneFen.ViewModel
             // 160 stays in effect when no MainWindow or TextWidth element is found.
             NameWidth = 160;
             var w = Application.Current.Windows.OfType<Window>().FirstOrDefault(win => win is View.MainWindow) as View.MainWindow;
-            var Tex = w?.TextWidth;
-            if (Tex != null)
+            var MainTextWidth = w?.TextWidth;
+            if (MainTextWidth != null)
             {
                 int nameWidth = 120;      // 初期値
-                foreach (ExportDevice xx in ExportDevices)
+                foreach (ExportDevice exportDevice in ExportDevices)
                 {
-                    var textBlock = new FormattedText(xx.Name, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(Tex.FontFamily, Tex.FontStyle, Tex.FontWeight, Tex.FontStretch),
-                        Tex.FontSize, Brushes.Black, new NumberSubstitution(), 1);
+                    var formattedText = new FormattedText(exportDevice.Name, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(MainTextWidth.FontFamily, MainTextWidth.FontStyle, MainTextWidth.FontWeight, MainTextWidth.FontStretch),
+                        MainTextWidth.FontSize, Brushes.Black, new NumberSubstitution(), 1);
 
                     // The column is the widest measured name plus 41, with a floor of 120. For
                     // example, a name 85.6 wide gives 85 + 1 + 10 + 30 = 126.
-                    if (nameWidth < (int)textBlock.Width + 1 + 10 + 30)
+                    if (nameWidth < (int)formattedText.Width + 1 + 10 + 30)
                     {
-                        nameWidth = (int)textBlock.Width + 1 + 10 + 30;           // 1は補正　10はスクロールバー幅
+                        nameWidth = (int)formattedText.Width + 1 + 10 + 30;           // 1は補正　10はスクロールバー幅
                     }
                 }
                 NameWidth = nameWidth;
