@@ -194,9 +194,9 @@ namespace FenneFen.ViewModel
                 {
                     Parallel.ForEach(Devices, (Device, State, Index) =>
                     {
-                        // Passing 1 keeps the edited EQ on every device; Revert and closing pass 0
-                        // instead.
-                        ErrorCodes[(int)Index] = Device.Dante.SetVendorEQSetting(1);
+                        // Passing EQSettingApply keeps the edited EQ on every device; Revert and closing
+                        // pass EQSettingRevert instead.
+                        ErrorCodes[(int)Index] = Device.Dante.SetVendorEQSetting(Constant.EQSettingApply);
                     });
                 });
 
@@ -239,7 +239,7 @@ namespace FenneFen.ViewModel
                 {
                     Parallel.ForEach(Devices, (Device, State, Index) =>
                     {
-                        ErrorCodes[(int)Index] = Device.Dante.SetVendorEQSetting(0);
+                        ErrorCodes[(int)Index] = Device.Dante.SetVendorEQSetting(Constant.EQSettingRevert);
                     });
                 });
 
@@ -282,7 +282,7 @@ namespace FenneFen.ViewModel
                 {
                     Parallel.ForEach(Devices, (Device, State, Index) =>
                     {
-                        ErrorCodes[(int)Index] = Device.Dante.SetVendorEQSetting(0);
+                        ErrorCodes[(int)Index] = Device.Dante.SetVendorEQSetting(Constant.EQSettingRevert);
                     });
                 });
 
@@ -406,7 +406,7 @@ namespace FenneFen.ViewModel
             SEqs = new ObservableCollection<double>();
             // There are 25 bands; SEqs and SliderThumbDragging must have the same length, because
             // indexes are checked against only one of them.
-            for(int i = 0; i < 25; i ++)
+            for(int i = 0; i < Constant.EQFreqCounts; i ++)
             {
                 SEqs.Add(0);
                 SliderThumbDragging.Add(false);
@@ -421,7 +421,7 @@ namespace FenneFen.ViewModel
         public async Task<DapiErrorCode> InitializeCommunication(Window WindowObj)
         {
             Processing = true;
-            sbyte[] EQByteArray = new sbyte[25];
+            sbyte[] EQByteArray = new sbyte[Constant.EQFreqCounts];
 
             DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
             await Task.Run(() =>
@@ -438,7 +438,7 @@ namespace FenneFen.ViewModel
             }
             else
             {
-                for (int i = 0; i < 25; i++)
+                for (int i = 0; i < Constant.EQFreqCounts; i++)
                 {
                     // Each raw value is in tenths: -35 is shown as -3.5.
                     SEqs[i] = EQByteArray[i] / 10D;
