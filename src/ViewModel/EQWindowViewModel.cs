@@ -315,11 +315,11 @@ namespace FenneFen.ViewModel
 
                 // The parameter is the band index as a string. Indexes at or above the band count
                 // (25) are ignored.
-                if (!int.TryParse((string)x, out int Count)) { return; }
-                if (Count >= SliderThumbDragging.Count) { return; }
+                if (!int.TryParse((string)x, out int Band)) { return; }
+                if (Band >= SliderThumbDragging.Count) { return; }
                 // While a thumb is being dragged nothing is sent; the drag-completed handler sends
                 // the final value once.
-                if (SliderThumbDragging[Count]) { return; }
+                if (SliderThumbDragging[Band]) { return; }
 
                 // The focused control is saved because disabling the window loses focus; the
                 // Activity setter restores it when the window is re-enabled.
@@ -328,7 +328,7 @@ namespace FenneFen.ViewModel
                 Activity = false;
                 // Band values are stored in tenths: 3.5 becomes 35. The sbyte cast means only
                 // -12.8 to 12.7 fit without wrapping.
-                sbyte EQByte = (sbyte)Math.Round(SEqs[Count] * 10, 1);
+                sbyte EQByte = (sbyte)Math.Round(SEqs[Band] * 10, 1);
 
                 List<DapiErrorCode> ErrorCodes = new List<DapiErrorCode>();
                 foreach (var Device in Devices)
@@ -340,7 +340,7 @@ namespace FenneFen.ViewModel
                 {
                     Parallel.ForEach(Devices, (Device, State, Index) =>
                     {
-                        ErrorCodes[(int)Index] = Device.Dante.SetVendorEQValue((byte)Count, EQByte);
+                        ErrorCodes[(int)Index] = Device.Dante.SetVendorEQValue((byte)Band, EQByte);
                     });
                 });
 
@@ -370,10 +370,10 @@ namespace FenneFen.ViewModel
             {
                 if (x is not string) { return; }
 
-                if (!int.TryParse((string)x, out int Count)) { return; }
-                if (Count >= SliderThumbDragging.Count) { return; }
+                if (!int.TryParse((string)x, out int Band)) { return; }
+                if (Band >= SliderThumbDragging.Count) { return; }
 
-                SliderThumbDragging[Count] = true;
+                SliderThumbDragging[Band] = true;
             });
 
             //Command for slider drag completed
@@ -381,10 +381,10 @@ namespace FenneFen.ViewModel
             {
                 if (x is not string) { return; }
 
-                if (!int.TryParse((string)x, out int Count)) { return; }
-                if (Count >= SliderThumbDragging.Count) { return; }
+                if (!int.TryParse((string)x, out int Band)) { return; }
+                if (Band >= SliderThumbDragging.Count) { return; }
 
-                SliderThumbDragging[Count] = false;
+                SliderThumbDragging[Band] = false;
 
                 // Dragging is cleared before calling EQSettingCommand, because that command skips
                 // any band still marked as dragging.
@@ -468,13 +468,13 @@ namespace FenneFen.ViewModel
                     });
 
                     var DeviceNames = new List<string>();
-                    DapiErrorCode ErrorCode1 = DapiErrorCode.AUD_SUCCESS;
+                    DapiErrorCode DispError = DapiErrorCode.AUD_SUCCESS;
                     for (int i = 1; i < Devices.Count; i++)
                     {
                         if (ErrorCodes[i] != DapiErrorCode.AUD_SUCCESS)
                         {
                             DeviceNames.Add(Devices[i].Dante.DeviceName);
-                            ErrorCode1 = ErrorCodes[i];
+                            DispError = ErrorCodes[i];
                             // The method returns the last failing code, so a failure on any device
                             // counts as a failed initialization for the caller.
                             ErrorCode = ErrorCodes[i];
@@ -482,7 +482,7 @@ namespace FenneFen.ViewModel
                     }
                     if (DeviceNames.Count > 0)
                     {
-                        ErrorMessage.ShowCommunicationError(DeviceNames, WScale, WindowObj, ErrorCode1);
+                        ErrorMessage.ShowCommunicationError(DeviceNames, WScale, WindowObj, DispError);
                     }
                 }
             }
