@@ -279,22 +279,22 @@ namespace FenneFen.ViewModel
                     //アイコンを画像を切り替わるようにここで入れる
                     switch (_SelId)
                     {
-                        case 0:
+                        case Constant.PositionHorizontalTop:
                             Vertical = false;
                             Horizontal = true;
                             Position = @"..\Resources\icon_placement_l_h-top.png";
                             break;
-                        case 1:
+                        case Constant.PositionHorizontalBottom:
                             Vertical = false;
                             Horizontal = true;
                             Position = @"..\Resources\icon_placement_l_h-bottom.png";
                             break;
-                        case 3:
+                        case Constant.PositionVerticalRight:
                             Vertical = true;
                             Horizontal = false;
                             Position = @"..\Resources\icon_placement_l_v-right.png";
                             break;
-                        case 2:
+                        case Constant.PositionVerticalLeft:
                             Vertical = true;
                             Horizontal = false;
                             Position = @"..\Resources\icon_placement_l_v-left.png";
@@ -472,7 +472,7 @@ namespace FenneFen.ViewModel
             this.GroupItemOrders = new ObservableCollection<GroupItemOrder>();
             // The order always has six slots. Empty slots are marked IsSpace and numbered 1 to 6
             // for display.
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Constant.MaxGroupDevices; i++)
             {
                 this.GroupItemOrders.Add(new GroupItemOrder());
             }
@@ -521,7 +521,7 @@ namespace FenneFen.ViewModel
                 {
                     foreach (LA1Device LA1Device in Group.GroupList)
                     {
-                        if (LA1Device.AudioSpec != 1)
+                        if (LA1Device.AudioSpec != Constant.AudioSpec8ch)
                         {
                             if (LA1Device.Custom)
                             {
@@ -780,7 +780,7 @@ namespace FenneFen.ViewModel
 
                         foreach (LA1Device Device in Devices)
                         {
-                            byte[] Mac = new byte[6];
+                            byte[] Mac = new byte[Constant.MacAddresByteSize];
 
                             DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
 
@@ -798,12 +798,12 @@ namespace FenneFen.ViewModel
 
                             // Copies the six address bytes into this unit's slot. Count follows
                             // the order of Devices, which is the on-screen order.
-                            GroupMac[(Count * 6)] = Mac[0];
-                            GroupMac[(Count * 6) + 1] = Mac[1];
-                            GroupMac[(Count * 6) + 2] = Mac[2];
-                            GroupMac[(Count * 6) + 3] = Mac[3];
-                            GroupMac[(Count * 6) + 4] = Mac[4];
-                            GroupMac[(Count * 6) + 5] = Mac[5];
+                            GroupMac[(Count * Constant.MacAddresByteSize)] = Mac[0];
+                            GroupMac[(Count * Constant.MacAddresByteSize) + 1] = Mac[1];
+                            GroupMac[(Count * Constant.MacAddresByteSize) + 2] = Mac[2];
+                            GroupMac[(Count * Constant.MacAddresByteSize) + 3] = Mac[3];
+                            GroupMac[(Count * Constant.MacAddresByteSize) + 4] = Mac[4];
+                            GroupMac[(Count * Constant.MacAddresByteSize) + 5] = Mac[5];
                             Count++;
                         }
 
@@ -881,7 +881,7 @@ namespace FenneFen.ViewModel
                         // Only 0 to 3 are sent, which are the four orientations handled by the
                         // SelId setter. This keeps the byte cast from wrapping a negative or large
                         // value.
-                        if (SelId >= 0 && SelId <= 3)
+                        if (SelId >= Constant.PositionHorizontalTop && SelId <= Constant.PositionVerticalRight)
                         {
                             await Task.Run(
                                 () =>
@@ -925,7 +925,8 @@ namespace FenneFen.ViewModel
                         }
 
                         // Bank reset sequence for a changed group: target bank, FIR select, then
-                        // bank 0. Each step runs only if the previous one succeeded on every unit.
+                        // Bank1 (bank 0 on the wire). Each step runs only if the previous one
+                        // succeeded on every unit.
                         if (CheckResult != CheckModefyResult.OnlyPosition)
                         {
                             await Task.Run(
@@ -935,7 +936,7 @@ namespace FenneFen.ViewModel
                                         Devices,
                                         (Device, State, Index) =>
                                         {
-                                            ErrorCodes[(int)Index] = Device.SetTargetBankSync(255);
+                                            ErrorCodes[(int)Index] = Device.SetTargetBankSync(Constant.BankAll);
                                         }
                                     );
                                 }
@@ -1015,7 +1016,7 @@ namespace FenneFen.ViewModel
                                         Devices,
                                         (Device, State, Index) =>
                                         {
-                                            ErrorCodes[(int)Index] = Device.SetBankSync(0);
+                                            ErrorCodes[(int)Index] = Device.SetBankSync(Constant.Bank1);
                                         }
                                     );
                                 }
