@@ -597,9 +597,9 @@ namespace FenneFen.ViewModel
                     MainTextWidth.FontSize,
                     Brushes.Black, new NumberSubstitution(), 1);
 
-                    if (TempNameWidth < (((int)TextHalf.Width) + 1) + 10 + 30)
+                    if (TempNameWidth < (int)TextHalf.Width + 1 + 10 + 30)
                     {
-                        TempNameWidth = (((int)TextHalf.Width) + 1) + 10 + 30;
+                        TempNameWidth = (int)TextHalf.Width + 1 + 10 + 30;
                     }
                 }
 
@@ -614,9 +614,9 @@ namespace FenneFen.ViewModel
                     MainTextWidth.FontSize,
                     Brushes.Black, new NumberSubstitution(), 1);
 
-                    if (TempNameWidth < (((int)TextHalf.Width) + 1) + 10 + 30)
+                    if (TempNameWidth < (int)TextHalf.Width + 1 + 10 + 30)
                     {
-                        TempNameWidth = (((int)TextHalf.Width) + 1) + 10 + 30;
+                        TempNameWidth = (int)TextHalf.Width + 1 + 10 + 30;
                     }
                 }
 
