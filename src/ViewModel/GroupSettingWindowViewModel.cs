@@ -458,10 +458,10 @@ namespace FenneFen.ViewModel
         {
             this.ButtonOK = new CommandActionWindow(OK);
 
-            this.ButtonCancel = new CommandActionWindow((chk) =>
+            this.ButtonCancel = new CommandActionWindow((x) =>
             {
-                chk.DialogResult = false;
-                chk.Close();
+                x.DialogResult = false;
+                x.Close();
             });
 
             this.AllLA1Devices = AllLA1Devices;
