@@ -214,7 +214,7 @@ namespace FenneFen.ViewModel
                     uint Channel;
                     // The list is capped at 240 rows in total across all devices; once reached,
                     // the remaining devices add no rows.
-                    for (Channel = 0; SubscriptionViewModels.Count < 240 && Channel < LA1Device.GetNumTxChannels(); Channel++)
+                    for (Channel = 0; SubscriptionViewModels.Count < Constant.MaxDanteTxChannelCount && Channel < LA1Device.GetNumTxChannels(); Channel++)
                     {
                         LA1Device.GetTxChannelName(Channel, out string ChName);
                         // Only the first channel of each device gets the flag from Channel == 0,
@@ -256,7 +256,7 @@ namespace FenneFen.ViewModel
                 foreach (DanteDevice LA1Device in this.DeviceManager.NotLA1Devices)
                 {
                     uint Channel;
-                    for (Channel = 0; SubscriptionViewModels.Count < 240 && Channel < LA1Device.GetNumTxChannels(); Channel++)
+                    for (Channel = 0; SubscriptionViewModels.Count < Constant.MaxDanteTxChannelCount && Channel < LA1Device.GetNumTxChannels(); Channel++)
                     {
                         LA1Device.GetTxChannelName(Channel, out string ChName);
                         SubscriptionViewModels.Add(new SubscriptionViewModel(LA1Device,
@@ -389,7 +389,7 @@ namespace FenneFen.ViewModel
                 bool BackColorGray = false;
                 foreach (DanteDevice LA1Device in this.DeviceManager.LA1Devices)
                 {
-                    for (uint Channel = 0; SubscriptionViewModels.Count < 240 && Channel < LA1Device.GetNumTxChannels(); Channel++)
+                    for (uint Channel = 0; SubscriptionViewModels.Count < Constant.MaxDanteTxChannelCount && Channel < LA1Device.GetNumTxChannels(); Channel++)
                     {
                         LA1Device.GetTxChannelName(Channel, out string ChName);
                         SubscriptionViewModels.Add(new SubscriptionViewModel(LA1Device,
@@ -419,7 +419,7 @@ namespace FenneFen.ViewModel
                 }
                 foreach (DanteDevice LA1Device in this.DeviceManager.NotLA1Devices)
                 {
-                    for (uint Channel = 0; SubscriptionViewModels.Count < 240 && Channel < LA1Device.GetNumTxChannels(); Channel++)
+                    for (uint Channel = 0; SubscriptionViewModels.Count < Constant.MaxDanteTxChannelCount && Channel < LA1Device.GetNumTxChannels(); Channel++)
                     {
                         LA1Device.GetTxChannelName(Channel, out string ChName);
                         SubscriptionViewModels.Add(new SubscriptionViewModel(LA1Device,
@@ -541,7 +541,7 @@ namespace FenneFen.ViewModel
 
                     // A locked source device cannot be changed, so the apply stops here before
                     // anything is written.
-                    if (RefLock == 1)
+                    if (RefLock == Constant.DanteLockStatusLock)
                     {
                         ErrorMessage.ShowDeviceLockError(new() { Model.Device.DeviceName }, this.WScale, Obj);
 
@@ -608,7 +608,7 @@ namespace FenneFen.ViewModel
                                         return;
                                     }
                                     Lock[i] = device_locked;
-                                    if (device_locked is not 1)
+                                    if (device_locked is not Constant.DanteLockStatusLock)
                                     {
                                         Device.Dante.GetRxChannelName(j, out string RxChName);
                                         ErrorCodes[i] = Device.Dante.Subscribe(RxChName, Model.DeviceName, Model.ChName);
@@ -628,7 +628,7 @@ namespace FenneFen.ViewModel
                                     return;
                                 }
                                 Lock[i] = device_locked;
-                                if (device_locked != 1)
+                                if (device_locked != Constant.DanteLockStatusLock)
                                 {
                                     ErrorCodes[i] = Device.Dante.Subscribe(this.ChName, Model.DeviceName, Model.ChName);
                                 }
@@ -662,7 +662,7 @@ namespace FenneFen.ViewModel
                     List<string> DevicesLocked = new();
                     for (int i = 0; i < this.Devices.Count; i++)
                     {
-                        if (Lock[i] == 1)
+                        if (Lock[i] == Constant.DanteLockStatusLock)
                         {
                             DevicesLocked.Add(this.Devices[i].Dante.DeviceName);
                         }
@@ -711,10 +711,10 @@ namespace FenneFen.ViewModel
                 // mismatch and then leaves Subscription empty.
                 foreach (var Device in Devices)
                 {
-                    // Only devices with AudioSpec 1 compare all channels under ChAll; others
+                    // Only devices with AudioSpec8ch compare all channels under ChAll; others
                     // compare only the channel at ChIndex, which must be within each device's
                     // Subscription list.
-                    if (ChAll && Device.AudioSpec == 1)
+                    if (ChAll && Device.AudioSpec == Constant.AudioSpec8ch)
                     {
                         foreach (var Subscription in Device.Subscription)
                         {
