@@ -253,13 +253,13 @@ namespace FenneFen.ViewModel
                         BackColorGray = true;
                     }
                 }
-                foreach (DanteDevice LA1Device in this.DeviceManager.NotLA1Devices)
+                foreach (DanteDevice TxDevice in this.DeviceManager.NotLA1Devices)
                 {
                     uint Channel;
-                    for (Channel = 0; SubscriptionViewModels.Count < Constant.MaxDanteTxChannelCount && Channel < LA1Device.GetNumTxChannels(); Channel++)
+                    for (Channel = 0; SubscriptionViewModels.Count < Constant.MaxDanteTxChannelCount && Channel < TxDevice.GetNumTxChannels(); Channel++)
                     {
-                        LA1Device.GetTxChannelName(Channel, out string ChName);
-                        SubscriptionViewModels.Add(new SubscriptionViewModel(LA1Device,
+                        TxDevice.GetTxChannelName(Channel, out string ChName);
+                        SubscriptionViewModels.Add(new SubscriptionViewModel(TxDevice,
                                                            ChName,
                                                            Channel == 0,
                                                            BackColorGray,
@@ -294,9 +294,9 @@ namespace FenneFen.ViewModel
                     // plus 41 is larger. Example: a 150.7 wide name gives 150 + 1 + 10 + 30 = 191.
                     int Widths = 160;
 
-                    foreach (var SubscriptionVMs in SubscriptionViewModels)
+                    foreach (var SubscriptionVM in SubscriptionViewModels)
                     {
-                        FormattedText ft = new FormattedText(SubscriptionVMs.DeviceName,
+                        FormattedText ft = new FormattedText(SubscriptionVM.DeviceName,
                             CultureInfo.CurrentCulture,
                             FlowDirection.LeftToRight,
                             new Typeface(Text.FontFamily, Text.FontStyle, Text.FontWeight, Text.FontStretch),
@@ -317,9 +317,9 @@ namespace FenneFen.ViewModel
                 {
                     int Widths = 160;
 
-                    foreach (var SubscriptionVMs in SubscriptionViewModels)
+                    foreach (var SubscriptionVM in SubscriptionViewModels)
                     {
-                        FormattedText ft = new FormattedText(SubscriptionVMs.ChName,
+                        FormattedText ft = new FormattedText(SubscriptionVM.ChName,
                             CultureInfo.CurrentCulture,
                             FlowDirection.LeftToRight,
                             new Typeface(Text.FontFamily, Text.FontStyle, Text.FontWeight, Text.FontStretch),
@@ -417,12 +417,12 @@ namespace FenneFen.ViewModel
                         BackColorGray = true;
                     }
                 }
-                foreach (DanteDevice LA1Device in this.DeviceManager.NotLA1Devices)
+                foreach (DanteDevice TxDevice in this.DeviceManager.NotLA1Devices)
                 {
-                    for (uint Channel = 0; SubscriptionViewModels.Count < Constant.MaxDanteTxChannelCount && Channel < LA1Device.GetNumTxChannels(); Channel++)
+                    for (uint Channel = 0; SubscriptionViewModels.Count < Constant.MaxDanteTxChannelCount && Channel < TxDevice.GetNumTxChannels(); Channel++)
                     {
-                        LA1Device.GetTxChannelName(Channel, out string ChName);
-                        SubscriptionViewModels.Add(new SubscriptionViewModel(LA1Device,
+                        TxDevice.GetTxChannelName(Channel, out string ChName);
+                        SubscriptionViewModels.Add(new SubscriptionViewModel(TxDevice,
                                                            ChName,
                                                            Channel == 0,
                                                            BackColorGray,
@@ -453,9 +453,9 @@ namespace FenneFen.ViewModel
                 {
                     int Widths = 160;
 
-                    foreach (var SubscriptionVMs in SubscriptionViewModels)
+                    foreach (var SubscriptionVM in SubscriptionViewModels)
                     {
-                        FormattedText ft = new FormattedText(SubscriptionVMs.DeviceName,
+                        FormattedText ft = new FormattedText(SubscriptionVM.DeviceName,
                             CultureInfo.CurrentCulture,
                             FlowDirection.LeftToRight,
                             new Typeface(Text.FontFamily, Text.FontStyle, Text.FontWeight, Text.FontStretch),
@@ -476,9 +476,9 @@ namespace FenneFen.ViewModel
                 {
                     int Widths = 160;
 
-                    foreach (var SubscriptionVMs in SubscriptionViewModels)
+                    foreach (var SubscriptionVM in SubscriptionViewModels)
                     {
-                        FormattedText ft = new FormattedText(SubscriptionVMs.ChName,
+                        FormattedText ft = new FormattedText(SubscriptionVM.ChName,
                             CultureInfo.CurrentCulture,
                             FlowDirection.LeftToRight,
                             new Typeface(Text.FontFamily, Text.FontStyle, Text.FontWeight, Text.FontStretch),
@@ -636,23 +636,23 @@ namespace FenneFen.ViewModel
                         });
                     });
 
-                    List<string> err_devs1 = new();
+                    List<string> ErrorDevices = new();
                     // When several devices fail, only the last failing code is reported, together
                     // with all failing names.
-                    DapiErrorCode err_id = DapiErrorCode.AUD_SUCCESS;
+                    DapiErrorCode DispError = DapiErrorCode.AUD_SUCCESS;
                     for (int i = 0; i < this.Devices.Count; i++)
                     {
                         if (ErrorCodes[i] is not DapiErrorCode.AUD_SUCCESS)
                         {
-                            err_devs1.Add(this.Devices[i].Dante.DeviceName);
-                            err_id = ErrorCodes[i];
+                            ErrorDevices.Add(this.Devices[i].Dante.DeviceName);
+                            DispError = ErrorCodes[i];
                         }
                     }
                     // Communication errors are reported before locks, so a run with both shows
                     // only the error message.
-                    if (err_devs1.Count > 0)
+                    if (ErrorDevices.Count > 0)
                     {
-                        ErrorMessage.ShowCommunicationError(err_devs1, this.WScale, Obj, err_id);
+                        ErrorMessage.ShowCommunicationError(ErrorDevices, this.WScale, Obj, DispError);
 
                         Processing = false;
                         Activity = true;
