@@ -208,12 +208,12 @@ namespace FenneFen.ViewModel
                 CastFlow = 1;
             }
 
-            ushort unused1 = 0;
-            uint unused2 = 0;
-            List<uint> unused3 = new List<uint>();
+            ushort Mode = 0;
+            uint NextSRate = 0;
+            List<uint> AvailSRates = new List<uint>();
             // Overwrites the public SRate field with the device's rate; the constructor's SRate
             // parameter shadows it, so the comparison below is device rate versus receiver rate.
-            Device.GetDanteSRate(ref unused1, ref this.SRate, ref unused2, unused3);
+            Device.GetDanteSRate(ref Mode, ref this.SRate, ref NextSRate, AvailSRates);
             // A sender at a different sample rate cannot be subscribed, so the row is disabled
             // while staying visible.
             if (this.SRate != SRate)
