@@ -89,7 +89,7 @@ namespace FenneFen.ViewModel
 
         public NameEditWindowViewModel(DeviceManagement DeviceManager, LA1Device Device, List<LA1Group> LA1Groups, double WScale)
         {
-            ButtonApply = new CommandActionWindow((async (x) =>
+            ButtonApply = new CommandActionWindow(async (x) =>
             {
                 NameEditWindow? Obj = x as NameEditWindow;
                 if(Obj == null) { return; }
@@ -194,7 +194,7 @@ namespace FenneFen.ViewModel
 
                 x.DialogResult = true;
                 x.Close();
-            }));
+            });
 
             ButtonCancel = new CommandActionWindow((x) =>
             {
