@@ -151,7 +151,7 @@ namespace FenneFen.ViewModel
                 }
 
                 // Assigned inside Task.Run; it is read only after the await has finished.
-                DapiErrorCode ErrorCode = 0;
+                DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
 
                 // デバイスのロック状態を確認
                 byte Lock = 0;
@@ -170,7 +170,7 @@ namespace FenneFen.ViewModel
                 }
 
                 // A lock value of 1 blocks the rename; any other value lets it go ahead.
-                if (Lock == 1)
+                if (Lock == Constant.DanteLockStatusLock)
                 {
                     ShowDeviceLockError(Obj);
                     Activity = true;
@@ -237,7 +237,7 @@ namespace FenneFen.ViewModel
             {
                 // Length must be 1 to 31 characters; for example "LA1-Left" with 8 characters
                 // passes.
-                if (1 <= str.Length && str.Length <= 31)
+                if (1 <= str.Length && str.Length <= DanteControlDllWrapper.MaxNameLength)
                 {
                     // When h_check is true, a leading or trailing hyphen is rejected, so "-Spk"
                     // and "Spk-" fail but "Sp-k" passes.

@@ -202,7 +202,7 @@ namespace FenneFen.ViewModel
                     return;
                 }
 
-                DapiErrorCode ErrorCode = 0;
+                DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
 
                 // デバイスのロック状態を確認
                 byte Lock = 0;
@@ -218,7 +218,7 @@ namespace FenneFen.ViewModel
                     return;
                 }
 
-                if (Lock == 1)
+                if (Lock == Constant.DanteLockStatusLock)
                 {
                     ShowDeviceLockError(Obj);
                     Activity = true;
