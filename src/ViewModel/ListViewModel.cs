@@ -275,7 +275,7 @@ namespace FenneFen.ViewModel
         {
             get
             {
-                if (RowType == 2 || RowType == 4)
+                if (RowType == Constant.RowTypeGroupDevice || RowType == Constant.RowTypeUnkownDevice)
                 {
                     // GropHeader must be set for RowType 2 and 4, or this line throws.
                     return _Activity && GropHeader.Activity;
@@ -292,7 +292,7 @@ namespace FenneFen.ViewModel
                     _Activity = value;
                     // The header becomes active again only when no member still has its own flag
                     // cleared.
-                    if (RowType == 2 || RowType == 4)
+                    if (RowType == Constant.RowTypeGroupDevice || RowType == Constant.RowTypeUnkownDevice)
                     {
                         if (GropHeader.GropListViewModels.Find(Model => Model._Activity == false) == null)
                         {
@@ -303,7 +303,7 @@ namespace FenneFen.ViewModel
                             GropHeader.Activity = false;
                         }
                     }
-                    else if (RowType == 1)
+                    else if (RowType == Constant.RowTypeGroupHeader)
                     {
                         if (GropListViewModels == null)
                         {
@@ -461,7 +461,7 @@ namespace FenneFen.ViewModel
             this.Status = StatusType.NONE;
             this.Status = StatusType.NORMAL;
             this.RowType = RowType;
-            if (RowType == 1)
+            if (RowType == Constant.RowTypeGroupHeader)
             {
                 HeaderEnable = true;
             }
@@ -482,11 +482,11 @@ namespace FenneFen.ViewModel
             // RowType 4 rows only show the host MAC. It is built from the low six bytes of
             // HostMacAddress64, lowest byte first. Example: 0x060504030201 gives
             // "01-02-03-04-05-06".
-            if (RowType == 4)
+            if (RowType == Constant.RowTypeUnkownDevice)
             {
-                byte[] HostMacAddress = new byte[6];
+                byte[] HostMacAddress = new byte[Constant.MacAddresByteSize];
                 HostMac = string.Empty;
-                for (int ByteNbr = 0; ByteNbr < 6; ++ByteNbr)
+                for (int ByteNbr = 0; ByteNbr < Constant.MacAddresByteSize; ++ByteNbr)
                 {
                     HostMacAddress[ByteNbr] = (byte)(Device.HostMacAddress64 >> (ByteNbr * 8));
                     HostMac += HostMacAddress[ByteNbr].ToString("x02");
@@ -547,7 +547,7 @@ namespace FenneFen.ViewModel
         {
             await Task.Run(async () =>
              {
-                 if (RowType != 1)
+                 if (RowType != Constant.RowTypeGroupHeader)
                  {
                      if (Status != StatusType.NETWORK_NO_CONNECTION)
                      {
@@ -585,48 +585,48 @@ namespace FenneFen.ViewModel
                                      {
                                          switch (SusbState)
                                          {
-                                             case /*SUBSCR_STATE_SOURCE_FORMAT_NO_MATCH*/18:
-                                             case /*SUBSCR_STATE_PARTIAL*/19:
-                                             case /*SUBSCR_STATE_NOT_ENOUGH_BANDWIDTH*/20:
-                                             case /*SUBSCR_STATE_RX_TX_CHAN_MISMATCH*/21:
-                                             case /*SUBSCR_STATE_MULTICAST_NOT_ALLOWED_IN_ARC*/22:
-                                             case /*SUBSCR_STATE_TX_IN_SAFE_MODE*/23:
+                                             case (byte)Constant.RxTxCannotSupportAdditionalAudioFlow.DANTE_RXSTATUS_NO_RX:
+                                             case (byte)Constant.RxTxCannotSupportAdditionalAudioFlow.DANTE_RXSTATUS_RX_FAIL:
+                                             case (byte)Constant.RxTxCannotSupportAdditionalAudioFlow.DANTE_RXSTATUS_NO_TX:
+                                             case (byte)Constant.RxTxCannotSupportAdditionalAudioFlow.DANTE_RXSTATUS_TX_FAIL:
+                                             case (byte)Constant.RxTxCannotSupportAdditionalAudioFlow.DANTE_RXSTATUS_QOS_FAIL_RX:
+                                             case (byte)Constant.RxTxCannotSupportAdditionalAudioFlow.DANTE_RXSTATUS_QOS_FAIL_TX:
                                                  View.Status = StatusType.SUBSCRIPTION_BANDWIDTH;
                                                  break;
-                                             case /*SUBSCR_STATE_SOURCE_BUNDLE_FORMAT_LIMITATION*/16:
-                                             case /*SUBSCR_STATE_SOURCE_CHAN_FORMAT_LIMITATION*/17:
-                                             case /*SUBSCR_STATE_SYNTHETIC_DEV_FORMAT_MISMATCH*/65:
+                                             case (byte)Constant.ChannelFormatsDonotMatch.DANTE_RXSTATUS_CHANNEL_FORMAT:
+                                             case (byte)Constant.ChannelFormatsDonotMatch.DANTE_RXSTATUS_BUNDLE_FORMAT:
+                                             case (byte)Constant.ChannelFormatsDonotMatch.DANTE_RXSTATUS_TEMPLATE_MISMATCH_FORMAT:
                                                  View.Status = StatusType.SUBSCRIPTION_FORMAT;
                                                  break;
-                                             case /*SUBSCR_STATE_SOURCE_NOT_TX*/1:
-                                             case /*SUBSCR_STATE_SOURCE_TX_NOT_RUNNING*/24:
-                                             case /*SUBSCR_STATE_SOURCE_TX_CHANNEL_DISABLED*/25:
-                                             case /*SUBSCR_STATE_TEMP_UNREACHABLE*/30:
+                                             case (byte)Constant.NoTransmissionDetected.DANTE_RXSTATUS_UNRESOLVED:
+                                             case (byte)Constant.NoTransmissionDetected.DANTE_RXSTATUS_TX_REJECTED_ADDR:
+                                             case (byte)Constant.NoTransmissionDetected.DANTE_RXSTATUS_INVALID_MSG:
+                                             case (byte)Constant.NoTransmissionDetected.DANTE_RXSTATUS_TX_LINK_DOWN:
                                                  View.Status = StatusType.SUBSCRIPTION_TX;
                                                  break;
-                                             case /*SUBSCR_STATE_UNSUPPORTED*/3:
-                                             case /*SUBSCR_STATE_TX_CHAN_NOT_FOUND*/5:
-                                             case /*SUBSCR_STATE_SOURCE_CHAN_COUNT_TOO_SMALL*/15:
-                                             case /*SUBSCR_STATE_TX_SELF*/26:
-                                             case /*SUBSCR_STATE_LOCAL_SUBSCR_UNSUPPORTED*/27:
-                                             case /*SUBSCR_STATE_SOURCE_BUNDLE_TX_NAME_EMPTY*/28:
-                                             case /*SUBSCR_STATE_REMOTE_SUBSCR_UNSUPPORTED*/29:
-                                             case /*SUBSCR_STATE_TX_ANC_DEVICE_NOT_FOUND*/31:
-                                             case /*SUBSCR_STATE_TX_ANC_CHANNEL_NOT_FOUND*/32:
-                                             case /*SUBSCR_STATE_TX_ANC_INCOMPATIBLE*/33:
-                                             case /*SUBSCR_STATE_SOURCE_BUNDLE_TX_NAME_MISMATCH*/34:
-                                             case /*SUBSCR_STATE_SUBS_SRC_DISALLOWED_POLICY*/37:
-                                             case /*SUBSCR_STATE_SOURCE_BUNDLE_TX_BROADCAST_NAME_EMPTY*/38:
-                                             case /*SUBSCR_STATE_SOURCE_BUNDLE_TX_BROADCAST_NAME_MISMATCH*/39:
-                                             case /*SUBSCR_STATE_BUNDLE_MEMBER_FILTERED_OUT*/64:
-                                             case /*SUBSCR_STATE_FLOWSETUP_FINALIZE_FAILURE*/66:
-                                             case /*SUBSCR_STATE_FLOWSETUP_OPEN_FAILURE*/67:
-                                             case /*SUBSCR_STATE_FLOWSETUP_READ_FAILURE*/68:
-                                             case /*SUBSCR_STATE_FLOWSETUP_WRITE_FAILURE*/69:
-                                             case /*SUBSCR_STATE_FLOWSETUP_TRACK_INIT_FAILURE*/70:
-                                             case /*SUBSCR_STATE_INTERNAL_COMM*/96:
-                                             case /*SUBSCR_STATE_VERSION_MISMATCH*/112:
-                                             case /*SUBSCR_STATE_TIMEOUT*/255:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_RESOLVE_FAIL:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_RESOLVED_NONE:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_NO_CONNECTION:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_CHANNEL_LATENCY:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_CLOCK_DOMAIN:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_UNSUPPORTED:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_RX_LINK_DOWN:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_DYNAMIC_PROTOCOL:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_INVALID_CHANNEL:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TX_SCHEDULER_FAILURE:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_SUBSCRIBE_SELF_POLICY:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TX_FANOUT_LIMIT_REACHED:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TX_CHANNEL_ENCRYPTED:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TX_RESPONSE_UNEXPECTED:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TEMPLATE_MISMATCH_DEVICE:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TEMPLATE_MISSING_CHANNEL:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TEMPLATE_MISMATCH_CONFIG:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TEMPLATE_FULL:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_RX_UNSUPPORTED_SUB_MODE:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TX_UNSUPPORTED_SUB_MODE:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_TX_ACCESS_CONTROL_DENIED:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_HDCP_NEGOTIATION_ERROR:
+                                             case (byte)Constant.ErrorOccurred.DANTE_RXSTATUS_SYSTEM_FAIL:
                                                  View.Status = StatusType.ERROR_OCCURRED;
                                                  break;
                                              // Any state not listed here clears an earlier
@@ -646,16 +646,16 @@ namespace FenneFen.ViewModel
                                      }
 
                                      string Str = string.Empty;
-                                     // UInt32.MaxValue means the multicast flag was not reported.
-                                     // The last known value is kept then, unless the channel has
-                                     // no source at all.
-                                     if (IsMulticast != UInt32.MaxValue)
+                                     // MulticastInvalid means the multicast flag was not reported.
+                                     // The last known value is kept then, unless the channel is
+                                     // subscribed to its own device, which clears it.
+                                     if (IsMulticast != Constant.MulticastInvalid)
                                      {
-                                         View.Multicast = IsMulticast != 0;
+                                         View.Multicast = IsMulticast != Constant.MulticastDisable;
                                      }
                                      else
                                      {
-                                         if (SusbState == 4/*SUBSCR_STATE_NO_SOURCE*/)
+                                         if (SusbState == (byte)Constant.NoErrorOccurred.DANTE_RXSTATUS_SUBSCRIBE_SELF)
                                          {
                                              View.Multicast = false;
                                          }
@@ -719,7 +719,7 @@ namespace FenneFen.ViewModel
                              }
                          }
                      }
-                     else if (Device.Status == 2/*DSCP_STATUS_ON_SAFELY*/)
+                     else if (Device.Status == Constant.StatusProtect)
                      {
                          Status = StatusType.PROTECT;
                          if (RxRouting != null)
@@ -779,17 +779,17 @@ namespace FenneFen.ViewModel
         {
             await Task.Run(() =>
             {
-                if (RowType != 1)
+                if (RowType != Constant.RowTypeGroupHeader)
                 {
                     float NowSignalLevel;
 
                     // In 8-channel mode, the loudest of the 8 channel levels drives the meter, and
                     // the tooltip lists all 8 levels. Levels start at -10000 so that any reading
                     // is higher.
-                    if (AudioSpec == 1)
+                    if (AudioSpec == Constant.AudioSpec8ch)
                     {
                         List<float> Levels = new();
-                        for (ushort i = 0; i < 8; i++)
+                        for (ushort i = 0; i < Constant.MaxLA1RxChNum; i++)
                         {
                             Levels.Add(Device.Dante.GetSignalLevel(i));
                         }
@@ -819,30 +819,30 @@ namespace FenneFen.ViewModel
                         // up to 0 is Limit, above 0 is Overflow. Example: -20 gives Detect. Last1s
                         // is reset only when the label changes, so the 1 s hold counts from the
                         // last change of label.
-                        if (SignalLevel <= -72.5f)
+                        if (SignalLevel <= Constant.SignalLevelThresholdNone)
                         {
                             if (Level != Properties.Resources.None)
                             {
                                 Level = Properties.Resources.None;
-                                Color = @"#FF6C6C6C";
+                                Color = Constant.SignalLevelColorNone;
                                 Last1s = DateTime.Now;
                             }
                         }
-                        else if (SignalLevel <= -3.5f)
+                        else if (SignalLevel <= Constant.SignalLevelThresholdDetect)
                         {
                             if (Level != Properties.Resources.Detect)
                             {
                                 Level = Properties.Resources.Detect;
-                                Color = @"#FF00D346";
+                                Color = Constant.SignalLevelColorDetect;
                                 Last1s = DateTime.Now;
                             }
                         }
-                        else if (SignalLevel <= 0)
+                        else if (SignalLevel <= Constant.SignalLevelThresholdLimit)
                         {
                             if (Level != Properties.Resources.Limit)
                             {
                                 Level = Properties.Resources.Limit;
-                                Color = @"#FFE8D700";
+                                Color = Constant.SignalLevelColorLimit;
                                 Last1s = DateTime.Now;
                             }
                         }
@@ -851,7 +851,7 @@ namespace FenneFen.ViewModel
                             if (Level != Properties.Resources.Overflow)
                             {
                                 Level = Properties.Resources.Overflow;
-                                Color = @"#FFF26A66";
+                                Color = Constant.SignalLevelColorOverFlow;
                                 Last1s = DateTime.Now;
                             }
                         }
@@ -936,9 +936,9 @@ namespace FenneFen.ViewModel
             }
             if (CyclicPreset)
             {
-                if (RowType != 1)
+                if (RowType != Constant.RowTypeGroupHeader)
                 {
-                    if (AudioSpec != 1)
+                    if (AudioSpec != Constant.AudioSpec8ch)
                     {
                         bool BeforeCustom = Custom;
                         await Task.Run(async () =>
@@ -955,27 +955,27 @@ namespace FenneFen.ViewModel
                             }
                             // Device preset modes 8 to 13 are shown as "Type 1" to "Type 6". Any
                             // other mode is shown as Custom.
-                            if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_FILL_VOICE123*/8)
+                            if (Device.PresetMode == Constant.PresetModeType1)
                             {
                                 PresetMode = Properties.Resources.Type__ + 1;
                             }
-                            else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_LINEAR_MIX*/9)
+                            else if (Device.PresetMode == Constant.PresetModeType2)
                             {
                                 PresetMode = Properties.Resources.Type__ + 2;
                             }
-                            else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_MATRIX_MIX*/10)
+                            else if (Device.PresetMode == Constant.PresetModeType3)
                             {
                                 PresetMode = Properties.Resources.Type__ + 3;
                             }
-                            else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_3_1_1_DELAY*/11)
+                            else if (Device.PresetMode == Constant.PresetModeType4)
                             {
                                 PresetMode = Properties.Resources.Type__ + 4;
                             }
-                            else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_CENTER_SPLIT*/12)
+                            else if (Device.PresetMode == Constant.PresetModeType5)
                             {
                                 PresetMode = Properties.Resources.Type__ + 5;
                             }
-                            else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_FRONT_REAR_MIX*/13)
+                            else if (Device.PresetMode == Constant.PresetModeType6)
                             {
                                 PresetMode = Properties.Resources.Type__ + 6;
                             }
@@ -987,7 +987,7 @@ namespace FenneFen.ViewModel
                         });
                         // When a group member leaves Custom mode, the list is rebuilt through
                         // ListViewRebuild2.
-                        if (RowType == 2)
+                        if (RowType == Constant.RowTypeGroupDevice)
                         {
                             if (Custom == false)
                             {
@@ -1179,9 +1179,9 @@ namespace FenneFen.ViewModel
                 Activity = false;
                 // On the header, index 0 of the list is "Multi" and does nothing. Index n stands
                 // for member index n-1, so 1 (All On) sends LED 1 and 2 (All Off) sends 0.
-                if (RowType == 1)
+                if (RowType == Constant.RowTypeGroupHeader)
                 {
-                    if (LedsSel != 0)
+                    if (LedsSel != Constant.ComboSelMulti)
                     {
                         List<DapiErrorCode> ErrorCodes = new();
                         foreach (LA1Device Device in Devices)
@@ -1196,13 +1196,13 @@ namespace FenneFen.ViewModel
                         }
                         await Task.Run(() => Parallel.ForEach(Devices, (Device, State, Index) =>
                         {
-                            if (LedsSel - 1 == 0)
+                            if (LedsSel - 1 == Constant.LedSelOn)
                             {
-                                ErrorCodes[(int)Index] = Device.SetLEDSync(1);
+                                ErrorCodes[(int)Index] = Device.SetLEDSync(Constant.LedOn);
                             }
                             else
                             {
-                                ErrorCodes[(int)Index] = Device.SetLEDSync(0);
+                                ErrorCodes[(int)Index] = Device.SetLEDSync(Constant.LedOff);
                             }
                         }));
                         List<string> Names = new();
@@ -1215,13 +1215,13 @@ namespace FenneFen.ViewModel
                                 ErrorCode = ErrorCodes[i];
                                 // Member selection 0 matches LED value 1, and selection 1 matches
                                 // any other value.
-                                if (Devices[i].LED == 1)
+                                if (Devices[i].LED == Constant.LedOn)
                                 {
-                                    GropListViewModels[i].LedsSel = 0;
+                                    GropListViewModels[i].LedsSel = Constant.LedSelOn;
                                 }
                                 else
                                 {
-                                    GropListViewModels[i].LedsSel = 1;
+                                    GropListViewModels[i].LedsSel = Constant.LedSelOff;
                                 }
                             }
                         }
@@ -1232,7 +1232,7 @@ namespace FenneFen.ViewModel
                         // If any member now differs from the chosen value, the header shows Multi.
                         if (GropListViewModels.FindAll(Model => Model.LedsSel == LedsSel - 1).Count != GropListViewModels.Count)
                         {
-                            LedsSel = 0;
+                            LedsSel = Constant.ComboSelMulti;
                         }
                     }
                 }
@@ -1241,29 +1241,29 @@ namespace FenneFen.ViewModel
                     // For a single row, selection 0 sends LED 1 and selection 1 sends 0. On
                     // failure the selection goes back to the device's last known LED value.
                     DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
-                    if (LedsSel == 0)
+                    if (LedsSel == Constant.LedSelOn)
                     {
-                        ErrorCode = await Device.SetLEDAsync(1);
+                        ErrorCode = await Device.SetLEDAsync(Constant.LedOn);
                     }
                     else
                     {
-                        ErrorCode = await Device.SetLEDAsync(0);
+                        ErrorCode = await Device.SetLEDAsync(Constant.LedOff);
                     }
                     if (ErrorCode != DapiErrorCode.AUD_SUCCESS)
                     {
                         ShowCommunicationError(VM.WScale, Obj, ErrorCode);
-                        if (Device.LED == 1)
+                        if (Device.LED == Constant.LedOn)
                         {
-                            LedsSel = 0;
+                            LedsSel = Constant.LedSelOn;
                         }
                         else
                         {
-                            LedsSel = 1;
+                            LedsSel = Constant.LedSelOff;
                         }
                     }
                     // A member row keeps its header in step. The header shows the shared value
                     // plus one, or 0 (Multi) when the members differ.
-                    if (RowType == 2)
+                    if (RowType == Constant.RowTypeGroupDevice)
                     {
                         if (GropListViewModels.FindAll(Model => Model.LedsSel == LedsSel).Count == GropListViewModels.Count)
                         {
@@ -1271,7 +1271,7 @@ namespace FenneFen.ViewModel
                         }
                         else
                         {
-                            GropHeader.LedsSel = 0;
+                            GropHeader.LedsSel = Constant.ComboSelMulti;
                         }
                     }
                 }
@@ -1306,9 +1306,9 @@ namespace FenneFen.ViewModel
 
                 // Same scheme as the LED command, but with the value order the other way round:
                 // selection 0 sends power control 0, and selection 1 sends 1.
-                if (RowType == 1)
+                if (RowType == Constant.RowTypeGroupHeader)
                 {
-                    if (PowersSel != 0)
+                    if (PowersSel != Constant.ComboSelMulti)
                     {
                         List<DapiErrorCode> ErrorCodes = new();
                         foreach (LA1Device Device in Devices)
@@ -1321,13 +1321,13 @@ namespace FenneFen.ViewModel
                         }
                         await Task.Run(() => Parallel.ForEach(Devices, (Device, State, Index) =>
                         {
-                            if (PowersSel - 1 == 0)
+                            if (PowersSel - 1 == Constant.PowerSelAuto)
                             {
-                                ErrorCodes[(int)Index] = Device.SetPowerControlSync(0);
+                                ErrorCodes[(int)Index] = Device.SetPowerControlSync(Constant.PowerAuto);
                             }
                             else
                             {
-                                ErrorCodes[(int)Index] = Device.SetPowerControlSync(1);
+                                ErrorCodes[(int)Index] = Device.SetPowerControlSync(Constant.PowerManual);
                             }
                         }));
                         List<string> Names = new();
@@ -1338,13 +1338,13 @@ namespace FenneFen.ViewModel
                             {
                                 Names.Add(Devices[i].Dante.DeviceName);
                                 ErrorCode = ErrorCodes[i];
-                                if (Devices[i].PowerControl == 0)
+                                if (Devices[i].PowerControl == Constant.PowerAuto)
                                 {
-                                    GropListViewModels[i].PowersSel = 0;
+                                    GropListViewModels[i].PowersSel = Constant.PowerSelAuto;
                                 }
                                 else
                                 {
-                                    GropListViewModels[i].PowersSel = 1;
+                                    GropListViewModels[i].PowersSel = Constant.PowerSelManual;
                                 }
                             }
                         }
@@ -1354,34 +1354,34 @@ namespace FenneFen.ViewModel
                         }
                         if (GropListViewModels.FindAll(Model => Model.PowersSel == PowersSel - 1).Count != GropListViewModels.Count)
                         {
-                            PowersSel = 0;
+                            PowersSel = Constant.ComboSelMulti;
                         }
                     }
                 }
                 else
                 {
                     DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
-                    if (PowersSel == 0)
+                    if (PowersSel == Constant.PowerSelAuto)
                     {
-                        ErrorCode = await Device.SetPowerControlAsync(0);
+                        ErrorCode = await Device.SetPowerControlAsync(Constant.PowerAuto);
                     }
                     else
                     {
-                        ErrorCode = await Device.SetPowerControlAsync(1);
+                        ErrorCode = await Device.SetPowerControlAsync(Constant.PowerManual);
                     }
                     if (ErrorCode != DapiErrorCode.AUD_SUCCESS)
                     {
                         ShowCommunicationError(VM.WScale, Obj, ErrorCode);
-                        if (Device.PowerControl == 0)
+                        if (Device.PowerControl == Constant.PowerAuto)
                         {
-                            PowersSel = 0;
+                            PowersSel = Constant.PowerSelAuto;
                         }
                         else
                         {
-                            PowersSel = 1;
+                            PowersSel = Constant.PowerSelManual;
                         }
                     }
-                    if (RowType == 2)
+                    if (RowType == Constant.RowTypeGroupDevice)
                     {
                         if (GropListViewModels.FindAll(Model => Model.PowersSel == PowersSel).Count == GropListViewModels.Count)
                         {
@@ -1389,7 +1389,7 @@ namespace FenneFen.ViewModel
                         }
                         else
                         {
-                            GropHeader.PowersSel = 0;
+                            GropHeader.PowersSel = Constant.ComboSelMulti;
                         }
                     }
                 }
@@ -1440,7 +1440,7 @@ namespace FenneFen.ViewModel
                 // After the update, the shown versions are copied from the cached device values.
                 // For a header this is done only when the member count matches the device count,
                 // so the index pairing holds.
-                if (RowType == 1)
+                if (RowType == Constant.RowTypeGroupHeader)
                 {
                     if (Devices.Count == GropListViewModels.Count)
                     {
@@ -1458,7 +1458,7 @@ namespace FenneFen.ViewModel
                 {
                     View.CyclicTimerStart();
                     // Only device rows whose tone is on (selection 0) had a running refresh.
-                    if (View.RowType != 1 && View.RowType != 4 && View.TestToneSel == 0)
+                    if (View.RowType != Constant.RowTypeGroupHeader && View.RowType != Constant.RowTypeUnkownDevice && View.TestToneSel == Constant.TestToneSelOn)
                     {
                         View.TestToneTimerStart();
                     }
@@ -1522,14 +1522,14 @@ namespace FenneFen.ViewModel
             // The header's lists get a leading "Multi" entry. Because of it, every header
             // selection is one more than the matching member selection.
             Leds = new();
-            if (RowType == 1)
+            if (RowType == Constant.RowTypeGroupHeader)
             {
                 Leds.Add(Properties.Resources.Multi);
                 Leds.Add(Properties.Resources.All_On);
                 Leds.Add(Properties.Resources.All_Off);
             }
             Powers = new();
-            if (RowType == 1)
+            if (RowType == Constant.RowTypeGroupHeader)
             {
                 Powers.Add(Properties.Resources.Multi);
             }
@@ -1537,7 +1537,7 @@ namespace FenneFen.ViewModel
             Powers.Add(Properties.Resources.Manual);
 
             DapiErrorCode StatusCode = DapiErrorCode.AUD_SUCCESS;
-            if (RowType != 1)
+            if (RowType != Constant.RowTypeGroupHeader)
             {
                 if (Device != null)
                 {
@@ -1578,15 +1578,15 @@ namespace FenneFen.ViewModel
                     return ErrorCode;
                 }
             }
-            if (Device.LED != 0)
+            if (Device.LED != Constant.LedOff)
             {
-                LedsSel = 0;
+                LedsSel = Constant.LedSelOn;
             }
             else
             {
-                LedsSel = 1;
+                LedsSel = Constant.LedSelOff;
             }
-            if (RowType == 2)
+            if (RowType == Constant.RowTypeGroupDevice)
             {
                 if (GropListViewModels.FindAll(Model => Model.LedsSel == LedsSel).Count == GropListViewModels.Count)
                 {
@@ -1594,7 +1594,7 @@ namespace FenneFen.ViewModel
                 }
                 else
                 {
-                    GropHeader.LedsSel = 0;
+                    GropHeader.LedsSel = Constant.ComboSelMulti;
                 }
             }
 
@@ -1615,15 +1615,15 @@ namespace FenneFen.ViewModel
                     return ErrorCode;
                 }
             }
-            if (Device.PowerControl == 0)
+            if (Device.PowerControl == Constant.PowerAuto)
             {
-                PowersSel = 0;
+                PowersSel = Constant.PowerSelAuto;
             }
             else
             {
-                PowersSel = 1;
+                PowersSel = Constant.PowerSelManual;
             }
-            if (RowType == 2)
+            if (RowType == Constant.RowTypeGroupDevice)
             {
                 if (GropListViewModels.FindAll(Model => Model.PowersSel == PowersSel).Count == GropListViewModels.Count)
                 {
@@ -1631,7 +1631,7 @@ namespace FenneFen.ViewModel
                 }
                 else
                 {
-                    GropHeader.PowersSel = 0;
+                    GropHeader.PowersSel = Constant.ComboSelMulti;
                 }
             }
 
@@ -1733,10 +1733,10 @@ namespace FenneFen.ViewModel
                 Activity = false;
 
                 // 1 tells the FIR window to use feet and inches, and 0 tells it to use metres.
-                int UnitMetersMultiple = 0;
+                int UnitMetersMultiple = Constant.DispUnitMeter;
                 if (VM.UnitFtIn)
                 {
-                    UnitMetersMultiple = 1;
+                    UnitMetersMultiple = Constant.DispUnitFtIn;
                 }
                 FirWindow Wind = FirWindow.Create(DeviceManager, Devices, VM.WScale, Obj, UnitMetersMultiple);
                 if (Wind != null)
@@ -1787,46 +1787,46 @@ namespace FenneFen.ViewModel
                 }
                 // Maps the bank label "Preset n" to bank number n-1. A label that matches none of
                 // them sends bank 0.
-                byte Bank = 0;
+                byte Bank = Constant.Bank1;
                 if (CurrBank.Equals(Properties.Resources.Preset__ + 1))
                 {
-                    Bank = 0;
+                    Bank = Constant.Bank1;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 2))
                 {
-                    Bank = 1;
+                    Bank = Constant.Bank2;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 3))
                 {
-                    Bank = 2;
+                    Bank = Constant.Bank3;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 4))
                 {
-                    Bank = 3;
+                    Bank = Constant.Bank4;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 5))
                 {
-                    Bank = 4;
+                    Bank = Constant.Bank5;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 6))
                 {
-                    Bank = 5;
+                    Bank = Constant.Bank6;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 7))
                 {
-                    Bank = 6;
+                    Bank = Constant.Bank7;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 8))
                 {
-                    Bank = 7;
+                    Bank = Constant.Bank8;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 9))
                 {
-                    Bank = 8;
+                    Bank = Constant.Bank9;
                 }
                 else if (CurrBank.Equals(Properties.Resources.Preset__ + 10))
                 {
-                    Bank = 9;
+                    Bank = Constant.Bank10;
                 }
                 await Task.Run(() => Parallel.ForEach(Devices, (Device, State, Index) => ErrorCodes[(int)Index] = Device.SetBankSync(Bank)));
                 List<string> Names = new();
@@ -1874,12 +1874,12 @@ namespace FenneFen.ViewModel
                 Properties.Resources.Preset__ + 10,
             };
 
-            if (RowType != 1)
+            if (RowType != Constant.RowTypeGroupHeader)
             {
                 Custom = false;
                 if (Device != null)
                 {
-                    if (AudioSpec != 1)
+                    if (AudioSpec != Constant.AudioSpec8ch)
                     {
                         DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
                         if (Communication)
@@ -1899,27 +1899,27 @@ namespace FenneFen.ViewModel
                                 return ErrorCode;
                             }
                         }
-                        if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_FILL_VOICE123*/8)
+                        if (Device.PresetMode == Constant.PresetModeType1)
                         {
                             PresetMode = Properties.Resources.Type__ + 1;
                         }
-                        else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_LINEAR_MIX*/9)
+                        else if (Device.PresetMode == Constant.PresetModeType2)
                         {
                             PresetMode = Properties.Resources.Type__ + 2;
                         }
-                        else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_MATRIX_MIX*/10)
+                        else if (Device.PresetMode == Constant.PresetModeType3)
                         {
                             PresetMode = Properties.Resources.Type__ + 3;
                         }
-                        else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_3_1_1_DELAY*/11)
+                        else if (Device.PresetMode == Constant.PresetModeType4)
                         {
                             PresetMode = Properties.Resources.Type__ + 4;
                         }
-                        else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_CENTER_SPLIT*/12)
+                        else if (Device.PresetMode == Constant.PresetModeType5)
                         {
                             PresetMode = Properties.Resources.Type__ + 5;
                         }
-                        else if (Device.PresetMode == /*DSCP_SUBS_DIRECT_MODE_FRONT_REAR_MIX*/13)
+                        else if (Device.PresetMode == Constant.PresetModeType6)
                         {
                             PresetMode = Properties.Resources.Type__ + 6;
                         }
@@ -1928,7 +1928,7 @@ namespace FenneFen.ViewModel
                             PresetMode = Properties.Resources.Custom;
                             Custom = Device.Custom;
                         }
-                        if (RowType == 2)
+                        if (RowType == Constant.RowTypeGroupDevice)
                         {
                             GropHeader.CurrBank = CurrBank;
                             // The header Custom flag only ever moves from true to false. Once any
@@ -2059,7 +2059,7 @@ namespace FenneFen.ViewModel
             CanExcecute);
 
             DapiErrorCode StatusCode = DapiErrorCode.AUD_SUCCESS;
-            if (RowType != 1)
+            if (RowType != Constant.RowTypeGroupHeader)
             {
                 if (Device != null)
                 {
@@ -2173,10 +2173,10 @@ namespace FenneFen.ViewModel
 
                     switch (_SelId)
                     {
-                        case 0: Position = @"..\Resources\icon_placement_h-top.png"; break;
-                        case 1: Position = @"..\Resources\icon_placement_h-bottom.png"; break;
-                        case 3: Position = @"..\Resources\icon_placement_v-right.png"; break;
-                        case 2: Position = @"..\Resources\icon_placement_v-left.png"; break;
+                        case Constant.PositionHorizontalTop: Position = @"..\Resources\icon_placement_h-top.png"; break;
+                        case Constant.PositionHorizontalBottom: Position = @"..\Resources\icon_placement_h-bottom.png"; break;
+                        case Constant.PositionVerticalRight: Position = @"..\Resources\icon_placement_v-right.png"; break;
+                        case Constant.PositionVerticalLeft: Position = @"..\Resources\icon_placement_v-left.png"; break;
                         default: Position = @"..\Resources\icon_placement_h-top.png"; break;
                     }
                 }
@@ -2330,7 +2330,7 @@ namespace FenneFen.ViewModel
                 }
                 // Only placements 0 to 3 are sent. Any other SelId, such as -1 while the header is
                 // Multi, sends nothing.
-                if (SelId >= /*DSCP_POSITION_PLACEMENT_NORMAL*/0 && SelId <= /*DSCP_POSITION_PLACEMENT_LANDSCAPE_RIGHT*/3)
+                if (SelId >= Constant.PositionHorizontalTop && SelId <= Constant.PositionVerticalRight)
                 {
                     await Task.Run(() => Parallel.ForEach(Devices, (Device, State, Index) => ErrorCodes[(int)Index] = Device.SetPositionSync((byte)SelId)));
 
@@ -2376,7 +2376,7 @@ namespace FenneFen.ViewModel
             // -1 matches no placement, so a header row starts with no selection, and the setter
             // always runs when a real value is set below.
             SelId = -1;
-            if (RowType != 1)
+            if (RowType != Constant.RowTypeGroupHeader)
             {
                 if (Device != null)
                 {
@@ -2392,7 +2392,7 @@ namespace FenneFen.ViewModel
                     SelId = Device.SetPosition;
                 }
             }
-            if (RowType == 2)
+            if (RowType == Constant.RowTypeGroupDevice)
             {
                 GropHeader.SelId = SelId;
             }
@@ -2497,7 +2497,7 @@ namespace FenneFen.ViewModel
                 FocusObj = Cont;
                 Activity = false;
 
-                if (RowType == 1)
+                if (RowType == Constant.RowTypeGroupHeader)
                 {
                     // Choosing Multi on the header does nothing.
                     if (!SRate.Equals(Properties.Resources.Multi))
@@ -2507,7 +2507,7 @@ namespace FenneFen.ViewModel
                         foreach (LA1Device Device in Devices)
                         {
                             ErrorCodes.Add(DapiErrorCode.AUD_SUCCESS);
-                            Locks.Add(0);
+                            Locks.Add(Constant.DanteLockStatusUnLock);
                         }
                         foreach (ListViewModel View in GropListViewModels)
                         {
@@ -2518,19 +2518,19 @@ namespace FenneFen.ViewModel
                         uint Rate = 0;
                         if (SRate == Properties.Resources._44_1k)
                         {
-                            Rate = 44100;
+                            Rate = Constant.SRate44_1K;
                         }
                         else if (SRate == Properties.Resources._48k)
                         {
-                            Rate = 48000;
+                            Rate = Constant.SRate48K;
                         }
                         else if (SRate == Properties.Resources._88_2k)
                         {
-                            Rate = 88200;
+                            Rate = Constant.SRate88_2K;
                         }
                         else if (SRate == Properties.Resources._96k)
                         {
-                            Rate = 96000;
+                            Rate = Constant.SRate96K;
                         }
                         // There are two passes. First the lock state of every device that supports
                         // the rate is read. Then the rate is set only on devices that are unlocked
@@ -2549,7 +2549,7 @@ namespace FenneFen.ViewModel
                             Parallel.ForEach(Devices, (Device, State, Index) =>
                             {
                                 if (ErrorCodes[(int)Index] == DapiErrorCode.AUD_SUCCESS &&
-                                    Locks[(int)Index] != 1 &&
+                                    Locks[(int)Index] != Constant.DanteLockStatusLock &&
                                     Device.AvailSRates.Contains(Rate))
                                 {
                                     ErrorCodes[(int)Index] = Device.SetSRateSync(Rate);
@@ -2563,23 +2563,23 @@ namespace FenneFen.ViewModel
                         {
                             // Failed, locked and devices without that rate show their last known rate again.
                             // Locked devices are reported in a separate dialog.
-                            if (ErrorCodes[i] != DapiErrorCode.AUD_SUCCESS || Locks[i] == 1 || !Devices[i].AvailSRates.Contains(Rate))
+                            if (ErrorCodes[i] != DapiErrorCode.AUD_SUCCESS || Locks[i] == Constant.DanteLockStatusLock || !Devices[i].AvailSRates.Contains(Rate))
                             {
                                 if (ErrorCodes[i] != DapiErrorCode.AUD_SUCCESS)
                                 {
                                     Names.Add(Devices[i].Dante.DeviceName);
                                     ErrorCode = ErrorCodes[i];
                                 }
-                                else if (Locks[i] == 1)
+                                else if (Locks[i] == Constant.DanteLockStatusLock)
                                 {
                                     LockNames.Add(Devices[i].Dante.DeviceName);
                                 }
                                 switch (Devices[i].CurrSRate)
                                 {
-                                    case 44100: GropListViewModels[i].SRate = Properties.Resources._44_1k; break;
-                                    case 48000: GropListViewModels[i].SRate = Properties.Resources._48k; break;
-                                    case 88200: GropListViewModels[i].SRate = Properties.Resources._88_2k; break;
-                                    case 96000: GropListViewModels[i].SRate = Properties.Resources._96k; break;
+                                    case Constant.SRate44_1K: GropListViewModels[i].SRate = Properties.Resources._44_1k; break;
+                                    case Constant.SRate48K: GropListViewModels[i].SRate = Properties.Resources._48k; break;
+                                    case Constant.SRate88_2K: GropListViewModels[i].SRate = Properties.Resources._88_2k; break;
+                                    case Constant.SRate96K: GropListViewModels[i].SRate = Properties.Resources._96k; break;
                                 }
                             }
                         }
@@ -2608,19 +2608,19 @@ namespace FenneFen.ViewModel
                     uint Rate = 0;
                     if (SRate == Properties.Resources._44_1k)
                     {
-                        Rate = 44100;
+                        Rate = Constant.SRate44_1K;
                     }
                     else if (SRate == Properties.Resources._48k)
                     {
-                        Rate = 48000;
+                        Rate = Constant.SRate48K;
                     }
                     else if (SRate == Properties.Resources._88_2k)
                     {
-                        Rate = 88200;
+                        Rate = Constant.SRate88_2K;
                     }
                     else if (SRate == Properties.Resources._96k)
                     {
-                        Rate = 96000;
+                        Rate = Constant.SRate96K;
                     }
                     // A rate the device does not list is not sent, and the selection is not
                     // reverted either.
@@ -2633,7 +2633,7 @@ namespace FenneFen.ViewModel
                         {
                             ShowCommunicationError(VM.WScale, Obj, ErrorCode);
                         }
-                        else if (Lock == 1)
+                        else if (Lock == Constant.DanteLockStatusLock)
                         {
                             ShowDeviceLockError(VM.WScale, Obj);
                             // A locked device counts as failed, so the shown rate goes back to the
@@ -2652,14 +2652,14 @@ namespace FenneFen.ViewModel
                         {
                             switch (Device.CurrSRate)
                             {
-                                case 44100: SRate = Properties.Resources._44_1k; break;
-                                case 48000: SRate = Properties.Resources._48k; break;
-                                case 88200: SRate = Properties.Resources._88_2k; break;
-                                case 96000: SRate = Properties.Resources._96k; break;
+                                case Constant.SRate44_1K: SRate = Properties.Resources._44_1k; break;
+                                case Constant.SRate48K: SRate = Properties.Resources._48k; break;
+                                case Constant.SRate88_2K: SRate = Properties.Resources._88_2k; break;
+                                case Constant.SRate96K: SRate = Properties.Resources._96k; break;
                             }
                         }
                     }
-                    if (RowType == 2)
+                    if (RowType == Constant.RowTypeGroupDevice)
                     {
                         if (GropListViewModels.FindAll(Model => Model.SRate == SRate).Count == GropListViewModels.Count)
                         {
@@ -2682,7 +2682,7 @@ namespace FenneFen.ViewModel
             // synchronization lets the bound views handle that.
             BindingOperations.EnableCollectionSynchronization(SRates, new object());
             BindingOperations.EnableCollectionSynchronization(RxRouting, new object());
-            if (RowType == 1)
+            if (RowType == Constant.RowTypeGroupHeader)
             {
                 SRates.Add(Properties.Resources.Multi);
                 SRates.Add(Properties.Resources._44_1k);
@@ -2692,7 +2692,7 @@ namespace FenneFen.ViewModel
             }
 
             // The header has a single "All" routing row with no channel name.
-            if (RowType == 1)
+            if (RowType == Constant.RowTypeGroupHeader)
             {
                 RxRouting.Add(new RxRoutingViewModel(DeviceManager, Devices, string.Empty, true, CanExcecute, this, 0));
             }
@@ -2733,20 +2733,20 @@ namespace FenneFen.ViewModel
                 {
                     switch (Rate)
                     {
-                        case 44100: SRates.Add(Properties.Resources._44_1k); break;
-                        case 48000: SRates.Add(Properties.Resources._48k); break;
-                        case 88200: SRates.Add(Properties.Resources._88_2k); break;
-                        case 96000: SRates.Add(Properties.Resources._96k); break;
+                        case Constant.SRate44_1K: SRates.Add(Properties.Resources._44_1k); break;
+                        case Constant.SRate48K: SRates.Add(Properties.Resources._48k); break;
+                        case Constant.SRate88_2K: SRates.Add(Properties.Resources._88_2k); break;
+                        case Constant.SRate96K: SRates.Add(Properties.Resources._96k); break;
                     }
                 }
                 switch (Device.CurrSRate)
                 {
-                    case 44100: SRate = Properties.Resources._44_1k; break;
-                    case 48000: SRate = Properties.Resources._48k; break;
-                    case 88200: SRate = Properties.Resources._88_2k; break;
-                    case 96000: SRate = Properties.Resources._96k; break;
+                    case Constant.SRate44_1K: SRate = Properties.Resources._44_1k; break;
+                    case Constant.SRate48K: SRate = Properties.Resources._48k; break;
+                    case Constant.SRate88_2K: SRate = Properties.Resources._88_2k; break;
+                    case Constant.SRate96K: SRate = Properties.Resources._96k; break;
                 }
-                if (RowType == 2)
+                if (RowType == Constant.RowTypeGroupDevice)
                 {
                     if (GropListViewModels.FindAll(Model => Model.SRate == SRate).Count == GropListViewModels.Count)
                     {
@@ -2767,7 +2767,7 @@ namespace FenneFen.ViewModel
                 }
                 AudioSpec = Device.AudioSpec;
                 // Spec 0 is shown as 1 channel, and any other value as 8 channels.
-                if (AudioSpec == /*DSCP_AUDIO_SPEC_CH_1*/0)
+                if (AudioSpec == Constant.AudioSpec1ch)
                 {
                     Spec = Properties.Resources._1ch;
                 }
@@ -2835,14 +2835,14 @@ namespace FenneFen.ViewModel
                 {
                     if (MainWindowVM.UnitFtIn)
                     {
-                        double Inch = (double)value * 0.34 * 39.3701;
-                        int Feet = (int)(Inch / 12);
-                        Inch -= Feet * 12;
+                        double Inch = (double)value * Constant.DelayMsToMeter * Constant.MeterToInch;
+                        int Feet = (int)(Inch / Constant.FeetToInch);
+                        Inch -= Feet * Constant.FeetToInch;
                         DelayDistance = "= " + Feet.ToString() + Properties.Resources.feet + "/" + Inch.ToString("F0") + Properties.Resources.inch;
                     }
                     else
                     {
-                        DelayDistance = "= " + ((double)value * 0.34).ToString(@"F2", Model.Constant.CultureInformation) + Properties.Resources.m;
+                        DelayDistance = "= " + ((double)value * Constant.DelayMsToMeter).ToString(@"F2", Model.Constant.CultureInformation) + Properties.Resources.m;
                     }
                 }
             }
@@ -2923,7 +2923,7 @@ namespace FenneFen.ViewModel
                 }
             }
         }
-        string _Color = @"#FF6C6C6C";
+        string _Color = Constant.SignalLevelColorNone;
 
         /// <summary>
         /// Sends no change notification, so bindings to this property do not update.
@@ -2967,9 +2967,9 @@ namespace FenneFen.ViewModel
                 Activity = false;
                 // The header opens the EQ only when every member other than RowType 4 is
                 // reachable. Otherwise it lists the unreachable members.
-                if (RowType == 1)
+                if (RowType == Constant.RowTypeGroupHeader)
                 {
-                    List<ListViewModel> Lists = GropListViewModels.FindAll(Model => Model.Status == StatusType.NETWORK_NO_CONNECTION && Model.RowType != 4);
+                    List<ListViewModel> Lists = GropListViewModels.FindAll(Model => Model.Status == StatusType.NETWORK_NO_CONNECTION && Model.RowType != Constant.RowTypeUnkownDevice);
                     if (Lists != null && Lists.Count > 0)
                     {
                         List<string> Names = new();
@@ -3064,9 +3064,9 @@ namespace FenneFen.ViewModel
                 FocusObj = Cont;
                 Activity = false;
 
-                if (RowType == 1)
+                if (RowType == Constant.RowTypeGroupHeader)
                 {
-                    if (TestToneSel != 0)
+                    if (TestToneSel != Constant.ComboSelMulti)
                     {
                         List<DapiErrorCode> ErrorCodes = new();
                         foreach (LA1Device Device in Devices)
@@ -3079,13 +3079,13 @@ namespace FenneFen.ViewModel
                         }
                         await Task.Run(() => Parallel.ForEach(Devices, (Device, State, Index) =>
                         {
-                            if (TestToneSel - 1 == 0)
+                            if (TestToneSel - 1 == Constant.TestToneSelOn)
                             {
-                                ErrorCodes[(int)Index] = Device.SetTestToneSync(1);
+                                ErrorCodes[(int)Index] = Device.SetTestToneSync(Constant.TestToneOn);
                             }
                             else
                             {
-                                ErrorCodes[(int)Index] = Device.SetTestToneSync(0);
+                                ErrorCodes[(int)Index] = Device.SetTestToneSync(Constant.TestToneOff);
                             }
                         }));
                         List<string> Names = new();
@@ -3096,20 +3096,20 @@ namespace FenneFen.ViewModel
                             {
                                 Names.Add(Devices[i].Dante.DeviceName);
                                 ErrorCode = ErrorCodes[i];
-                                if (Devices[i].TestTone == 1)
+                                if (Devices[i].TestTone == Constant.TestToneOn)
                                 {
-                                    GropListViewModels[i].TestToneSel = 0;
+                                    GropListViewModels[i].TestToneSel = Constant.TestToneSelOn;
                                 }
                                 else
                                 {
-                                    GropListViewModels[i].TestToneSel = 1;
+                                    GropListViewModels[i].TestToneSel = Constant.TestToneSelOff;
                                 }
                             }
                             else
                             {
                                 // Only members whose write succeeded start or stop their 30 s test
                                 // tone refresh.
-                                if (TestToneSel - 1 == 0)
+                                if (TestToneSel - 1 == Constant.TestToneSelOn)
                                 {
                                     GropListViewModels[i].TestToneTimerStart();
                                 }
@@ -3126,7 +3126,7 @@ namespace FenneFen.ViewModel
 
                         if (GropListViewModels.FindAll(Model => Model.TestToneSel == TestToneSel - 1).Count != GropListViewModels.Count)
                         {
-                            TestToneSel = 0;
+                            TestToneSel = Constant.ComboSelMulti;
                         }
                     }
                 }
@@ -3134,29 +3134,29 @@ namespace FenneFen.ViewModel
                 {
                     DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
                     // Selection 0 means on and sends 1. Selection 1 sends 0.
-                    if (TestToneSel == 0)
+                    if (TestToneSel == Constant.TestToneSelOn)
                     {
-                        ErrorCode = await Device.SetTestToneAsync(1);
+                        ErrorCode = await Device.SetTestToneAsync(Constant.TestToneOn);
                     }
                     else
                     {
-                        ErrorCode = await Device.SetTestToneAsync(0);
+                        ErrorCode = await Device.SetTestToneAsync(Constant.TestToneOff);
                     }
                     if (ErrorCode != DapiErrorCode.AUD_SUCCESS)
                     {
                         ShowCommunicationError(VM.WScale, Obj, ErrorCode);
-                        if (Device.TestTone == 1)
+                        if (Device.TestTone == Constant.TestToneOn)
                         {
-                            TestToneSel = 0;
+                            TestToneSel = Constant.TestToneSelOn;
                         }
                         else
                         {
-                            TestToneSel = 1;
+                            TestToneSel = Constant.TestToneSelOff;
                         }
                     }
                     else
                     {
-                        if (TestToneSel == 0)
+                        if (TestToneSel == Constant.TestToneSelOn)
                         {
                             TestToneTimerStart();
                         }
@@ -3165,7 +3165,7 @@ namespace FenneFen.ViewModel
                             TestToneTimerStop();
                         }
                     }
-                    if (RowType == 2)
+                    if (RowType == Constant.RowTypeGroupDevice)
                     {
                         if (GropListViewModels.FindAll(Model => Model.TestToneSel == TestToneSel).Count == GropListViewModels.Count)
                         {
@@ -3173,7 +3173,7 @@ namespace FenneFen.ViewModel
                         }
                         else
                         {
-                            GropHeader.TestToneSel = 0;
+                            GropHeader.TestToneSel = Constant.ComboSelMulti;
                         }
                     }
                 }
@@ -3216,7 +3216,7 @@ namespace FenneFen.ViewModel
                 }
                 FocusObj = Cont;
                 Activity = false;
-                if (RowType == 1)
+                if (RowType == Constant.RowTypeGroupHeader)
                 {
                     // While the header shows Multi, a delay change on the header is ignored.
                     if (DelayMulti == false)
@@ -3270,7 +3270,7 @@ namespace FenneFen.ViewModel
                         ShowCommunicationError(VM.WScale, Obj, ErrorCode);
                         DelayValue = Device.Delay;
                     }
-                    if (RowType == 2)
+                    if (RowType == Constant.RowTypeGroupDevice)
                     {
                         if (GropListViewModels.FindAll(Model => Model.DelayValue == DelayValue).Count == GropListViewModels.Count)
                         {
@@ -3311,9 +3311,9 @@ namespace FenneFen.ViewModel
                 FocusObj = Cont;
                 Activity = false;
 
-                if (RowType == 1)
+                if (RowType == Constant.RowTypeGroupHeader)
                 {
-                    if (GainSel != 0)
+                    if (GainSel != Constant.ComboSelMulti)
                     {
                         List<DapiErrorCode> ErrorCodes = new();
                         foreach (LA1Device Device in Devices)
@@ -3330,11 +3330,11 @@ namespace FenneFen.ViewModel
                         sbyte AnalogGain = 0;
                         switch (GainSel - 1)
                         {
-                            case 0: AnalogGain = 0; break;
-                            case 1: AnalogGain = 12; break;
-                            case 2: AnalogGain = 24; break;
-                            case 3: AnalogGain = 31; break;
-                            default: AnalogGain = 0; break;
+                            case Constant.ComboGain0Db: AnalogGain = Constant.AnalogGain0Db; break;
+                            case Constant.ComboGain6Db: AnalogGain = Constant.AnalogGain6Db; break;
+                            case Constant.ComboGain12Db: AnalogGain = Constant.AnalogGain12Db; break;
+                            case Constant.ComboGain15_5Db: AnalogGain = Constant.AnalogGain15_5Db; break;
+                            default: AnalogGain = Constant.AnalogGain0Db; break;
                         }
                         await Task.Run(() => Parallel.ForEach(Devices, (Device, State, Index) => ErrorCodes[(int)Index] = Device.SetAnalogGainSync(AnalogGain)));
                         List<string> Names = new();
@@ -3349,11 +3349,11 @@ namespace FenneFen.ViewModel
                                 int Sel;
                                 switch (Devices[i].AnalogGain)
                                 {
-                                    case 0: Sel = 0; break;
-                                    case 12: Sel = 1; break;
-                                    case 24: Sel = 2; break;
-                                    case 31: Sel = 3; break;
-                                    default: Sel = 0; break;
+                                    case Constant.AnalogGain0Db: Sel = Constant.ComboGain0Db; break;
+                                    case Constant.AnalogGain6Db: Sel = Constant.ComboGain6Db; break;
+                                    case Constant.AnalogGain12Db: Sel = Constant.ComboGain12Db; break;
+                                    case Constant.AnalogGain15_5Db: Sel = Constant.ComboGain15_5Db; break;
+                                    default: Sel = Constant.ComboGain0Db; break;
                                 }
                                 Model.GainSel = Sel;
                             }
@@ -3364,7 +3364,7 @@ namespace FenneFen.ViewModel
                         }
                         if (GropListViewModels.FindAll(Model => Model.GainSel == GainSel - 1).Count != GropListViewModels.Count)
                         {
-                            GainSel = 0;
+                            GainSel = Constant.ComboSelMulti;
                         }
                     }
                 }
@@ -3374,11 +3374,11 @@ namespace FenneFen.ViewModel
                     sbyte AnalogGain = 0;
                     switch (GainSel)
                     {
-                        case 0: AnalogGain = 0; break;
-                        case 1: AnalogGain = 12; break;
-                        case 2: AnalogGain = 24; break;
-                        case 3: AnalogGain = 31; break;
-                        default: AnalogGain = 0; break;
+                        case Constant.ComboGain0Db: AnalogGain = Constant.AnalogGain0Db; break;
+                        case Constant.ComboGain6Db: AnalogGain = Constant.AnalogGain6Db; break;
+                        case Constant.ComboGain12Db: AnalogGain = Constant.AnalogGain12Db; break;
+                        case Constant.ComboGain15_5Db: AnalogGain = Constant.AnalogGain15_5Db; break;
+                        default: AnalogGain = Constant.AnalogGain0Db; break;
                     }
                     ErrorCode = await Device.SetAnalogGainAsync(AnalogGain);
                     if (ErrorCode != DapiErrorCode.AUD_SUCCESS)
@@ -3386,14 +3386,14 @@ namespace FenneFen.ViewModel
                         ShowCommunicationError(VM.WScale, Obj, ErrorCode);
                         switch (Device.AnalogGain)
                         {
-                            case 0: GainSel = 0; break;
-                            case 12: GainSel = 1; break;
-                            case 24: GainSel = 2; break;
-                            case 31: GainSel = 3; break;
-                            default: GainSel = 0; break;
+                            case Constant.AnalogGain0Db: GainSel = Constant.ComboGain0Db; break;
+                            case Constant.AnalogGain6Db: GainSel = Constant.ComboGain6Db; break;
+                            case Constant.AnalogGain12Db: GainSel = Constant.ComboGain12Db; break;
+                            case Constant.AnalogGain15_5Db: GainSel = Constant.ComboGain15_5Db; break;
+                            default: GainSel = Constant.ComboGain0Db; break;
                         }
                     }
-                    if (RowType == 2)
+                    if (RowType == Constant.RowTypeGroupDevice)
                     {
                         if (GropListViewModels.FindAll(Model => Model.GainSel == GainSel).Count == GropListViewModels.Count)
                         {
@@ -3401,7 +3401,7 @@ namespace FenneFen.ViewModel
                         }
                         else
                         {
-                            GropHeader.GainSel = 0;
+                            GropHeader.GainSel = Constant.ComboSelMulti;
                         }
                     }
                 }
@@ -3412,14 +3412,14 @@ namespace FenneFen.ViewModel
             // Until the first level poll sets a band color, the label is drawn in white.
             Color = @"#FFFFFFFF";
             TestTones = new();
-            if (RowType == 1)
+            if (RowType == Constant.RowTypeGroupHeader)
             {
                 TestTones.Add(Properties.Resources.Multi);
                 TestTones.Add(Properties.Resources.All_On);
                 TestTones.Add(Properties.Resources.All_Off);
             }
             Gains = new();
-            if (RowType == 1)
+            if (RowType == Constant.RowTypeGroupHeader)
             {
                 Gains.Add(Properties.Resources.Multi);
             }
@@ -3427,7 +3427,7 @@ namespace FenneFen.ViewModel
             Gains.Add(Properties.Resources.P_6_0dB);
             Gains.Add(Properties.Resources.P_12_0dB);
             Gains.Add(Properties.Resources.P_15_5dB);
-            if (RowType != 1)
+            if (RowType != Constant.RowTypeGroupHeader)
             {
                 // -10000 is the lowest level, so the first reading always replaces it.
                 SignalLevel = -10000;
@@ -3439,7 +3439,7 @@ namespace FenneFen.ViewModel
                     // state is read.
                     if (StartUp)
                     {
-                        ErrorCode = await Device.SetTestToneAsync(0);
+                        ErrorCode = await Device.SetTestToneAsync(Constant.TestToneOff);
                     }
                     else
                     {
@@ -3450,15 +3450,15 @@ namespace FenneFen.ViewModel
                         return ErrorCode;
                     }
                 }
-                if (Device.TestTone != 0)
+                if (Device.TestTone != Constant.TestToneOff)
                 {
-                    TestToneSel = 0;
+                    TestToneSel = Constant.TestToneSelOn;
                 }
                 else
                 {
-                    TestToneSel = 1;
+                    TestToneSel = Constant.TestToneSelOff;
                 }
-                if (RowType == 2)
+                if (RowType == Constant.RowTypeGroupDevice)
                 {
                     if (GropListViewModels.FindAll(Model => Model.TestToneSel == TestToneSel).Count == GropListViewModels.Count)
                     {
@@ -3466,7 +3466,7 @@ namespace FenneFen.ViewModel
                     }
                     else
                     {
-                        GropHeader.TestToneSel = 0;
+                        GropHeader.TestToneSel = Constant.ComboSelMulti;
                     }
                 }
 
@@ -3479,7 +3479,7 @@ namespace FenneFen.ViewModel
                     }
                 }
                 DelayValue = Device.Delay;
-                if (RowType == 2)
+                if (RowType == Constant.RowTypeGroupDevice)
                 {
                     if (GropListViewModels.FindAll(Model => Model.DelayValue == DelayValue).Count == GropListViewModels.Count)
                     {
@@ -3502,13 +3502,13 @@ namespace FenneFen.ViewModel
                 }
                 switch (Device.AnalogGain)
                 {
-                    case 0: GainSel = 0; break;
-                    case 12: GainSel = 1; break;
-                    case 24: GainSel = 2; break;
-                    case 31: GainSel = 3; break;
-                    default: GainSel = 0; break;
+                    case Constant.AnalogGain0Db: GainSel = Constant.ComboGain0Db; break;
+                    case Constant.AnalogGain6Db: GainSel = Constant.ComboGain6Db; break;
+                    case Constant.AnalogGain12Db: GainSel = Constant.ComboGain12Db; break;
+                    case Constant.AnalogGain15_5Db: GainSel = Constant.ComboGain15_5Db; break;
+                    default: GainSel = Constant.ComboGain0Db; break;
                 }
-                if (RowType == 2)
+                if (RowType == Constant.RowTypeGroupDevice)
                 {
                     if (GropListViewModels.FindAll(Model => Model.GainSel == GainSel).Count == GropListViewModels.Count)
                     {
@@ -3516,7 +3516,7 @@ namespace FenneFen.ViewModel
                     }
                     else
                     {
-                        GropHeader.GainSel = 0;
+                        GropHeader.GainSel = Constant.ComboSelMulti;
                     }
                 }
             }
@@ -3530,9 +3530,9 @@ namespace FenneFen.ViewModel
         /// </summary>
         private async void TestToneTimerTick(object sender, EventArgs e)
         {
-            if (TestToneSel == 0)
+            if (TestToneSel == Constant.TestToneSelOn)
             {
-                await Device.SetTestToneAsync(1);
+                await Device.SetTestToneAsync(Constant.TestToneOn);
             }
             else
             {
@@ -3584,11 +3584,11 @@ namespace FenneFen.ViewModel
                 {
                     Str += "\n";
                 }
-                if (FLevel == -10000 || FLevel == -20000)
+                if (FLevel == Constant.SignalLevelInvalid || FLevel == Constant.SignalLevelMute)
                 {
                     Str += Properties.Resources.No_Detection;
                 }
-                else if (FLevel == 10000)
+                else if (FLevel == Constant.SignalLevelClip)
                 {
                     Str += Properties.Resources.Overflow;
                 }
@@ -3847,7 +3847,7 @@ namespace FenneFen.ViewModel
                 ChName = Name;
                 this.ChIndex = ChIndex;
                 // A channel index of 8 or more is replaced with 0.
-                if (this.ChIndex >= /*SYSTEM_AUDIO_TX_CHANNEL_COUNT_MAX*/8)
+                if (this.ChIndex >= Constant.MaxLA1RxChNum)
                 {
                     this.ChIndex = 0;
                 }

@@ -446,7 +446,7 @@ namespace FenneFen.ViewModel
 						if (q.Group == null)
 						{
 							q.Group = new LA1Group();
-							for (int i = 0; i < 6; i++)
+							for (int i = 0; i < Constant.MaxGroupDevices; i++)
 							{
 								if (q.GroupMac64[i] == 0)
 								{
@@ -475,7 +475,7 @@ namespace FenneFen.ViewModel
 											}
 											else
 											{
-												if (q.GroupMac.SequenceEqual(Device.GroupMac) && Device.Custom && Device.AudioSpec != 1)
+												if (q.GroupMac.SequenceEqual(Device.GroupMac) && Device.Custom && Device.AudioSpec != Constant.AudioSpec8ch)
 												{
 													q.Group.Add(Device);
 													Device.Group = q.Group;
@@ -612,7 +612,7 @@ namespace FenneFen.ViewModel
 						// Unknown placeholder. A single device gets a kind 3 row with no master.
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, 1, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
@@ -620,12 +620,12 @@ namespace FenneFen.ViewModel
 								var ListModel = (ListViewModel)null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 4, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 2, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
@@ -645,7 +645,7 @@ namespace FenneFen.ViewModel
 						else
 						{
 							var GroupList = new List<LA1Device>() { q.GroupList[0] };
-							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 3, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
+							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
 						}
 
 						// The colour flag flips for each group, so neighbouring groups are shaded
@@ -921,7 +921,7 @@ namespace FenneFen.ViewModel
 						if (q.Group == null)
 						{
 							q.Group = new LA1Group();
-							for (int i = 0; i < 6; i++)
+							for (int i = 0; i < Constant.MaxGroupDevices; i++)
 							{
 								if (q.GroupMac64[i] == 0)
 								{
@@ -944,7 +944,7 @@ namespace FenneFen.ViewModel
 											}
 											else
 											{
-												if (q.GroupMac.SequenceEqual(Device.GroupMac) && Device.Custom && Device.AudioSpec != 1)
+												if (q.GroupMac.SequenceEqual(Device.GroupMac) && Device.Custom && Device.AudioSpec != Constant.AudioSpec8ch)
 												{
 													q.Group.Add(Device);
 													Device.Group = q.Group;
@@ -1067,7 +1067,7 @@ namespace FenneFen.ViewModel
 
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, 1, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
@@ -1075,12 +1075,12 @@ namespace FenneFen.ViewModel
 								var ListModel = (ListViewModel)null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 4, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 2, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
@@ -1097,7 +1097,7 @@ namespace FenneFen.ViewModel
 						else
 						{
 							var GroupList = new List<LA1Device>() { q.GroupList[0] };
-							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 3, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
+							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
 						}
 
 						if (GroupColor)
@@ -1266,7 +1266,7 @@ namespace FenneFen.ViewModel
 
 					MessageOkWindow.ShowDialog(
 						(FenneFen.Properties.Resources.M03_Line_Array_Speaker_Manager + "\n") +
-						FenneFen.Properties.Resources.M03_Version + "1.18.0.11020\n" +
+						FenneFen.Properties.Resources.M03_Version + Constant.AppVersion + "\n" +
 						FenneFen.Properties.Resources.M03_Copyright_2022_Sony_Corporation,
 						WScale, Obj);
 				}
@@ -1345,7 +1345,7 @@ namespace FenneFen.ViewModel
 									while ((ch = streamReader.Read()) > 0)
 									{
 										License += (char)ch;
-										if (License.Length >= 100000000)
+										if (License.Length >= Constant.MaxStringLength)
 										{
 											break;
 										}
@@ -1428,7 +1428,7 @@ namespace FenneFen.ViewModel
 								while ((ch = StreamReader.Read()) > 0)
 								{
 									EULA += (char)ch;
-									if (EULA.Length >= 100000000)
+									if (EULA.Length >= Constant.MaxStringLength)
 									{
 										break;
 									}
@@ -1744,8 +1744,8 @@ namespace FenneFen.ViewModel
 			if (this.Settings == null)
 			{
 				this.Settings = new SettingsParam();
-				this.Settings.FontSize = 1;
-				this.Settings.DispUnit = 0;
+				this.Settings.FontSize = Constant.FontSizeMedium;
+				this.Settings.DispUnit = Constant.DispUnitMeter;
 
 				this.Settings.SaveParams(this.SettingsPath);
 			}
@@ -1755,14 +1755,14 @@ namespace FenneFen.ViewModel
 			this.M125 = false;
 			// FontSize 0 gives 0.75, 2 gives 1.25, and any other value keeps 1.0. DispUnit 1
 			// selects feet and inches, and any other value selects metres.
-			if (this.Settings.FontSize == 0)
+			if (this.Settings.FontSize == Constant.FontSizeSmall)
 			{
 				this.WScale = 0.75;
 				this.M075 = true;
 				this.M100 = false;
 				this.M125 = false;
 			}
-			else if (this.Settings.FontSize == 2)
+			else if (this.Settings.FontSize == Constant.FontSizeLarge)
 			{
 				this.WScale = 1.25;
 				this.M075 = false;
@@ -1771,7 +1771,7 @@ namespace FenneFen.ViewModel
 			}
 			this.UnitMeter = true;
 			this.UnitFtIn = false;
-			if (Settings.DispUnit == 1)
+			if (Settings.DispUnit == Constant.DispUnitFtIn)
 			{
 				this.UnitMeter = false;
 				this.UnitFtIn = true;
@@ -2058,7 +2058,7 @@ namespace FenneFen.ViewModel
 						if (q.Group == null)
 						{
 							q.Group = new LA1Group();
-							for (int i = 0; i < 6; i++)
+							for (int i = 0; i < Constant.MaxGroupDevices; i++)
 							{
 								if (q.GroupMac64[i] == 0)
 								{
@@ -2081,7 +2081,7 @@ namespace FenneFen.ViewModel
 											}
 											else
 											{
-												if (q.GroupMac.SequenceEqual(Device.GroupMac) && Device.Custom && Device.AudioSpec != 1)
+												if (q.GroupMac.SequenceEqual(Device.GroupMac) && Device.Custom && Device.AudioSpec != Constant.AudioSpec8ch)
 												{
 													q.Group.Add(Device);
 													Device.Group = q.Group;
@@ -2204,7 +2204,7 @@ namespace FenneFen.ViewModel
 
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, 1, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
@@ -2212,12 +2212,12 @@ namespace FenneFen.ViewModel
 								var ListModel = (ListViewModel)null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 4, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 2, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
@@ -2234,7 +2234,7 @@ namespace FenneFen.ViewModel
 						else
 						{
 							var GroupList = new List<LA1Device>() { q.GroupList[0] };
-							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, 3, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
+							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
 						}
 
 						if (GroupColor)
