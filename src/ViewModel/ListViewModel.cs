@@ -14,7 +14,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using static FenneFen.ViewModel.ListViewModel;
 
 namespace FenneFen.ViewModel
 {
@@ -2835,14 +2834,14 @@ namespace FenneFen.ViewModel
                 {
                     if (MainWindowVM.UnitFtIn)
                     {
-                        double Inch = (double)value * Constant.DelayMsToMeter * Constant.MeterToInch;
+                        double Inch = value * Constant.DelayMsToMeter * Constant.MeterToInch;
                         int Feet = (int)(Inch / Constant.FeetToInch);
                         Inch -= Feet * Constant.FeetToInch;
                         DelayDistance = "= " + Feet.ToString() + Properties.Resources.feet + "/" + Inch.ToString("F0") + Properties.Resources.inch;
                     }
                     else
                     {
-                        DelayDistance = "= " + ((double)value * Constant.DelayMsToMeter).ToString(@"F2", Model.Constant.CultureInformation) + Properties.Resources.m;
+                        DelayDistance = "= " + (value * Constant.DelayMsToMeter).ToString(@"F2", Model.Constant.CultureInformation) + Properties.Resources.m;
                     }
                 }
             }

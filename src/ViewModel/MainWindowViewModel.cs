@@ -227,7 +227,7 @@ namespace FenneFen.ViewModel
 		{
 			// The getter always adds 50 to the stored width, so a receiver-name column of 120
 			// gives a title width of 170; the setter stores the raw value, not the padded one.
-			get { return (this._RxNameWidthTitle + 50); }
+			get { return this._RxNameWidthTitle + 50; }
 			set
 			{
 				if (this._RxNameWidthTitle != value)
@@ -297,7 +297,7 @@ namespace FenneFen.ViewModel
 		private async void DeviceUpdateTask(object x)
 		{
 			MainWindow Obj;
-			FenneFen.Model.DanteControl.DapiErrorCode Value;
+			DapiErrorCode Value;
 			int IndexCount;
 			List<string> DeviceError;
 			var Models = new List<ListViewModel>();
@@ -459,7 +459,7 @@ namespace FenneFen.ViewModel
 									// Devices still ungrouped, or the device itself, are
 									// candidates to join; a device already placed in another group
 									// takes the else branch.
-									if (Device.Group == null || (object)q == (object)Device)
+									if (Device.Group == null || q == Device)
 									{
 										if (q.GroupMac64[i] == Device.HostMacAddress64)
 										{
@@ -488,7 +488,7 @@ namespace FenneFen.ViewModel
 													Device.Group.Add(Device);
 													foreach (var r in q.Group.GroupList)
 													{
-														if ((object)r != (object)q)
+														if (r != q)
 														{
 															r.GroupContradiction = true;
 															r.Group = new LA1Group();
@@ -516,7 +516,7 @@ namespace FenneFen.ViewModel
 										{
 											foreach (var r in Device.Group.GroupList)
 											{
-												if ((object)r != (object)Device)
+												if (r != Device)
 												{
 													r.GroupContradiction = true;
 													r.Group = new LA1Group();
@@ -528,7 +528,7 @@ namespace FenneFen.ViewModel
 											Device.Group.Add(Device);
 											foreach (var r in q.Group.GroupList)
 											{
-												if ((object)r != (object)q)
+												if (r != q)
 												{
 													r.GroupContradiction = true;
 													r.Group = new LA1Group();
@@ -595,7 +595,7 @@ namespace FenneFen.ViewModel
 					foreach (var Device in this.LA1Devices)
 					{
 						if (this.LA1Groups.Find(
-								Group => (object)Group == (object)Device.Group) == null)
+								Group => Group == Device.Group) == null)
 						{
 							this.LA1Groups.Add(Device.Group);
 						}
@@ -605,27 +605,27 @@ namespace FenneFen.ViewModel
 					GroupColor = false;
 					foreach (var q in this.LA1Groups)
 					{
-						var ListMasterModel = (ListViewModel)null;
+						ListViewModel ListMasterModel = null;
 						var ListViewModels = new List<ListViewModel>();
 						// A group with two or more members gets a master row of kind 1, followed
 						// by one row per member: kind 2 for a found device and kind 4 for an
 						// Unknown placeholder. A single device gets a kind 3 row with no master.
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
 								var GroupList = new List<LA1Device>() { r };
-								var ListModel = (ListViewModel)null;
+								ListViewModel ListModel = null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
@@ -634,7 +634,7 @@ namespace FenneFen.ViewModel
 							// Placeholders are removed from the group once their rows exist, so
 							// later group operations see only real devices. The loop runs
 							// backwards so RemoveAt does not skip entries.
-							for (ModelsCount = (q.GroupList.Count - 1); ModelsCount >= 0; ModelsCount--)
+							for (ModelsCount = q.GroupList.Count - 1; ModelsCount >= 0; ModelsCount--)
 							{
 								if (q.GroupList[ModelsCount].Unknown)
 								{
@@ -669,8 +669,7 @@ namespace FenneFen.ViewModel
 					{
 						task.Add(r.ViewSetting(StartUp, true));
 					}
-					DapiErrorCode[] TaskRet = await Task.WhenAll(task.ToArray());
-					ViewErrorCodes = TaskRet.ToList();
+					ViewErrorCodes = (await Task.WhenAll(task.ToArray())).ToList();
 
 					foreach (var q in Models)
 					{
@@ -931,7 +930,7 @@ namespace FenneFen.ViewModel
 								for (j = 0; j < this.LA1Devices.Count; j++)
 								{
 									var Device = this.LA1Devices[j];
-									if (Device.Group == null || (object)q == (object)Device)
+									if (Device.Group == null || q == Device)
 									{
 										if (q.GroupMac64[i] == Device.HostMacAddress64)
 										{
@@ -957,7 +956,7 @@ namespace FenneFen.ViewModel
 													Device.Group.Add(Device);
 													foreach (var r in q.Group.GroupList)
 													{
-														if ((object)r != (object)q)
+														if (r != q)
 														{
 															r.GroupContradiction = true;
 															r.Group = new LA1Group();
@@ -982,7 +981,7 @@ namespace FenneFen.ViewModel
 										{
 											foreach (var r in Device.Group.GroupList)
 											{
-												if ((object)r != (object)Device)
+												if (r != Device)
 												{
 													r.GroupContradiction = true;
 													r.Group = new LA1Group();
@@ -994,7 +993,7 @@ namespace FenneFen.ViewModel
 											Device.Group.Add(Device);
 											foreach (var r in q.Group.GroupList)
 											{
-												if ((object)r != (object)q)
+												if (r != q)
 												{
 													r.GroupContradiction = true;
 													r.Group = new LA1Group();
@@ -1052,7 +1051,7 @@ namespace FenneFen.ViewModel
 					foreach (var Device in this.LA1Devices)
 					{
 						if (this.LA1Groups.Find(
-								Group => (object)Group == (object)Device.Group) == null)
+								Group => Group == Device.Group) == null)
 						{
 							this.LA1Groups.Add(Device.Group);
 						}
@@ -1062,31 +1061,31 @@ namespace FenneFen.ViewModel
 					GroupColor = false;
 					foreach (var q in this.LA1Groups)
 					{
-						var ListMasterModel = (ListViewModel)null;
+						ListViewModel ListMasterModel = null;
 						var ListViewModels = new List<ListViewModel>();
 
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
 								var GroupList = new List<LA1Device>() { r };
-								var ListModel = (ListViewModel)null;
+								ListViewModel ListModel = null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
 							}
 
-							for (ModelsCount = (q.GroupList.Count - 1); ModelsCount >= 0; ModelsCount--)
+							for (ModelsCount = q.GroupList.Count - 1; ModelsCount >= 0; ModelsCount--)
 							{
 								if (q.GroupList[ModelsCount].Unknown)
 								{
@@ -1116,8 +1115,7 @@ namespace FenneFen.ViewModel
 					{
 						task.Add(q.ViewSetting(StartUp, true));
 					}
-					DapiErrorCode[] TaskRet = await Task.WhenAll(task.ToArray());
-					ViewErrorCodes = TaskRet.ToList();
+					ViewErrorCodes = (await Task.WhenAll(task.ToArray())).ToList();
 
 					foreach (var q in Models)
 					{
@@ -1265,7 +1263,7 @@ namespace FenneFen.ViewModel
 					}
 
 					MessageOkWindow.ShowDialog(
-						(FenneFen.Properties.Resources.M03_Line_Array_Speaker_Manager + "\n") +
+						FenneFen.Properties.Resources.M03_Line_Array_Speaker_Manager + "\n" +
 						FenneFen.Properties.Resources.M03_Version + Constant.AppVersion + "\n" +
 						FenneFen.Properties.Resources.M03_Copyright_2022_Sony_Corporation,
 						WScale, Obj);
@@ -1970,7 +1968,7 @@ namespace FenneFen.ViewModel
 		private async void DeviceUpdateTask3(object x)
 		{
 			MainWindow Obj;
-			FenneFen.Model.DanteControl.DapiErrorCode Value;
+			DapiErrorCode Value;
 			int IndexCount;
 			List<string> DeviceError;
 			var Models = new List<ListViewModel>();
@@ -2068,7 +2066,7 @@ namespace FenneFen.ViewModel
 								for (j = 0; j < this.LA1Devices.Count; j++)
 								{
 									var Device = this.LA1Devices[j];
-									if (Device.Group == null || (object)q == (object)Device)
+									if (Device.Group == null || q == Device)
 									{
 										if (q.GroupMac64[i] == Device.HostMacAddress64)
 										{
@@ -2094,7 +2092,7 @@ namespace FenneFen.ViewModel
 													Device.Group.Add(Device);
 													foreach (var r in q.Group.GroupList)
 													{
-														if ((object)r != (object)q)
+														if (r != q)
 														{
 															r.GroupContradiction = true;
 															r.Group = new LA1Group();
@@ -2119,7 +2117,7 @@ namespace FenneFen.ViewModel
 										{
 											foreach (var r in Device.Group.GroupList)
 											{
-												if ((object)r != (object)Device)
+												if (r != Device)
 												{
 													r.GroupContradiction = true;
 													r.Group = new LA1Group();
@@ -2131,7 +2129,7 @@ namespace FenneFen.ViewModel
 											Device.Group.Add(Device);
 											foreach (var r in q.Group.GroupList)
 											{
-												if ((object)r != (object)q)
+												if (r != q)
 												{
 													r.GroupContradiction = true;
 													r.Group = new LA1Group();
@@ -2189,7 +2187,7 @@ namespace FenneFen.ViewModel
 					foreach (var Device in this.LA1Devices)
 					{
 						if (this.LA1Groups.Find(
-								Group => (object)Group == (object)Device.Group) == null)
+								Group => Group == Device.Group) == null)
 						{
 							this.LA1Groups.Add(Device.Group);
 						}
@@ -2199,31 +2197,31 @@ namespace FenneFen.ViewModel
 					GroupColor = false;
 					foreach (var q in this.LA1Groups)
 					{
-						var ListMasterModel = (ListViewModel)null;
+						ListViewModel ListMasterModel = null;
 						var ListViewModels = new List<ListViewModel>();
 
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
 								var GroupList = new List<LA1Device>() { r };
-								var ListModel = (ListViewModel)null;
+								ListViewModel ListModel = null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, (ListViewModel)ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 									ListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
 							}
 
-							for (ModelsCount = (q.GroupList.Count - 1); ModelsCount >= 0; ModelsCount--)
+							for (ModelsCount = q.GroupList.Count - 1; ModelsCount >= 0; ModelsCount--)
 							{
 								if (q.GroupList[ModelsCount].Unknown)
 								{
@@ -2253,8 +2251,7 @@ namespace FenneFen.ViewModel
 					{
 						task.Add(q.ViewSetting(StartUp, false));
 					}
-					DapiErrorCode[] TaskRet = await Task.WhenAll(task.ToArray());
-					ViewErrorCodes = TaskRet.ToList();
+					ViewErrorCodes = (await Task.WhenAll(task.ToArray())).ToList();
 
 					foreach (var q in Models)
 					{
