@@ -28,7 +28,7 @@ namespace FenneFen.ViewModel
         #region フィールド
 
         readonly System.Action<object> ListViewRebuild;
-        readonly System.Action<object> ListViewRebuild2;
+        readonly System.Action<object> ListViewReload;
         private readonly DeviceManagement DeviceManager;
         private readonly List<LA1Group> LA1Groups;
         private readonly List<LA1Device> Devices;
@@ -68,8 +68,8 @@ namespace FenneFen.ViewModel
         bool ActiveTimer1s;
         DispatcherTimer DispatcherTimer1s;
 
-        bool ActiveTimer1s_2;
-        DispatcherTimer DispatcherTimer1s_2;
+        bool ActiveTimerNetwork1s;
+        DispatcherTimer DispatcherTimerNetwork1s;
 
         bool CyclicPreset;
         bool ActiveTimer5s;
@@ -371,7 +371,7 @@ namespace FenneFen.ViewModel
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public ListViewModel(System.Action<object> ListViewRebuild, System.Action<object> ListViewRebuild2,
+        public ListViewModel(System.Action<object> ListViewRebuild, System.Action<object> ListViewReload,
                DeviceManagement DeviceManager, List<LA1Group> LA1Groups, List<LA1Device> Devices,
                int RowType, bool BackColorGray,
                ListViewModel GropHeader, List<ListViewModel> GropListViewModels,
@@ -437,7 +437,7 @@ namespace FenneFen.ViewModel
             this.MainWindowVM = MainWindowVM;
 
             this.ListViewRebuild = ListViewRebuild;
-            this.ListViewRebuild2 = ListViewRebuild2;
+            this.ListViewReload = ListViewReload;
             this.DeviceManager = DeviceManager;
             this.AllLA1Devices = AllLA1Devices;
             this.LA1Groups = LA1Groups;
@@ -561,7 +561,7 @@ namespace FenneFen.ViewModel
                              {
                                  if (Device != null && View.ChAll == false)
                                  {
-                                     byte SusbState = 0;
+                                     byte SubscriptionState = 0;
                                      uint IsMulticast = 0;
                                      // CyclicTimerStop sets the timer fields to null. These checks
                                      // around each device call stop the loop as soon as the row's
@@ -571,7 +571,7 @@ namespace FenneFen.ViewModel
                                      {
                                          return;
                                      }
-                                     Device.Dante.GetSubscription(View.ChName, out string SourceChannelName, ref SusbState, ref IsMulticast);
+                                     Device.Dante.GetSubscription(View.ChName, out string SourceChannelName, ref SubscriptionState, ref IsMulticast);
                                      if (DispatcherTimer1s == null)
                                      {
                                          return;
@@ -582,7 +582,7 @@ namespace FenneFen.ViewModel
                                      if (Status != StatusType.NETWORK_NO_CONNECTION &&
                                          Status != StatusType.PROTECT)
                                      {
-                                         switch (SusbState)
+                                         switch (SubscriptionState)
                                          {
                                              case (byte)Constant.RxTxCannotSupportAdditionalAudioFlow.DANTE_RXSTATUS_NO_RX:
                                              case (byte)Constant.RxTxCannotSupportAdditionalAudioFlow.DANTE_RXSTATUS_RX_FAIL:
@@ -654,7 +654,7 @@ namespace FenneFen.ViewModel
                                      }
                                      else
                                      {
-                                         if (SusbState == (byte)Constant.NoErrorOccurred.DANTE_RXSTATUS_SUBSCRIBE_SELF)
+                                         if (SubscriptionState == (byte)Constant.NoErrorOccurred.DANTE_RXSTATUS_SUBSCRIBE_SELF)
                                          {
                                              View.Multicast = false;
                                          }
@@ -886,31 +886,31 @@ namespace FenneFen.ViewModel
         /// Refreshes the network details once a second. The host MAC is not read again here,
         /// because the second call passes false.
         /// </summary>
-        async void DispatcherTimer1sTick_2(object sender, EventArgs e)
+        async void DispatcherTimerNetwork1sTick(object sender, EventArgs e)
         {
             if (!Activity)
             {
                 return;
             }
-            if (!ActiveTimer1s_2)
+            if (!ActiveTimerNetwork1s)
             {
                 return;
             }
-            ActiveTimer1s_2 = false;
+            ActiveTimerNetwork1s = false;
 
-            if (DispatcherTimer1s_2 == null)
+            if (DispatcherTimerNetwork1s == null)
             {
                 return;
             }
             await NetworkViewGetDanteNetwork();
 
-            if (DispatcherTimer1s_2 == null)
+            if (DispatcherTimerNetwork1s == null)
             {
                 return;
             }
             await NetworkViewGetHostNetwork(false);
 
-            ActiveTimer1s_2 = true;
+            ActiveTimerNetwork1s = true;
         }
 
         /// <summary>
@@ -985,14 +985,14 @@ namespace FenneFen.ViewModel
                             Custom = Device.Custom;
                         });
                         // When a group member leaves Custom mode, the list is rebuilt through
-                        // ListViewRebuild2.
+                        // ListViewReload.
                         if (RowType == Constant.RowTypeGroupDevice)
                         {
                             if (Custom == false)
                             {
                                 if (Custom != BeforeCustom)
                                 {
-                                    ListViewRebuild2(MainWindowObj);
+                                    ListViewReload(MainWindowObj);
                                 }
                             }
                         }
@@ -1020,11 +1020,11 @@ namespace FenneFen.ViewModel
             DispatcherTimer1s.Interval = new TimeSpan(0, 0, 0, 1);
             DispatcherTimer1s.Start();
 
-            ActiveTimer1s_2 = true;
-            DispatcherTimer1s_2 = new();
-            DispatcherTimer1s_2.Tick += DispatcherTimer1sTick_2;
-            DispatcherTimer1s_2.Interval = new TimeSpan(0, 0, 0, 1);
-            DispatcherTimer1s_2.Start();
+            ActiveTimerNetwork1s = true;
+            DispatcherTimerNetwork1s = new();
+            DispatcherTimerNetwork1s.Tick += DispatcherTimerNetwork1sTick;
+            DispatcherTimerNetwork1s.Interval = new TimeSpan(0, 0, 0, 1);
+            DispatcherTimerNetwork1s.Start();
 
             ActiveTimer5s = true;
             DispatcherTimer5s = new();
@@ -1051,10 +1051,10 @@ namespace FenneFen.ViewModel
                 DispatcherTimer1s.Stop();
                 DispatcherTimer1s = null;
             }
-            if (DispatcherTimer1s_2 != null)
+            if (DispatcherTimerNetwork1s != null)
             {
-                DispatcherTimer1s_2.Stop();
-                DispatcherTimer1s_2 = null;
+                DispatcherTimerNetwork1s.Stop();
+                DispatcherTimerNetwork1s = null;
             }
             if (DispatcherTimer5s != null)
             {
@@ -1732,12 +1732,12 @@ namespace FenneFen.ViewModel
                 Activity = false;
 
                 // 1 tells the FIR window to use feet and inches, and 0 tells it to use metres.
-                int UnitMetersMultiple = Constant.DispUnitMeter;
+                int DispUnit = Constant.DispUnitMeter;
                 if (VM.UnitFtIn)
                 {
-                    UnitMetersMultiple = Constant.DispUnitFtIn;
+                    DispUnit = Constant.DispUnitFtIn;
                 }
-                FirWindow Wind = FirWindow.Create(DeviceManager, Devices, VM.WScale, Obj, UnitMetersMultiple);
+                FirWindow Wind = FirWindow.Create(DeviceManager, Devices, VM.WScale, Obj, DispUnit);
                 if (Wind != null)
                 {
                     CyclicPresetStopAll();
@@ -2088,12 +2088,12 @@ namespace FenneFen.ViewModel
             string StrSpeed = string.Empty;
             string StrNetMask = string.Empty;
             string StrGateway = string.Empty;
-            byte StrAuto = 0;
+            byte DanteIPAuto = 0;
             DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
 
             await Task.Run(() =>
             {
-                ErrorCode = Device.Dante.GetDanteNetwork(out StrIP, out StrMac, out StrSpeed, out StrNetMask, out StrGateway, ref StrAuto);
+                ErrorCode = Device.Dante.GetDanteNetwork(out StrIP, out StrMac, out StrSpeed, out StrNetMask, out StrGateway, ref DanteIPAuto);
             });
             if (ErrorCode != DapiErrorCode.AUD_SUCCESS)
             {
@@ -2103,7 +2103,7 @@ namespace FenneFen.ViewModel
             Device.DanteMacAddress = StrMac;
             Device.DanteSubnetMask = StrNetMask;
             Device.DanteGateway = StrGateway;
-            Device.DanteIPAuto = StrAuto;
+            Device.DanteIPAuto = DanteIPAuto;
             DanteIP = StrIP;
             DanteMac = StrMac;
             LinkSpeed = StrSpeed;

@@ -301,7 +301,7 @@ namespace FenneFen.ViewModel
 			int IndexCount;
 			List<string> DeviceError;
 			var Models = new List<ListViewModel>();
-			int ModelsCount;
+			int MemberIndex;
 			bool GroupColor;
 			List<DapiErrorCode> MacErrorCodes;
 			List<DapiErrorCode> ViewErrorCodes;
@@ -334,7 +334,7 @@ namespace FenneFen.ViewModel
 			{
 				// On every run after the first, the name timer and each row's timers are stopped
 				// before the rows are dropped, so no tick touches a row that is being replaced.
-				NameTierStop();
+				NameTimerStop();
 
 				foreach (var q in this.ListViewModels)
 				{
@@ -606,13 +606,13 @@ namespace FenneFen.ViewModel
 					foreach (var q in this.LA1Groups)
 					{
 						ListViewModel ListMasterModel = null;
-						var ListViewModels = new List<ListViewModel>();
+						var GroupListViewModels = new List<ListViewModel>();
 						// A group with two or more members gets a master row of kind 1, followed
 						// by one row per member: kind 2 for a found device and kind 4 for an
 						// Unknown placeholder. A single device gets a kind 3 row with no master.
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
@@ -620,13 +620,13 @@ namespace FenneFen.ViewModel
 								ListViewModel ListModel = null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
-									ListViewModels.Add(ListModel);
+									ListModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									GroupListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
-									ListViewModels.Add(ListModel);
+									ListModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									GroupListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
 							}
@@ -634,18 +634,18 @@ namespace FenneFen.ViewModel
 							// Placeholders are removed from the group once their rows exist, so
 							// later group operations see only real devices. The loop runs
 							// backwards so RemoveAt does not skip entries.
-							for (ModelsCount = q.GroupList.Count - 1; ModelsCount >= 0; ModelsCount--)
+							for (MemberIndex = q.GroupList.Count - 1; MemberIndex >= 0; MemberIndex--)
 							{
-								if (q.GroupList[ModelsCount].Unknown)
+								if (q.GroupList[MemberIndex].Unknown)
 								{
-									q.GroupList.RemoveAt(ModelsCount);
+									q.GroupList.RemoveAt(MemberIndex);
 								}
 							}
 						}
 						else
 						{
 							var GroupList = new List<LA1Device>() { q.GroupList[0] };
-							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
+							Models.Add(new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
 						}
 
 						// The colour flag flips for each group, so neighbouring groups are shaded
@@ -800,24 +800,24 @@ namespace FenneFen.ViewModel
 		}
 		/// <summary>
 		/// Fire-and-forget form handed to the list rows; the import flow awaits
-		/// DeviceUpdateTask2Async instead.
+		/// DeviceReloadTaskAsync instead.
 		/// </summary>
-		private async void DeviceUpdateTask2(object x)
+		private async void DeviceReloadTask(object x)
 		{
-			await DeviceUpdateTask2Async(x);
+			await DeviceReloadTaskAsync(x);
 		}
 		/// <summary>
 		/// Same procedure as DeviceUpdateTask but without rediscovery or the detect dialog. The
 		/// import flow uses it to re-read the devices already known to DeviceManager.
 		/// </summary>
-		private async Task DeviceUpdateTask2Async(object x)
+		private async Task DeviceReloadTaskAsync(object x)
 		{
 			MainWindow Obj;
 			DapiErrorCode Value;
 			int IndexCount;
 			List<string> DeviceError;
 			var Models = new List<ListViewModel>();
-			int ModelsCount;
+			int MemberIndex;
 			bool GroupColor;
 			List<DapiErrorCode> MacErrorCodes;
 			List<DapiErrorCode> ViewErrorCodes;
@@ -844,7 +844,7 @@ namespace FenneFen.ViewModel
 			}
 			else
 			{
-				NameTierStop();
+				NameTimerStop();
 
 				foreach (var q in this.ListViewModels)
 				{
@@ -1062,11 +1062,11 @@ namespace FenneFen.ViewModel
 					foreach (var q in this.LA1Groups)
 					{
 						ListViewModel ListMasterModel = null;
-						var ListViewModels = new List<ListViewModel>();
+						var GroupListViewModels = new List<ListViewModel>();
 
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
@@ -1074,29 +1074,29 @@ namespace FenneFen.ViewModel
 								ListViewModel ListModel = null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
-									ListViewModels.Add(ListModel);
+									ListModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									GroupListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
-									ListViewModels.Add(ListModel);
+									ListModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									GroupListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
 							}
 
-							for (ModelsCount = q.GroupList.Count - 1; ModelsCount >= 0; ModelsCount--)
+							for (MemberIndex = q.GroupList.Count - 1; MemberIndex >= 0; MemberIndex--)
 							{
-								if (q.GroupList[ModelsCount].Unknown)
+								if (q.GroupList[MemberIndex].Unknown)
 								{
-									q.GroupList.RemoveAt(ModelsCount);
+									q.GroupList.RemoveAt(MemberIndex);
 								}
 							}
 						}
 						else
 						{
 							var GroupList = new List<LA1Device>() { q.GroupList[0] };
-							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
+							Models.Add(new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
 						}
 
 						if (GroupColor)
@@ -1686,7 +1686,7 @@ namespace FenneFen.ViewModel
 							{
 								// The rescan is awaited, so the options dialog opens again only
 								// once the device list and rows have been rebuilt.
-								await DeviceUpdateTask2Async(Obj);
+								await DeviceReloadTaskAsync(Obj);
 								continue;
 							}
 						}
@@ -1831,7 +1831,7 @@ namespace FenneFen.ViewModel
 			DispatcherTimerName.Interval = new TimeSpan(0, 0, 0, 1);
 			DispatcherTimerName.Start();
 		}
-		private void NameTierStop()
+		private void NameTimerStop()
 		{
 			if (DispatcherTimerName != null)
 			{
@@ -1950,7 +1950,7 @@ namespace FenneFen.ViewModel
 			SWP.Stop();
 			if (Result == true)
 			{
-				DeviceUpdateTask3(Owner);
+				GroupUpdateTask(Owner);
 			}
 			else
 			{
@@ -1965,14 +1965,14 @@ namespace FenneFen.ViewModel
 		/// already-known devices, with no rediscovery and no routing restart. ViewSetting is passed
 		/// false here.
 		/// </summary>
-		private async void DeviceUpdateTask3(object x)
+		private async void GroupUpdateTask(object x)
 		{
 			MainWindow Obj;
 			DapiErrorCode Value;
 			int IndexCount;
 			List<string> DeviceError;
 			var Models = new List<ListViewModel>();
-			int ModelsCount;
+			int MemberIndex;
 			bool GroupColor;
 			List<DapiErrorCode> MacErrorCodes;
 			List<DapiErrorCode> ViewErrorCodes;
@@ -1999,7 +1999,7 @@ namespace FenneFen.ViewModel
 			}
 			else
 			{
-				NameTierStop();
+				NameTimerStop();
 
 				foreach (var q in this.ListViewModels)
 				{
@@ -2198,11 +2198,11 @@ namespace FenneFen.ViewModel
 					foreach (var q in this.LA1Groups)
 					{
 						ListViewModel ListMasterModel = null;
-						var ListViewModels = new List<ListViewModel>();
+						var GroupListViewModels = new List<ListViewModel>();
 
 						if (q.GroupList.Count >= 2)
 						{
-							ListMasterModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+							ListMasterModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, q.GroupList, Constant.RowTypeGroupHeader, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
 							Models.Add(ListMasterModel);
 							foreach (var r in q.GroupList)
 							{
@@ -2210,29 +2210,29 @@ namespace FenneFen.ViewModel
 								ListViewModel ListModel = null;
 								if (r.Unknown)
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
-									ListViewModels.Add(ListModel);
+									ListModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeUnkownDevice, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									GroupListViewModels.Add(ListModel);
 								}
 								else
 								{
-									ListModel = new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, ListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
-									ListViewModels.Add(ListModel);
+									ListModel = new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeGroupDevice, GroupColor, ListMasterModel, GroupListViewModels, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this);
+									GroupListViewModels.Add(ListModel);
 								}
 								Models.Add(ListModel);
 							}
 
-							for (ModelsCount = q.GroupList.Count - 1; ModelsCount >= 0; ModelsCount--)
+							for (MemberIndex = q.GroupList.Count - 1; MemberIndex >= 0; MemberIndex--)
 							{
-								if (q.GroupList[ModelsCount].Unknown)
+								if (q.GroupList[MemberIndex].Unknown)
 								{
-									q.GroupList.RemoveAt(ModelsCount);
+									q.GroupList.RemoveAt(MemberIndex);
 								}
 							}
 						}
 						else
 						{
 							var GroupList = new List<LA1Device>() { q.GroupList[0] };
-							Models.Add(new ListViewModel(DeviceUpdateTask3, DeviceUpdateTask2, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
+							Models.Add(new ListViewModel(GroupUpdateTask, DeviceReloadTask, this.DeviceManager, this.LA1Groups, GroupList, Constant.RowTypeSingleDevice, GroupColor, null, null, CyclicPresetStopAll, CyclicPresetRestartAll, Obj, LA1Devices, this));
 						}
 
 						if (GroupColor)
