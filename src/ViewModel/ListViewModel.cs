@@ -442,8 +442,8 @@ namespace FenneFen.ViewModel
             this.AllLA1Devices = AllLA1Devices;
             this.LA1Groups = LA1Groups;
             this.Devices = Devices;
-            // An empty or null Devices leaves Device null. Line 409 then throws, so every row
-            // needs at least one device.
+            // An empty or null Devices leaves Device null. The Name assignment below then
+            // throws, so every row needs at least one device.
             if (Devices != null && Devices.Count > 0)
             {
                 this.Device = Devices[0];

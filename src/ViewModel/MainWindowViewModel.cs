@@ -241,8 +241,6 @@ namespace FenneFen.ViewModel
 		public bool ExportImportEnable
 		{
 			get { return this._ExportImportEnable; }
-			// Only the UI-bound flags raise PropertyChanged, and only when the value actually
-			// changes, so bound controls are not refreshed for a no-op assignment.
 			set
 			{
 				if (this._ExportImportEnable != value)
@@ -1929,7 +1927,7 @@ namespace FenneFen.ViewModel
 				return;
 			}
 
-			// Inactivate master swiches in other grops
+			// Inactivate master switches in other groups
 			InActivityAll();
 			// Display the dialog asking how to group the devices
 			var GroupSettingWindow = new GroupSettingWindow(LA1Devices, LA1Groups, null, WScale)
@@ -1937,7 +1935,7 @@ namespace FenneFen.ViewModel
 				WindowStartupLocation = WindowStartupLocation.CenterOwner,
 				Owner = Owner
 			};
-			// Stop the cyclinc update for preset timer
+			// Stop the cyclic update for preset timer
 			CyclicPresetStopAll();
 
 			// SWP runs only while the group dialog is open, and is stopped whether or not it was
@@ -1954,9 +1952,9 @@ namespace FenneFen.ViewModel
 			}
 			else
 			{
-				// Resume the cyclinc update for preset timer
+				// Resume the cyclic update for preset timer
 				CyclicPresetRestartAll();
-				// Activate master swiches in other grops
+				// Activate master switches in other groups
 				ActivityAll();
 			}
 		}
