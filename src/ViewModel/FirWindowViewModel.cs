@@ -22,12 +22,9 @@ namespace FenneFen.ViewModel
     /// </summary>
     internal class FirWindowViewModel : INotifyPropertyChanged
     {
-        //----- Applying Patch 1.02 Start -----
         /// <summary>Beamデータ フォルダ名</summary>
         public const string BeamDataFolderName = "BeamData";
-        //----- Applying Patch 1.02 End -----
 
-        //----- Applying Patch 1.03 Start -----
         /// <summary>Beamイメージ フォルダ名</summary>
         public const string BeamImageFolderName = "BeamImage";
 
@@ -36,9 +33,7 @@ namespace FenneFen.ViewModel
 
         /// <summary>ビームイメージファイル拡張名</summary>
         private const string BeamImageFileExpand = "@2x.png";
-        //----- Applying Patch 1.03 End -----
 
-        //----- Applying Patch 1.02 Start -----
         //修正の影響を少なくするためにフォルダ名を定義してorで繋げていた部分を定義して参照する様にした。
         /// <summary>Beam調整 フォルダ名</summary>
         public const string BeamAjustmentFolderName = "BeamData\\Beamforming";
@@ -56,9 +51,7 @@ namespace FenneFen.ViewModel
         public const string SlantFolderName = "Slant";
         /// <summary>モジュール個数 フォルダ名</summary>
         public const string ModuleFolderName = "module";
-        //----- Applying Patch 1.02 End -----
 
-        //----- Applying Patch 1.03 Start -----
         /// <summary>グループ数毎の最大スティアリング値</summary>
         private readonly int[] ModuleMaxSteeringValue = new int[] { 20, 20, 30, 30, 40, 40 };
 
@@ -67,7 +60,6 @@ namespace FenneFen.ViewModel
 
         /// <summary>スプレッド最大値減少値</summary>
         private readonly int SpreadDownStep = 10;
-        //----- Applying Patch 1.03 End -----
 
         /// <summary>Meter-Inch変換</summary>
         private const double MeterToInch = 39.3701;
@@ -102,28 +94,20 @@ namespace FenneFen.ViewModel
         /// <summary>コマンド CANCEL</summary>
         public ICommand ButtonCancel { get; set; }
 
-        //----- Applying Patch 1.03 Start -----
         /// <summary>コマンド Steering</summary>
         public ICommand funcSteering { get; set; }
 
         /// <summary>コマンド Spread</summary>
         public ICommand funcSpread { get; set; }
-        //----- Applying Patch 1.03 End -----
 
-        //----- Applying Source 1.05 Start -----
         /// <summary>コマンド ButtonSelect</summary>
         public ICommand ButtonSelect { get; set; }
-        //----- Applying Source 1.05 End -----
 
-        //----- Applying Patch 1.26 Start -----
         /// <summary>コマンド ComboBoxBank</summary>
         public ICommand funcCombo { get; set; }
-        //----- Applying Patch 1.26 End -----
 
         //==============================================================================
         //変更通知
-        //----- Applying Patch 1.26 Start -----
-        //----- Applying Patch 1.27 Start -----
 
         /// <summary>現在Bank</summary>
         private string _CurrBank;
@@ -144,15 +128,9 @@ namespace FenneFen.ViewModel
             }
         }
         
-        //----- Applying Patch 1.27 End -----
-        //----- Applying Patch 1.26 End -----
-
-        //----- Applying Patch 1.26 Start -----
         /// <summary>コンボボックス内容</summary>
         public ObservableCollection<string> CurrBanks { get; set; }
-        //----- Applying Patch 1.26 End -----
 
-        //----- Applying Source 1.05 Start -----
         /// <summary>FirDataFile選択ボタンフォルダ名</summary>
         private string _FolderName;
         /// <summary>フォルダ名 ボタン</summary>
@@ -172,9 +150,7 @@ namespace FenneFen.ViewModel
                 return _FolderName;
             }
         }
-        //----- Applying Source 1.05 End -----
 
-        //----- Applying Patch 1.03 Start -----
         /// <summary>Bypass選択 変更通知</summary>
         private bool _ChkRadio0;
         /// <summary>Bypass選択 変更通知 参照</summary>
@@ -190,10 +166,8 @@ namespace FenneFen.ViewModel
 
                     if (value)
                     {
-                        //----- Applying Source 1.05 Start -----
                         CoordinateVisible = false;
                         ImageVisible = false;
-                        //----- Applying Source 1.05 End -----
                     }
                 }
             }
@@ -218,10 +192,8 @@ namespace FenneFen.ViewModel
 
                     if (value)
                     {
-                        //----- Applying Source 1.05 Start -----
                         CoordinateVisible = false;
                         ImageVisible = false;
-                        //----- Applying Source 1.05 End -----
                     }
                 }
             }
@@ -231,7 +203,6 @@ namespace FenneFen.ViewModel
             }
         }
 
-        //----- Applying Source 1.05 Start -----
         /// <summary>Steering&Spread選択 変更通知</summary>
         private bool _ChkRadio2;
         /// <summary>Steering&Spread選択 変更通知参照</summary>
@@ -247,14 +218,10 @@ namespace FenneFen.ViewModel
 
                     if (value)
                     {
-                        //----- Applying Source 1.20 Start -----
                         ChkRadio3 = false;
-                        //----- Applying Source 1.20 End -----
 
-                        //----- Applying Source 1.05 Start -----
                         UpdateCoordinate();
                         UpdateBeamImage();
-                        //----- Applying Source 1.05 End -----
                     }
                 }
             }
@@ -279,14 +246,10 @@ namespace FenneFen.ViewModel
 
                     if (value)
                     {
-                        //----- Applying Source 1.20 Start -----
                         ChkRadio2 = false;
-                        //----- Applying Source 1.20 End -----
 
-                        //----- Applying Source 1.05 Start -----
                         UpdateCoordinate();
                         UpdateBeamImage();
-                        //----- Applying Source 1.05 End -----
                     }
                 }
             }
@@ -295,7 +258,6 @@ namespace FenneFen.ViewModel
                 return _ChkRadio3;
             }
         }
-        //----- Applying Source 1.05 End -----
 
         /// <summary>Depth Large 変更通知</summary>
         private bool _ChkDepth_Large;
@@ -311,13 +273,11 @@ namespace FenneFen.ViewModel
                     RaisePropertyChanged(nameof(ChkDepth_Large));
                 }
 
-                //----- Applying Patch 1.05 Start -----
                 if (ChkRadio3)
                 {
                     UpdateCoordinate();
                     UpdateBeamImage();
                 }
-                //----- Applying Patch 1.05 End -----
             }
             get
             {
@@ -339,13 +299,11 @@ namespace FenneFen.ViewModel
                     RaisePropertyChanged(nameof(ChkDepth_Mid));
                 }
 
-                //----- Applying Patch 1.05 Start -----
                 if (ChkRadio3)
                 {
                     UpdateCoordinate();
                     UpdateBeamImage();
                 }
-                //----- Applying Patch 1.05 End -----
             }
             get
             {
@@ -367,13 +325,11 @@ namespace FenneFen.ViewModel
                     RaisePropertyChanged(nameof(ChkDepth_Small));
                 }
 
-                //----- Applying Patch 1.05 Start -----
                 if (ChkRadio3)
                 {
                     UpdateCoordinate();
                     UpdateBeamImage();
                 }
-                //----- Applying Patch 1.05 End -----
             }
             get
             {
@@ -395,13 +351,11 @@ namespace FenneFen.ViewModel
                     RaisePropertyChanged(nameof(ChkType_Flat));
                 }
 
-                //----- Applying Patch 1.05 Start -----
                 if (ChkRadio3)
                 {
                     UpdateCoordinate();
                     UpdateBeamImage();
                 }
-                //----- Applying Patch 1.05 End -----
             }
             get
             {
@@ -423,20 +377,17 @@ namespace FenneFen.ViewModel
                     RaisePropertyChanged(nameof(ChkType_Sloped));
                 }
 
-                //----- Applying Patch 1.05 Start -----
                 if (ChkRadio3)
                 {
                     UpdateCoordinate();
                     UpdateBeamImage();
                 }
-                //----- Applying Patch 1.05 End -----
             }
             get
             {
                 return _ChkType_Sloped;
             }
         }
-        //----- Applying Patch 1.03 End -----
 
         /// <summary> Groupカウント</summary>
         private int _GroupCount;
@@ -530,8 +481,6 @@ namespace FenneFen.ViewModel
         /// <summary>コントロールフォーカス変更通知</summary>
         private Control FocusObj = null;
 
-        //----- Applying Patch 1.03 Start -----
-        //Steering Note1
         /// <summary>Steering 変更通知</summary>
         private int _SteeringValue;
         /// <summary>Steering 参照</summary>
@@ -546,7 +495,6 @@ namespace FenneFen.ViewModel
                     RaisePropertyChanged(nameof(SteeringValue));
                 }
 
-                //----- Applying Source 1.20 Start -----
                 var fSpreadMaxBySteering = ModuleMaxSpreadValue[GroupCount - 1];
                 // Steering narrows the allowed spread by SpreadDownStep for each full 5 units of
                 // steering. Both operands are int, so the division truncates before it reaches the
@@ -555,7 +503,6 @@ namespace FenneFen.ViewModel
                 var fSteeringValue = System.Math.Abs(value);
                 double dGap = fSteeringValue / 5;
                 MaxSpreadValue = (int)(fSpreadMaxBySteering - dGap * SpreadDownStep);
-                //----- Applying Source 1.20 End -----
             }
             get
             {
@@ -767,9 +714,7 @@ namespace FenneFen.ViewModel
                 return _VisibleLang;
             }
         }
-        //----- Applying Patch 1.03 End -----
 
-        //----- Applying Source 1.05 Start -----
         /// <summary>水平下降</summary>
         private bool _PositionHorizontal;
         /// <summary>水平下降 参照</summary>
@@ -788,9 +733,7 @@ namespace FenneFen.ViewModel
                 return _PositionHorizontal;
             }
         }
-        //----- Applying Source 1.05 End -----
 
-        //----- Applying Source 1.15 Start -----
         /// <summary>Coordinate表示する</summary>
         private bool _CoordinateVisible;
         /// <summary>Coordinate表示する参照</summary>
@@ -898,9 +841,7 @@ namespace FenneFen.ViewModel
                 {
                     _BeamImage = value;
 
-                    //----- Applying Patch 1.03 Start -----
                     RaisePropertyChanged(BeamImageFolderName);
-                    //----- Applying Patch 1.03 End -----
                 }
             }
             get
@@ -948,17 +889,13 @@ namespace FenneFen.ViewModel
                 return _LabelV;
             }
         }
-        //----- Applying Source 1.15 End -----
         //==============================================================================
 
-        //----- Applying Patch 1.03 Start -----
         /// <summary>ビームリバース有効/無効</summary>
         private bool BeamReverse => ChkRadio2 && SteeringValue < 0;
-        //----- Applying Patch 1.03 End -----
 
         //==============================================================================
 
-        //----- Applying Source 1.15 Start -----
         /// <summary>
         /// ViewModel生成
         /// </summary>
@@ -1125,9 +1062,7 @@ namespace FenneFen.ViewModel
                 //Firデータ作成
                 sbyte[] Data = new sbyte[3];
 
-                //----- Applying Patch 1.03 Start -----
                 List<List<float>> Coefficients = new List<List<float>>();   //コンバージョンクラスで作成されるフィルタの各要素
-                //----- Applying Patch 1.03 End -----
 
                 //BYPASS
                 if (ChkRadio0)
@@ -1146,7 +1081,6 @@ namespace FenneFen.ViewModel
                         return;
                     }
 
-                    //----- Applying Source 1.21 Start -----
                     // A folder that cannot be read or a malformed CSV line is reported like other
                     // bad data instead of escaping the command.
                     try
@@ -1270,10 +1204,8 @@ namespace FenneFen.ViewModel
 
                     //User選択時
                     Data[0] = 1;
-                    //----- Applying Source 1.21 End -----
                 }
                 //TARGET
-                //----- Applying Patch 1.03 Start -----
                 //Target→ Steering&Spreadに切替
                 else if (ChkRadio2)
                 {
@@ -1286,8 +1218,6 @@ namespace FenneFen.ViewModel
                         Activity = true;
                         return;
                     }
-
-                    //----- Applying Patch 1.02 Start -----
 
                     if (!Directory.Exists(BeamAjustmentFolderName))
                     {
@@ -1325,9 +1255,7 @@ namespace FenneFen.ViewModel
                         Activity = true;
                         return;
                     }
-                    //----- Applying Patch 1.02 End -----
 
-                    //----- Applying Source 1.06 Start -----
                     //ファイル存在するだけループ
                     for (int ii = 1; ii <= GroupCount * 8; ii++)
                     {
@@ -1395,7 +1323,6 @@ namespace FenneFen.ViewModel
                             }
                         }
                     }
-                    //----- Applying Source 1.06 End -----
 
                     if (BeamReverse)
                     {
@@ -1425,7 +1352,6 @@ namespace FenneFen.ViewModel
                         return;
                     }
 
-                    //----- Applying Patch 1.02 Start -----
                     if (!Directory.Exists(EnvironmentalFolderName))
                     {
                         //エラーメッセージ
@@ -1475,7 +1401,6 @@ namespace FenneFen.ViewModel
                         Data[2] = 1;    //Slant
                         DirectionPath2 += "_" + SlantFolderName;
                     }
-                    //----- Applying Patch 1.02 End -----
                     if (!Directory.Exists(DirectionPath2))
                     {
                         //エラーメッセージ
@@ -1485,7 +1410,6 @@ namespace FenneFen.ViewModel
                         return;
                     }
 
-                    //----- Applying Source 1.06 Start -----
                     //ファイル存在するだけループ
                     for (int ii = 1; ii <= GroupCount * 8; ii++)
                     {
@@ -1553,9 +1477,7 @@ namespace FenneFen.ViewModel
                             }
                         }
                     }
-                    //----- Applying Source 1.06 End -----
                 }
-                //----- Applying Patch 1.03 End -----
 
                 //Firファイルは何を選択されていなければ処理しない
                 if (ChkRadio0 || ChkRadio1 || ChkRadio2 || ChkRadio3)
@@ -1603,21 +1525,18 @@ namespace FenneFen.ViewModel
                     //進行中画面表示
                     if (!ChkRadio0)
                     {
-                        //----- Applying Source 1.24 Start -----
                         var WindowObj = new FirProgressWindow(Devices, Coefficients, WScale)
                         {
                             WindowStartupLocation = WindowStartupLocation.CenterOwner,
                             Owner = Obj
                         };
                         WindowObj.ShowDialog();
-                        //----- Applying Source 1.24 End -----
                     }
                 }
                 //アクティブ有効
                 Activity = true;
             });
 
-            //----- Applying Patch 1.03 Start -----
             //フォルダ選択ボタン
             ButtonSelect = new CommandActionWindow((Window x) =>
             {
@@ -1635,9 +1554,7 @@ namespace FenneFen.ViewModel
                     FolderName = Dialog.FileName;
                 }
             });
-            //----- Applying Patch 1.03 End -----
 
-            //----- Applying Patch 1.03 Start -----
             //Cancelボタン
             ButtonCancel = new CommandActionWindow((Window x) =>
             {
@@ -1651,10 +1568,8 @@ namespace FenneFen.ViewModel
                 // already updated through binding.
                 if (ChkRadio2)
                 {
-                    //----- Applying Source 1.05 Start -----
                     UpdateCoordinate();
                     UpdateBeamImage();
-                    //----- Applying Source 1.05 End -----
                 }
             });
 
@@ -1663,10 +1578,8 @@ namespace FenneFen.ViewModel
             {
                 if (ChkRadio2)
                 {
-                    //----- Applying Source 1.05 Start -----
                     UpdateCoordinate();
                     UpdateBeamImage();
-                    //----- Applying Source 1.05 End -----
                 }
             });
 
@@ -1866,18 +1779,13 @@ namespace FenneFen.ViewModel
                 //Beam Image Update
                 UpdateBeamImage();
 
-                //----- Applying Patch 1.18 Start -----
                 FolderName = Devices[0].GetBeamDirectryBank(Bank);
-                //----- Applying Patch 1.18 End -----
 
                 //アクティブを有効にして終わりにする
                 Activity = true;
             });
-            //----- Applying Patch 1.03 End -----
 
-            //----- Applying Patch 1.04 Start -----
             Processing = true;
-            //----- Applying Patch 1.04 End -----
 
             //プロパティ初期化
             this.DeviceManager = DeviceManager;
@@ -1889,7 +1797,6 @@ namespace FenneFen.ViewModel
             Activity = true;
             FocusObj = null;
 
-            //----- Applying Source 1.15 Start -----
             CoordinateVisibleMeter = Visibility.Collapsed;
             CoordinateVisibleFtIn = Visibility.Collapsed;
             //Feet/Inch表示
@@ -1901,9 +1808,7 @@ namespace FenneFen.ViewModel
             {
                 CoordinateVisibleMeter = Visibility.Visible;
             }
-            //----- Applying Source 1.15 End -----
 
-            //----- Applying Patch 1.26 Start -----
             CurrBanks = new ObservableCollection<string>()
             {
                 Resources.Preset__ + "1",
@@ -1935,7 +1840,6 @@ namespace FenneFen.ViewModel
 
             //Spread
             SpreadValue = 0;
-            //----- Applying Patch 1.26 End -----
 
             //設置位置 水平（上/下）
             if (Devices[0].SetPosition == 0 || Devices[0].SetPosition == 1)
@@ -1947,17 +1851,13 @@ namespace FenneFen.ViewModel
                 PositionHorizontal = false;
             }
 
-            //----- Applying Source 1.15 Start -----
             //表示データ取得
             CurrBank = CurrBanks[Devices[0].CurrentBank].ToString();
             FolderName = Devices[0].GetBeamDirectryBank(Devices[0].CurrentBank);
-            //----- Applying Source 1.15 End -----
 
             return DapiErrorCode.AUD_SUCCESS;
         }
-        //----- Applying Source 1.15 End -----
 
-        //----- Applying Source 1.15 Start -----
         /// <summary>
         /// 通信初期化
         /// </summary>
@@ -1969,9 +1869,7 @@ namespace FenneFen.ViewModel
         /// </returns>
         public async Task<DapiErrorCode> InitializeCommunication(Window WindowObj)
         {
-            //----- Applying Patch 1.04 Start -----
             Processing = true;
-            //----- Applying Patch 1.04 End -----
 
             //エラーコード
             DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
@@ -2092,15 +1990,11 @@ namespace FenneFen.ViewModel
                 }
             }
 
-            //----- Applying Patch 1.04 Start -----
             Processing = false;
-            //----- Applying Patch 1.04 End -----
 
             return ErrorCode;
         }
-        //----- Applying Source 1.15 End -----
 
-        //----- Applying Source 1.05 Start -----
         /// <summary>
         /// 座標更新処理
         /// </summary>
@@ -2318,8 +2212,6 @@ namespace FenneFen.ViewModel
                 CoordinateVisible = false;
             }
         }
-        //----- Applying Source 1.05 End -----
-        //----- Applying Source 1.15 Start -----
         /// <summary>
         /// Beam Image更新
         /// </summary>
@@ -2595,6 +2487,5 @@ namespace FenneFen.ViewModel
                 ImageVisible = false;
             }
         }
-        //----- Applying Source 1.15 End -----
     }
 }
