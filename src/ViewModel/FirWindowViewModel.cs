@@ -964,56 +964,56 @@ namespace FenneFen.ViewModel
                 }
 
                 //Bank選択
-                byte Bank = 0;
+                byte Bank = Constant.Bank1;
                 //Bank 1
                 if (CurrBank.Equals(Resources.Preset__ + "1"))
                 {
-                    Bank = 0;
+                    Bank = Constant.Bank1;
                 }
                 //Bank 2
                 if (CurrBank.Equals(Resources.Preset__ + "2"))
                 {
-                    Bank = 1;
+                    Bank = Constant.Bank2;
                 }
                 //Bank 3
                 if (CurrBank.Equals(Resources.Preset__ + "3"))
                 {
-                    Bank = 2;
+                    Bank = Constant.Bank3;
                 }
                 //Bank 4
                 if (CurrBank.Equals(Resources.Preset__ + "4"))
                 {
-                    Bank = 3;
+                    Bank = Constant.Bank4;
                 }
                 //Bank 5
                 if (CurrBank.Equals(Resources.Preset__ + "5"))
                 {
-                    Bank = 4;
+                    Bank = Constant.Bank5;
                 }
                 //Bank 6
                 if (CurrBank.Equals(Resources.Preset__ + "6"))
                 {
-                    Bank = 5;
+                    Bank = Constant.Bank6;
                 }
                 //Bank 7
                 if (CurrBank.Equals(Resources.Preset__ + "7"))
                 {
-                    Bank = 6;
+                    Bank = Constant.Bank7;
                 }
                 //Bank 8
                 if (CurrBank.Equals(Resources.Preset__ + "8"))
                 {
-                    Bank = 7;
+                    Bank = Constant.Bank8;
                 }
                 //Bank 9
                 if (CurrBank.Equals(Resources.Preset__ + "9"))
                 {
-                    Bank = 8;
+                    Bank = Constant.Bank9;
                 }
                 //Bank 10
                 if (CurrBank.Equals(Resources.Preset__ + "10"))
                 {
-                    Bank = 9;
+                    Bank = Constant.Bank10;
                 }
 
                 //Bank毎のフォルダ名セット
@@ -1614,56 +1614,56 @@ namespace FenneFen.ViewModel
                 }
 
                 //Bank選択
-                byte Bank = 0;
+                byte Bank = Constant.Bank1;
                 //Bank 1
                 if (CurrBank.Equals(Resources.Preset__ + "1"))
                 {
-                    Bank = 0;
+                    Bank = Constant.Bank1;
                 }
                 //Bank 2
                 if (CurrBank.Equals(Resources.Preset__ + "2"))
                 {
-                    Bank = 1;
+                    Bank = Constant.Bank2;
                 }
                 //Bank 3
                 if (CurrBank.Equals(Resources.Preset__ + "3"))
                 {
-                    Bank = 2;
+                    Bank = Constant.Bank3;
                 }
                 //Bank 4
                 if (CurrBank.Equals(Resources.Preset__ + "4"))
                 {
-                    Bank = 3;
+                    Bank = Constant.Bank4;
                 }
                 //Bank 5
                 if (CurrBank.Equals(Resources.Preset__ + "5"))
                 {
-                    Bank = 4;
+                    Bank = Constant.Bank5;
                 }
                 //Bank 6
                 if (CurrBank.Equals(Resources.Preset__ + "6"))
                 {
-                    Bank = 5;
+                    Bank = Constant.Bank6;
                 }
                 //Bank 7
                 if (CurrBank.Equals(Resources.Preset__ + "7"))
                 {
-                    Bank = 6;
+                    Bank = Constant.Bank7;
                 }
                 //Bank 8
                 if (CurrBank.Equals(Resources.Preset__ + "8"))
                 {
-                    Bank = 7;
+                    Bank = Constant.Bank8;
                 }
                 //Bank 9
                 if (CurrBank.Equals(Resources.Preset__ + "9"))
                 {
-                    Bank = 8;
+                    Bank = Constant.Bank9;
                 }
                 //Bank 10
                 if (CurrBank.Equals(Resources.Preset__ + "10"))
                 {
-                    Bank = 9;
+                    Bank = Constant.Bank10;
                 }
                 await Task.Run(() =>
                 {
@@ -1800,7 +1800,7 @@ namespace FenneFen.ViewModel
             CoordinateVisibleMeter = Visibility.Collapsed;
             CoordinateVisibleFtIn = Visibility.Collapsed;
             //Feet/Inch表示
-            if (DispUnit == 1)
+            if (DispUnit == Constant.DispUnitFtIn)
             {
                 CoordinateVisibleFtIn = Visibility.Visible;
             }
@@ -1842,7 +1842,7 @@ namespace FenneFen.ViewModel
             SpreadValue = 0;
 
             //設置位置 水平（上/下）
-            if (Devices[0].SetPosition == 0 || Devices[0].SetPosition == 1)
+            if (Devices[0].SetPosition == Constant.PositionHorizontalTop || Devices[0].SetPosition == Constant.PositionHorizontalBottom)
             {
                 PositionHorizontal = true;
             }
@@ -2240,7 +2240,7 @@ namespace FenneFen.ViewModel
                     Image2FileName = BeamImageFolderName + @"\beam_ss_";
 
                     //設定位置 水平 上
-                    if (Devices[0].SetPosition == 0)
+                    if (Devices[0].SetPosition == Constant.PositionHorizontalTop)
                     {
                         ImageFileName += "h_";
                         // Group counts 3 to 6 share one module image.
@@ -2259,7 +2259,7 @@ namespace FenneFen.ViewModel
                         LabelV = false;
                     }
                     //設定位置 水平 下
-                    else if (Devices[0].SetPosition == 1)
+                    else if (Devices[0].SetPosition == Constant.PositionHorizontalBottom)
                     {
                         ImageFileName += "h_";
                         if (GroupCount == 1)
@@ -2277,7 +2277,7 @@ namespace FenneFen.ViewModel
                         LabelV = false;
                     }
                     //設定位置 垂直 右
-                    else if (Devices[0].SetPosition == 3)
+                    else if (Devices[0].SetPosition == Constant.PositionVerticalRight)
                     {
                         ImageFileName += "v_";
                         if (GroupCount == 1)
@@ -2295,7 +2295,7 @@ namespace FenneFen.ViewModel
                         LabelV = true;
                     }
                     //設定位置 垂直 左
-                    else if (Devices[0].SetPosition == 2)
+                    else if (Devices[0].SetPosition == Constant.PositionVerticalLeft)
                     {
                         ImageFileName += "v_";
                         if (GroupCount == 1)
@@ -2365,7 +2365,7 @@ namespace FenneFen.ViewModel
                     }
 
                     //設定位置 水平 上
-                    if (Devices[0].SetPosition == 0)
+                    if (Devices[0].SetPosition == Constant.PositionHorizontalTop)
                     {
                         if (GroupCount == 1)
                         {
@@ -2381,7 +2381,7 @@ namespace FenneFen.ViewModel
                         }
                     }
                     //設定位置 水平 下
-                    else if (Devices[0].SetPosition == 1)
+                    else if (Devices[0].SetPosition == Constant.PositionHorizontalBottom)
                     {
                         if (GroupCount == 1)
                         {
@@ -2397,7 +2397,7 @@ namespace FenneFen.ViewModel
                         }
                     }
                     //設定位置 垂直 右
-                    else if (Devices[0].SetPosition == 3)
+                    else if (Devices[0].SetPosition == Constant.PositionVerticalRight)
                     {
                         if (GroupCount == 1)
                         {
@@ -2413,7 +2413,7 @@ namespace FenneFen.ViewModel
                         }
                     }
                     //設定位置 垂直 左
-                    else if (Devices[0].SetPosition == 2)
+                    else if (Devices[0].SetPosition == Constant.PositionVerticalLeft)
                     {
                         if (GroupCount == 1)
                         {
