@@ -446,7 +446,7 @@ namespace FenneFen.ViewModel
                     {
                         if (FocusObj != null)
                         {
-                            ((Control)FocusObj).Focus();
+                            FocusObj.Focus();
                             FocusObj = null;
                         }
                     }
@@ -841,7 +841,7 @@ namespace FenneFen.ViewModel
                 {
                     _BeamImage = value;
 
-                    RaisePropertyChanged(BeamImageFolderName);
+                    RaisePropertyChanged();
                 }
             }
             get
@@ -1852,7 +1852,7 @@ namespace FenneFen.ViewModel
             }
 
             //表示データ取得
-            CurrBank = CurrBanks[Devices[0].CurrentBank].ToString();
+            CurrBank = CurrBanks[Devices[0].CurrentBank];
             FolderName = Devices[0].GetBeamDirectryBank(Devices[0].CurrentBank);
 
             return DapiErrorCode.AUD_SUCCESS;
@@ -2152,7 +2152,7 @@ namespace FenneFen.ViewModel
                         }
                     }
                     //Inputデータ全てが設定できているか
-                    if (XYList.Count != (2))
+                    if (XYList.Count != 2)
                     {
                         //ファイル不正かもしれない
                         CmX = "-";
@@ -2474,7 +2474,7 @@ namespace FenneFen.ViewModel
                 ConnectImage = Path.GetFullPath(Image2FileName);
                 if (ConnectNum != "")
                 {
-                    ConnectNum = ConnectNum + " " + FenneFen.Properties.Resources.unit;
+                    ConnectNum = ConnectNum + " " + Resources.unit;
                 }
                 ImageVisible = true;
             }
