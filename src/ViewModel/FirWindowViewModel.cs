@@ -495,14 +495,14 @@ namespace FenneFen.ViewModel
                     RaisePropertyChanged(nameof(SteeringValue));
                 }
 
-                var fSpreadMaxBySteering = ModuleMaxSpreadValue[GroupCount - 1];
+                var MaxSpreadForGroup = ModuleMaxSpreadValue[GroupCount - 1];
                 // Steering narrows the allowed spread by SpreadDownStep for each full 5 units of
                 // steering. Both operands are int, so the division truncates before it reaches the
                 // double. Example: GroupCount 3 gives base 60, and steering -17 gives 17/5 = 3, so
                 // the maximum is 60 - 3*10 = 30.
                 var fSteeringValue = System.Math.Abs(value);
                 double dGap = fSteeringValue / 5;
-                MaxSpreadValue = (int)(fSpreadMaxBySteering - dGap * SpreadDownStep);
+                MaxSpreadValue = (int)(MaxSpreadForGroup - dGap * SpreadDownStep);
             }
             get
             {
@@ -1361,8 +1361,8 @@ namespace FenneFen.ViewModel
                         return;
                     }
 
-                    string DirectionPath2 = EnvironmentalFolderName + "\\" + GroupCount.ToString() + ModuleFolderName;
-                    if (!Directory.Exists(DirectionPath2))
+                    string DirectionPath = EnvironmentalFolderName + "\\" + GroupCount.ToString() + ModuleFolderName;
+                    if (!Directory.Exists(DirectionPath))
                     {
                         //エラーメッセージ
                         ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
@@ -1372,36 +1372,36 @@ namespace FenneFen.ViewModel
                     }
                     // Path example: "BeamData\Room_setting\2module\2_Large_Flat". The depth and
                     // type flags are expected to have exactly one of each set.
-                    DirectionPath2 += "\\" + GroupCount.ToString();
+                    DirectionPath += "\\" + GroupCount.ToString();
                     //Environmental選択時
                     Data[0] = 3;
                     if (ChkDepth_Large)
                     {
                         Data[1] = 0;    //Large
-                        DirectionPath2 += "_" + LargeFolderName;
+                        DirectionPath += "_" + LargeFolderName;
                     }
                     else if (ChkDepth_Mid)
                     {
                         Data[1] = 1;    //Mid
-                        DirectionPath2 += "_" + MediumFolderName;
+                        DirectionPath += "_" + MediumFolderName;
                     }
                     else if (ChkDepth_Small)
                     {
                         Data[1] = 2;    //Small
-                        DirectionPath2 += "_" + SmallFolderName;
+                        DirectionPath += "_" + SmallFolderName;
                     }
 
                     if (ChkType_Flat)
                     {
                         Data[2] = 0;    //Flat
-                        DirectionPath2 += "_" + FlatFolderName;
+                        DirectionPath += "_" + FlatFolderName;
                     }
                     else if (ChkType_Sloped)
                     {
                         Data[2] = 1;    //Slant
-                        DirectionPath2 += "_" + SlantFolderName;
+                        DirectionPath += "_" + SlantFolderName;
                     }
-                    if (!Directory.Exists(DirectionPath2))
+                    if (!Directory.Exists(DirectionPath))
                     {
                         //エラーメッセージ
                         ErrorMessage.ShowErrorDataIsIncompatible(WScale, Obj);
@@ -1414,7 +1414,7 @@ namespace FenneFen.ViewModel
                     for (int ii = 1; ii <= GroupCount * 8; ii++)
                     {
                         //ファイル名そろえる
-                        string FileName = DirectionPath2 + "\\" + ii.ToString() + ".csv";
+                        string FileName = DirectionPath + "\\" + ii.ToString() + ".csv";
 
                         //ファイルを開く
                         if (!File.Exists(FileName))
@@ -1697,13 +1697,13 @@ namespace FenneFen.ViewModel
                 DapiErrorCode ErrorCode = DapiErrorCode.AUD_SUCCESS;
 
                 //表示データ取得
-                sbyte[] DataTj = new sbyte[5];
+                sbyte[] Data = new sbyte[5];
                 await Task.Run(() =>
                 {
                     // Only the first device is read back. Its 5 bytes are mode, steering, spread,
                     // depth and type. Here a bank-switch failure does not stop the read, and a
                     // read failure leaves the displayed settings as they were.
-                    ErrorCode = Devices[0].Dante.GetVendorFIRSelect(DataTj);
+                    ErrorCode = Devices[0].Dante.GetVendorFIRSelect(Data);
                 });
                 //エラーか
                 if (ErrorCode != DapiErrorCode.AUD_SUCCESS)
@@ -1717,29 +1717,29 @@ namespace FenneFen.ViewModel
                 }
 
                 //Steering set
-                SteeringValue = DataTj[1];
+                SteeringValue = Data[1];
                 //Spread set
-                SpreadValue = DataTj[2];
+                SpreadValue = Data[2];
 
                 //Select Radio Btn
 
                 //Byass
-                if (DataTj[0] == 0)
+                if (Data[0] == 0)
                 {
                     // Each flag is only set to true here. Only the steering and room radios clear
                     // each other in their setters.
                     ChkRadio0 = true;
                 }
                 //User
-                else if (DataTj[0] == 1)
+                else if (Data[0] == 1)
                 {
                     ChkRadio1 = true;
                 }
-                else if (DataTj[0] == 2)
+                else if (Data[0] == 2)
                 {
                     ChkRadio2 = true;
                 }
-                else if (DataTj[0] == 3)
+                else if (Data[0] == 3)
                 {
                     ChkRadio3 = true;
                 }
@@ -1747,28 +1747,28 @@ namespace FenneFen.ViewModel
                 //Select Checkbox
 
                 //Large
-                if (DataTj[3] == 0)
+                if (Data[3] == 0)
                 {
                     ChkDepth_Large = true;
                 }
                 //Mid
-                else if (DataTj[3] == 1)
+                else if (Data[3] == 1)
                 {
                     ChkDepth_Mid = true;
                 }
                 //Small
-                else if (DataTj[3] == 2)
+                else if (Data[3] == 2)
                 {
                     ChkDepth_Small = true;
                 }
 
                 //Falt
-                if (DataTj[4] == 0)
+                if (Data[4] == 0)
                 {
                     ChkType_Flat = true;
                 }
                 //Sloped
-                else if (DataTj[4] == 1)
+                else if (Data[4] == 1)
                 {
                     ChkType_Sloped = true;
                 }
@@ -2020,7 +2020,7 @@ namespace FenneFen.ViewModel
                 }
 
                 //Steering
-                string FolderName;
+                string DirectionPath;
                 if (ChkRadio2)
                 {
                     //Beam調整フォルダー
@@ -2032,9 +2032,9 @@ namespace FenneFen.ViewModel
                     }
 
                     //Group
-                    FolderName = BeamAjustmentFolderName + "\\" + GroupCount.ToString() + ModuleFolderName;
+                    DirectionPath = BeamAjustmentFolderName + "\\" + GroupCount.ToString() + ModuleFolderName;
 
-                    if (!Directory.Exists(FolderName))
+                    if (!Directory.Exists(DirectionPath))
                     {
                         //Inputファイルがない場合はNUll
                         CoordinateVisible = false;
@@ -2044,13 +2044,13 @@ namespace FenneFen.ViewModel
                     //Beam frame
                     if (BeamReverse)
                     {
-                        FolderName = FolderName + "\\" + GroupCount.ToString() + "_" + (-SteeringValue).ToString() + "_" + SpreadValue.ToString();
+                        DirectionPath = DirectionPath + "\\" + GroupCount.ToString() + "_" + (-SteeringValue).ToString() + "_" + SpreadValue.ToString();
                     }
                     else
                     {
-                        FolderName = FolderName + "\\" + GroupCount.ToString() + "_" + SteeringValue.ToString() + "_" + SpreadValue.ToString();
+                        DirectionPath = DirectionPath + "\\" + GroupCount.ToString() + "_" + SteeringValue.ToString() + "_" + SpreadValue.ToString();
                     }
-                    if (!Directory.Exists(FolderName))
+                    if (!Directory.Exists(DirectionPath))
                     {
                         //Inputファイルがない場合はNUll
                         CoordinateVisible = false;
@@ -2069,9 +2069,9 @@ namespace FenneFen.ViewModel
                     }
 
                     //Group
-                    FolderName = EnvironmentalFolderName + "\\" + GroupCount.ToString() + ModuleFolderName;
+                    DirectionPath = EnvironmentalFolderName + "\\" + GroupCount.ToString() + ModuleFolderName;
 
-                    if (!Directory.Exists(FolderName))
+                    if (!Directory.Exists(DirectionPath))
                     {
                         //Inputファイルがない場合はNUll
                         CoordinateVisible = false;
@@ -2079,32 +2079,32 @@ namespace FenneFen.ViewModel
                     }
 
                     //Beam frame
-                    FolderName = FolderName + "\\" + GroupCount.ToString();
+                    DirectionPath = DirectionPath + "\\" + GroupCount.ToString();
                     if (ChkDepth_Large)
                     {
-                        FolderName += "_" + LargeFolderName;
+                        DirectionPath += "_" + LargeFolderName;
                     }
                     else if (ChkDepth_Mid)
                     {
-                        FolderName += "_" + MediumFolderName;
+                        DirectionPath += "_" + MediumFolderName;
                     }
                     else if (ChkDepth_Small)
                     {
-                        FolderName += "_" + SmallFolderName;
+                        DirectionPath += "_" + SmallFolderName;
                     }
 
                     if (ChkType_Flat)
                     {
-                        FolderName += "_" + FlatFolderName;
+                        DirectionPath += "_" + FlatFolderName;
                     }
                     else if (ChkType_Sloped)
                     {
-                        FolderName += "_" + SlantFolderName;
+                        DirectionPath += "_" + SlantFolderName;
                     }
                 }
 
                 //座標ファイルの存在チェック
-                string FileName = FolderName + "\\" + CoordinateFileName;
+                string FileName = DirectionPath + "\\" + CoordinateFileName;
                 if (!File.Exists(FileName))
                 {
                     //座標ファイルがない場合はNUll
@@ -2233,11 +2233,11 @@ namespace FenneFen.ViewModel
 
                 //ビーム画像ファイル作成
                 string ImageFileName;
-                string Image2FileName;
+                string ConnectImageFileName;
                 if (ChkRadio2)
                 {
                     ImageFileName = BeamImageFolderName + @"\beam_ss_";
-                    Image2FileName = BeamImageFolderName + @"\beam_ss_";
+                    ConnectImageFileName = BeamImageFolderName + @"\beam_ss_";
 
                     //設定位置 水平 上
                     if (Devices[0].SetPosition == Constant.PositionHorizontalTop)
@@ -2246,15 +2246,15 @@ namespace FenneFen.ViewModel
                         // Group counts 3 to 6 share one module image.
                         if (GroupCount == 1)
                         {
-                            Image2FileName += "module_h_t_1";
+                            ConnectImageFileName += "module_h_t_1";
                         }
                         else if (GroupCount == 2)
                         {
-                            Image2FileName += "module_h_t_2";
+                            ConnectImageFileName += "module_h_t_2";
                         }
                         else
                         {
-                            Image2FileName += "module_h_t_3-6";
+                            ConnectImageFileName += "module_h_t_3-6";
                         }
                         LabelV = false;
                     }
@@ -2264,15 +2264,15 @@ namespace FenneFen.ViewModel
                         ImageFileName += "h_";
                         if (GroupCount == 1)
                         {
-                            Image2FileName += "module_h_b_1";
+                            ConnectImageFileName += "module_h_b_1";
                         }
                         else if (GroupCount == 2)
                         {
-                            Image2FileName += "module_h_b_2";
+                            ConnectImageFileName += "module_h_b_2";
                         }
                         else
                         {
-                            Image2FileName += "module_h_b_3-6";
+                            ConnectImageFileName += "module_h_b_3-6";
                         }
                         LabelV = false;
                     }
@@ -2282,15 +2282,15 @@ namespace FenneFen.ViewModel
                         ImageFileName += "v_";
                         if (GroupCount == 1)
                         {
-                            Image2FileName += "module_v_r_1";
+                            ConnectImageFileName += "module_v_r_1";
                         }
                         else if (GroupCount == 2)
                         {
-                            Image2FileName += "module_v_r_2";
+                            ConnectImageFileName += "module_v_r_2";
                         }
                         else
                         {
-                            Image2FileName += "module_v_r_3-6";
+                            ConnectImageFileName += "module_v_r_3-6";
                         }
                         LabelV = true;
                     }
@@ -2300,15 +2300,15 @@ namespace FenneFen.ViewModel
                         ImageFileName += "v_";
                         if (GroupCount == 1)
                         {
-                            Image2FileName += "module_v_l_1";
+                            ConnectImageFileName += "module_v_l_1";
                         }
                         else if (GroupCount == 2)
                         {
-                            Image2FileName += "module_v_l_2";
+                            ConnectImageFileName += "module_v_l_2";
                         }
                         else
                         {
-                            Image2FileName += "module_v_l_3-6";
+                            ConnectImageFileName += "module_v_l_3-6";
                         }
                         LabelV = true;
                     }
@@ -2338,7 +2338,7 @@ namespace FenneFen.ViewModel
                 else
                 {
                     ImageFileName = BeamImageFolderName + @"\beam_ie_";
-                    Image2FileName = BeamImageFolderName + @"\beam_ie_";
+                    ConnectImageFileName = BeamImageFolderName + @"\beam_ie_";
 
                     //フラットかスロープ化
                     if (ChkType_Flat)
@@ -2369,15 +2369,15 @@ namespace FenneFen.ViewModel
                     {
                         if (GroupCount == 1)
                         {
-                            Image2FileName += "module_h-t_1";
+                            ConnectImageFileName += "module_h-t_1";
                         }
                         else if (GroupCount == 2)
                         {
-                            Image2FileName += "module_h-t_2";
+                            ConnectImageFileName += "module_h-t_2";
                         }
                         else
                         {
-                            Image2FileName += "module_h-t_3-6";
+                            ConnectImageFileName += "module_h-t_3-6";
                         }
                     }
                     //設定位置 水平 下
@@ -2385,15 +2385,15 @@ namespace FenneFen.ViewModel
                     {
                         if (GroupCount == 1)
                         {
-                            Image2FileName += "module_h-b_1";
+                            ConnectImageFileName += "module_h-b_1";
                         }
                         else if (GroupCount == 2)
                         {
-                            Image2FileName += "module_h-b_2";
+                            ConnectImageFileName += "module_h-b_2";
                         }
                         else
                         {
-                            Image2FileName += "module_h-b_3-6";
+                            ConnectImageFileName += "module_h-b_3-6";
                         }
                     }
                     //設定位置 垂直 右
@@ -2401,15 +2401,15 @@ namespace FenneFen.ViewModel
                     {
                         if (GroupCount == 1)
                         {
-                            Image2FileName += "module_v-r_1";
+                            ConnectImageFileName += "module_v-r_1";
                         }
                         else if (GroupCount == 2)
                         {
-                            Image2FileName += "module_v-r_2";
+                            ConnectImageFileName += "module_v-r_2";
                         }
                         else
                         {
-                            Image2FileName += "module_v-r_3-6";
+                            ConnectImageFileName += "module_v-r_3-6";
                         }
                     }
                     //設定位置 垂直 左
@@ -2417,15 +2417,15 @@ namespace FenneFen.ViewModel
                     {
                         if (GroupCount == 1)
                         {
-                            Image2FileName += "module_v-l_1";
+                            ConnectImageFileName += "module_v-l_1";
                         }
                         else if (GroupCount == 2)
                         {
-                            Image2FileName += "module_v-l_2";
+                            ConnectImageFileName += "module_v-l_2";
                         }
                         else
                         {
-                            Image2FileName += "module_v-l_3-6";
+                            ConnectImageFileName += "module_v-l_3-6";
                         }
                     }
 
@@ -2445,7 +2445,7 @@ namespace FenneFen.ViewModel
                 }
                 //ビームイメージ名
                 ImageFileName += BeamImageFileExpand;
-                Image2FileName += BeamImageFileExpand;
+                ConnectImageFileName += BeamImageFileExpand;
 
                 //ファイルの存在チェック
                 if (!File.Exists(ImageFileName))
@@ -2459,7 +2459,7 @@ namespace FenneFen.ViewModel
                 }
                 // Both images must exist. Otherwise both fall back to the placeholder and the
                 // preview is hidden.
-                if (!File.Exists(Image2FileName))
+                if (!File.Exists(ConnectImageFileName))
                 {
                     //イメージデフォルト
                     ConnectImage = "..\\Resources\\dumy.png";
@@ -2471,7 +2471,7 @@ namespace FenneFen.ViewModel
 
                 //path絶対パスで指定する
                 BeamImage = Path.GetFullPath(ImageFileName);
-                ConnectImage = Path.GetFullPath(Image2FileName);
+                ConnectImage = Path.GetFullPath(ConnectImageFileName);
                 if (ConnectNum != "")
                 {
                     ConnectNum = ConnectNum + " " + Resources.unit;
