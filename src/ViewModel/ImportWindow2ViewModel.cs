@@ -152,7 +152,6 @@ namespace FenneFen.ViewModel
                 {
                     List<string>          destinationDeviceNames = new List<string>();
                     ProgressAsyncWindow   Progress;
-                    object                w;
                     ProgressAsyncWindowViewModel ProgressVM;
                     int                   rowIndex = 0;
 
@@ -175,9 +174,7 @@ namespace FenneFen.ViewModel
                         Owner                 = wnd
                     };
 
-                    w = Progress.DataContext;
-
-                    ProgressVM = w as ProgressAsyncWindowViewModel;
+                    ProgressVM = Progress.DataContext as ProgressAsyncWindowViewModel;
                     if (ProgressVM == null)
                     {
                         return;
