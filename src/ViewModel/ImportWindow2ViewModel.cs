@@ -160,7 +160,7 @@ namespace FenneFen.ViewModel
                     // _params.Params, which each import step indexes by the same position.
                     foreach (ImportDestinationDevice destinationDevice in DestinationDevices)
                     {
-                        if ((destinationDevice.RowType !=1) && (SourceDevices[rowIndex].RowType != 4))
+                        if ((destinationDevice.RowType !=Constant.RowTypeGroupHeader) && (SourceDevices[rowIndex].RowType != Constant.RowTypeUnkownDevice))
                         {
                             destinationDeviceNames.Add(destinationDevice.SelectDeviceName);
                         }
@@ -387,7 +387,7 @@ namespace FenneFen.ViewModel
                     // (type 4) are skipped because they have no parameters.
                     destinationDevice.DeviceNameUpdate(_devices);
 
-                    if ((SourceDevices[rowIndex].RowType != 1) && (SourceDevices[rowIndex].RowType != 4))
+                    if ((SourceDevices[rowIndex].RowType != Constant.RowTypeGroupHeader) && (SourceDevices[rowIndex].RowType != Constant.RowTypeUnkownDevice))
                     {
                         foreach (LA1Device device in _devices)
                         {
@@ -477,15 +477,15 @@ namespace FenneFen.ViewModel
                         }
                         else
                         {
-                            groupMacCount = 6;
+                            groupMacCount = Constant.MaxGroupDevices;
                         }
 
                         // Groups of two or more get a header row followed by one row per slot.
                         // Everything else becomes a standalone row (type 3).
                         if (_importValid[EnumImportValid.Group] == true && groupMacCount >= 2)
                         {
-                            SourceDevices.Add(new ImportSourceDevice(param, 1, backColorGray, WScale));
-                            DestinationDevices.Add(new ImportDestinationDevice(_devices, 1, backColorGray, WScale, groupMacCount, 0));
+                            SourceDevices.Add(new ImportSourceDevice(param, Constant.RowTypeGroupHeader, backColorGray, WScale));
+                            DestinationDevices.Add(new ImportDestinationDevice(_devices, Constant.RowTypeGroupHeader, backColorGray, WScale, groupMacCount, 0));
                             ArrowDevices.Add(new ImportArrow(Visibility.Collapsed, WScale));
 
                             ImportDestinationDevice groupDestinationDevice = DestinationDevices[DestinationDevices.Count - 1];
@@ -525,8 +525,8 @@ namespace FenneFen.ViewModel
                                             // names collected when applying.
                                             _params.Params.Add(grpDevice);
 
-                                            SourceDevices.Add(new ImportSourceDevice(grpDevice, 2, backColorGray, WScale));
-                                            DestinationDevices.Add(new ImportDestinationDevice(_devices, 2, backColorGray, WScale, groupMacCount, index));
+                                            SourceDevices.Add(new ImportSourceDevice(grpDevice, Constant.RowTypeGroupDevice, backColorGray, WScale));
+                                            DestinationDevices.Add(new ImportDestinationDevice(_devices, Constant.RowTypeGroupDevice, backColorGray, WScale, groupMacCount, index));
                                             ArrowDevices.Add(new ImportArrow(Visibility.Visible, WScale));
 
                                             foreach (LA1Device device in _devices)
@@ -549,8 +549,8 @@ namespace FenneFen.ViewModel
                                 // hidden.
                                 if (grpMemberExist == false)
                                 {
-                                    SourceDevices.Add(new ImportSourceDevice(null, 4, backColorGray, WScale));
-                                    DestinationDevices.Add(new ImportDestinationDevice(_devices, 2, backColorGray, WScale, groupMacCount, index));
+                                    SourceDevices.Add(new ImportSourceDevice(null, Constant.RowTypeUnkownDevice, backColorGray, WScale));
+                                    DestinationDevices.Add(new ImportDestinationDevice(_devices, Constant.RowTypeGroupDevice, backColorGray, WScale, groupMacCount, index));
                                     ArrowDevices.Add(new ImportArrow(Visibility.Hidden, WScale));
                                 }
                             }
@@ -559,8 +559,8 @@ namespace FenneFen.ViewModel
                         {
                             _params.Params.Add(param);
 
-                            SourceDevices.Add(new ImportSourceDevice(param, 3, backColorGray, WScale));
-                            DestinationDevices.Add(new ImportDestinationDevice(_devices, 3, backColorGray, WScale, 1, 0));
+                            SourceDevices.Add(new ImportSourceDevice(param, Constant.RowTypeSingleDevice, backColorGray, WScale));
+                            DestinationDevices.Add(new ImportDestinationDevice(_devices, Constant.RowTypeSingleDevice, backColorGray, WScale, 1, 0));
                             ArrowDevices.Add(new ImportArrow(Visibility.Visible, WScale));
 
                             foreach (LA1Device device in _devices)
@@ -672,16 +672,16 @@ namespace FenneFen.ViewModel
                     // Only rows that are not red, have no tooltip, or are red because of a lock
                     // are re-evaluated. Rows red for any other reason keep the status CheckStatus
                     // gave them.
-                    if ((dstDevice.Color != "#FFF26A66") || (dstDevice.StatusToolTip == null) || dstDevice.StatusToolTip.Equals(Resources.The_device_is_locked))
+                    if ((dstDevice.Color != Constant.StatusColorError) || (dstDevice.StatusToolTip == null) || dstDevice.StatusToolTip.Equals(Resources.The_device_is_locked))
                     {
                         LA1Device device = _devices.Find(Model => Model.Dante.DeviceName == dstDevice.SelVal);
                         if (device != null)
                         {
-                            if (device.DeviceLock == 1)
+                            if (device.DeviceLock == Constant.DanteLockStatusLock)
                             {
                                 dstDevice.StatusToolTip = Resources.The_device_is_locked;
                                 dstDevice.Status        = Resources.Error;
-                                dstDevice.Color         = "#FFF26A66";
+                                dstDevice.Color         = Constant.StatusColorError;
                             }
                             else
                             {
@@ -691,7 +691,7 @@ namespace FenneFen.ViewModel
                                 {
                                     dstDevice.StatusToolTip = null;
                                     dstDevice.Status        = Resources.Applicable;
-                                    dstDevice.Color         = "#FF00D346";
+                                    dstDevice.Color         = Constant.StatusColorOK;
                                 }
                             }
                         }
@@ -704,7 +704,7 @@ namespace FenneFen.ViewModel
             {
                 // Header rows (type 1) are ignored. Every other row must be non-red for Apply to
                 // be enabled. Red ("#FFF26A66") is the error marker throughout this class.
-                if ((destinationDevice.RowType != 1) && (destinationDevice.Color == "#FFF26A66"))
+                if ((destinationDevice.RowType != Constant.RowTypeGroupHeader) && (destinationDevice.Color == Constant.StatusColorError))
                 {
                     status = false;
                     break;
@@ -752,7 +752,7 @@ namespace FenneFen.ViewModel
                 if (index >= SourceDevices.Count)
                 {
                     destinationDevice.Status = Resources.Error;
-                    destinationDevice.Color  = "#FFF26A66";
+                    destinationDevice.Color  = Constant.StatusColorError;
 
                     index++;
                     continue;
@@ -764,7 +764,7 @@ namespace FenneFen.ViewModel
                 {
                     destinationDevice.StatusToolTip = Resources.Target_device_not_selected_;
                     destinationDevice.Status        = Resources.Error;
-                    destinationDevice.Color         = "#FFF26A66";
+                    destinationDevice.Color         = Constant.StatusColorError;
 
                     index++;
                     continue;
@@ -785,7 +785,7 @@ namespace FenneFen.ViewModel
                 if (duplicateSelection == true)
                 {
                     destinationDevice.Status = Resources.Error;
-                    destinationDevice.Color  = "#FFF26A66";
+                    destinationDevice.Color  = Constant.StatusColorError;
 
                     index++;
                     continue;
@@ -793,13 +793,13 @@ namespace FenneFen.ViewModel
 
                 if (_importValid[EnumImportValid.Group] == true)
                 {
-                    if (destinationDevice.RowType == 2)
+                    if (destinationDevice.RowType == Constant.RowTypeGroupDevice)
                     {
                         // Group
-                        if ((device.AudioSpec == 1) || (device.Custom == false))
+                        if ((device.AudioSpec == Constant.AudioSpec8ch) || (device.Custom == false))
                         {
                             // Input : 128ch, Preset Mode : Custom 対象
-                            if (device.AudioSpec == 1)
+                            if (device.AudioSpec == Constant.AudioSpec8ch)
                             {
                                 destinationDevice.StatusToolTip = Resources.Input_Channel_Mode_is_not_mutched;
                             }
@@ -809,7 +809,7 @@ namespace FenneFen.ViewModel
                             }
 
                             destinationDevice.Status = Resources.Error;
-                            destinationDevice.Color  = "#FFF26A66";
+                            destinationDevice.Color  = Constant.StatusColorError;
 
                             index++;
                             continue;
@@ -821,12 +821,12 @@ namespace FenneFen.ViewModel
                 {
                     // The saved and target input channel modes must match. Rows without saved
                     // parameters are skipped.
-                    if ((SourceDevices[index].RowType != 1) && (SourceDevices[index].RowType != 4) && (SourceDevices[index].Param.AudioSpec != device.AudioSpec))
+                    if ((SourceDevices[index].RowType != Constant.RowTypeGroupHeader) && (SourceDevices[index].RowType != Constant.RowTypeUnkownDevice) && (SourceDevices[index].Param.AudioSpec != device.AudioSpec))
                     {
                         // Input : 64ch/128ch 対象
                         destinationDevice.StatusToolTip = Resources.Input_Channel_Mode_is_not_mutched;
                         destinationDevice.Status = Resources.Error;
-                        destinationDevice.Color = "#FFF26A66";
+                        destinationDevice.Color = Constant.StatusColorError;
 
                         index++;
                         continue;
@@ -835,10 +835,10 @@ namespace FenneFen.ViewModel
 
                 if ((_importValid[EnumImportValid.CustomPreset] == true) || (_importValid[EnumImportValid.BeamSetting] == true))
                 {
-                    if ((device.AudioSpec == 1) || (device.Custom == false))
+                    if ((device.AudioSpec == Constant.AudioSpec8ch) || (device.Custom == false))
                     {
                         // Input : 128ch, Preset Mode : Custom 対象
-                        if (device.AudioSpec == 1)
+                        if (device.AudioSpec == Constant.AudioSpec8ch)
                         {
                             destinationDevice.StatusToolTip = Resources.Input_Channel_Mode_is_not_mutched;
                         }
@@ -848,7 +848,7 @@ namespace FenneFen.ViewModel
                         }
 
                         destinationDevice.Status = Resources.Error;
-                        destinationDevice.Color  = "#FFF26A66";
+                        destinationDevice.Color  = Constant.StatusColorError;
 
                         index++;
                         continue;
@@ -856,12 +856,12 @@ namespace FenneFen.ViewModel
                 }
                 if ((_importValid[EnumImportValid.Delay] == true) || (_importValid[EnumImportValid.Equalizer] == true))
                 {
-                    if (device.AudioSpec == 1)
+                    if (device.AudioSpec == Constant.AudioSpec8ch)
                     {
                         // Input : 128ch 対象
                         destinationDevice.StatusToolTip = Resources.Input_Channel_Mode_is_not_mutched;
                         destinationDevice.Status = Resources.Error;
-                        destinationDevice.Color = "#FFF26A66";
+                        destinationDevice.Color = Constant.StatusColorError;
 
                         index++;
                         continue;
@@ -870,13 +870,13 @@ namespace FenneFen.ViewModel
 
                 if (_importValid[EnumImportValid.IPSettings] == true)
                 {
-                    if ((SourceDevices[index].RowType != 1) && (SourceDevices[index].RowType != 4))
+                    if ((SourceDevices[index].RowType != Constant.RowTypeGroupHeader) && (SourceDevices[index].RowType != Constant.RowTypeUnkownDevice))
                     {
                         // A value of 1 means a fixed address, as ImportIPSettings treats it. A
                         // fixed address that matches any detected device's host or Dante address
                         // counts as a conflict. This includes the target's own current address.
-                        if ((SourceDevices[index].Param.DanteIPAuto == 1) ||
-                            (SourceDevices[index].Param.HostIPAuto == 1))
+                        if ((SourceDevices[index].Param.DanteIPAuto == Constant.IPManual) ||
+                            (SourceDevices[index].Param.HostIPAuto == Constant.IPManual))
                         {
                             bool ipDuplicated = IPAddressConflicting(SourceDevices[index].Param, _devices);
 
@@ -884,7 +884,7 @@ namespace FenneFen.ViewModel
                             {
                                 destinationDevice.StatusToolTip = Resources.IP_address_conflicting_with_another_device__Please_review_the_network_settings_;
                                 destinationDevice.Status = Resources.Error;
-                                destinationDevice.Color = "#FFF26A66";
+                                destinationDevice.Color = Constant.StatusColorError;
 
                                 index++;
                                 continue;
@@ -898,25 +898,25 @@ namespace FenneFen.ViewModel
                     (_importValid[EnumImportValid.IPSettings] == true))
                 {
                     // Lock only matters for the categories that the periodic poll tracks.
-                    if (device.DeviceLock == 1)
+                    if (device.DeviceLock == Constant.DanteLockStatusLock)
                     {
                         destinationDevice.StatusToolTip = Resources.The_device_is_locked;
                         destinationDevice.Status        = Resources.Error;
-                        destinationDevice.Color         = "#FFF26A66";
+                        destinationDevice.Color         = Constant.StatusColorError;
 
                         index++;
                         continue;
                     }
                 }
                 destinationDevice.Status = Resources.Applicable;
-                destinationDevice.Color  = "#FF00D346";
+                destinationDevice.Color  = Constant.StatusColorOK;
                 index++;
             }
 
             bool  status = true;
             foreach (ImportDestinationDevice destinationDevice in DestinationDevices)
             {
-                if ((destinationDevice.RowType != 1) && (destinationDevice.Color == "#FFF26A66"))
+                if ((destinationDevice.RowType != Constant.RowTypeGroupHeader) && (destinationDevice.Color == Constant.StatusColorError))
                 {
                     status = false;
                     break;
@@ -936,7 +936,7 @@ namespace FenneFen.ViewModel
 
             foreach (var dstDevice in devices)
             {
-                if (param.DanteIPAuto == 1)
+                if (param.DanteIPAuto == Constant.IPManual)
                 {
                     if (param.DanteIPAddress == dstDevice.HostIPAddress)
                     {
@@ -950,7 +950,7 @@ namespace FenneFen.ViewModel
                     }
                 }
 
-                if (param.HostIPAuto == 1)
+                if (param.HostIPAuto == Constant.IPManual)
                 {
                     if (param.HostIPAddress == dstDevice.HostIPAddress)
                     {
@@ -1086,12 +1086,12 @@ namespace FenneFen.ViewModel
                 int  memberCount = 0;
 
                 var  groupMac = new byte[36];
-                if (DestinationDevices[rowIndex].RowType == 1)
+                if (DestinationDevices[rowIndex].RowType == Constant.RowTypeGroupHeader)
                 {
                     // 先頭位置の機器に所属するGroup内の機器を取得
                     for (int index = rowIndex + 1; index < DestinationDevices.Count; index++)
                     {
-                        if (DestinationDevices[index].RowType != 2)
+                        if (DestinationDevices[index].RowType != Constant.RowTypeGroupDevice)
                         {
                             // The loop stops at the first row that is not a member. The outer loop
                             // resumes at that row once its own increment runs.
@@ -1131,7 +1131,7 @@ namespace FenneFen.ViewModel
             {
                 DapiErrorCode errorCode = DapiErrorCode.AUD_SUCCESS;
 
-                if (DestinationDevices[rowIndex].RowType == 2)
+                if (DestinationDevices[rowIndex].RowType == Constant.RowTypeGroupDevice)
                 {
                     LA1Device device = _devices.Find(Model => Model.Dante.DeviceName == DestinationDevices[rowIndex].SelectDeviceName);
                     if (device == null)
@@ -1144,7 +1144,7 @@ namespace FenneFen.ViewModel
                         errorCode = device.SetGroupSync(DestinationDevices[rowIndex].GroupMac);
                     });
                 }
-                else if (DestinationDevices[rowIndex].RowType == 3)
+                else if (DestinationDevices[rowIndex].RowType == Constant.RowTypeSingleDevice)
                 {
                     LA1Device device = _devices.Find(Model => Model.Dante.DeviceName == DestinationDevices[rowIndex].SelectDeviceName);
                     if (device == null)
@@ -1156,7 +1156,7 @@ namespace FenneFen.ViewModel
                     {
                         var groupMac = new byte[36];
 
-                        for (int index = 0; index < 6; index++)
+                        for (int index = 0; index < Constant.MacAddresByteSize; index++)
                         {
                             groupMac[index] = device.ByteArrayHostMacAddress[index];
                         }
@@ -1392,7 +1392,7 @@ namespace FenneFen.ViewModel
                         }
                         else
                         {
-                            groupMacCount = 6;
+                            groupMacCount = Constant.MaxGroupDevices;
                         }
 
                         sbyte[]     firSelect = new sbyte[3];
@@ -1873,13 +1873,13 @@ namespace FenneFen.ViewModel
                 }
             }
 
-            // The EQ values are written to every device first. EQ is switched on only after all
+            // The EQ values are written to every device first. EQ is applied only after all
             // writes have succeeded.
             await Task.Run(() =>
             {
                 Parallel.ForEach(importDevices, (device, state, index) =>
                 {
-                    errorCodes[(int)index] = device.Dante.SetVendorEQSetting(1);
+                    errorCodes[(int)index] = device.Dante.SetVendorEQSetting(Constant.EQSettingApply);
                 });
             });
 
@@ -1952,7 +1952,7 @@ namespace FenneFen.ViewModel
 
             // A value of 0 means automatic addressing. The Dante address is set first, and
             // the host address is set only if that succeeded.
-            if (param.DanteIPAuto == 0)
+            if (param.DanteIPAuto == Constant.IPAuto)
             {
                 errorCode = device.Dante.SetDanteIPAuto();
             }
@@ -1963,9 +1963,9 @@ namespace FenneFen.ViewModel
 
             if (errorCode == DapiErrorCode.AUD_SUCCESS)
             {
-                if (param.HostIPAuto == 0)
+                if (param.HostIPAuto == Constant.IPAuto)
                 {
-                    errorCode = device.Dante.SetVendorHostIP(0, 0, 0, 0);
+                    errorCode = device.Dante.SetVendorHostIP(Constant.IPAuto, 0, 0, 0);
                 }
                 else
                 {
@@ -1977,7 +1977,7 @@ namespace FenneFen.ViewModel
                     uint  subnetMaskValue = BitConverter.ToUInt32(subnetMask.GetAddressBytes().Reverse().ToArray());
                     uint  gatewayValue    = BitConverter.ToUInt32(defaultGateway.GetAddressBytes().Reverse().ToArray());
 
-                    errorCode = device.Dante.SetVendorHostIP(1, ipAddressValue, subnetMaskValue, gatewayValue);
+                    errorCode = device.Dante.SetVendorHostIP(Constant.IPManual, ipAddressValue, subnetMaskValue, gatewayValue);
                 }
             }
 
@@ -2152,7 +2152,7 @@ namespace FenneFen.ViewModel
 
             public  ImportSourceDevice(DeviceParam param, int rowType, bool backColorGray, double wScale) : base(wScale)
             {
-                if ((rowType == 1) || (rowType == 4))
+                if ((rowType == Constant.RowTypeGroupHeader) || (rowType == Constant.RowTypeUnkownDevice))
                 {
                     Name = string.Empty;
                 }
@@ -2306,7 +2306,7 @@ namespace FenneFen.ViewModel
             /// <summary>
             /// Rows start in the error state until CheckStatus evaluates them.
             /// </summary>
-            private string                           _color = "#FFF26A66";
+            private string                           _color = Constant.StatusColorError;
             private int                              _rowType;
             private bool                             _backColorGray;
             private string                           _statusToolTip;
@@ -2325,7 +2325,7 @@ namespace FenneFen.ViewModel
                     // On a header row, every resolvable member device is identified at the same
                     // time. Devices that failed are reported together, with the last error code
                     // found.
-                    if (RowType == 1)
+                    if (RowType == Constant.RowTypeGroupHeader)
                     {
                         // 先頭デバイスと関連デバイス選択時はいっぺんにステータス表示する。
                         if (GroupDevices == null)
@@ -2430,7 +2430,7 @@ namespace FenneFen.ViewModel
 
                 SelId          = -1;
                 Status         = Resources.Error;
-                Color          = "#FFF26A66";
+                Color          = Constant.StatusColorError;
                 StatusToolTip  = null;
                 GroupCount     = groupCount;
                 this.Order     = order;
