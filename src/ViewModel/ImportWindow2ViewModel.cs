@@ -1493,11 +1493,11 @@ namespace FenneFen.ViewModel
                                     invInterp = true;
                                 }
 
-                                if (!System.IO.Directory.Exists("BeamData"))
+                                if (!System.IO.Directory.Exists(FirWindowViewModel.BeamDataFolderName))
                                 {
                                     return;
                                 }
-                                if (!System.IO.Directory.Exists("BeamData\\Beamforming"))
+                                if (!System.IO.Directory.Exists(FirWindowViewModel.BeamAjustmentFolderName))
                                 {
                                     return;
                                 }
@@ -1505,7 +1505,7 @@ namespace FenneFen.ViewModel
                                 // The path is built from the member count, steering and spread.
                                 // For example, 2 members, steering 10 and spread 5 give
                                 // "BeamData\Beamforming\2module\2_10_5".
-                                var path = "BeamData\\Beamforming\\" + groupMacCount.ToString() + "module";
+                                var path = FirWindowViewModel.BeamAjustmentFolderName + "\\" + groupMacCount.ToString() + FirWindowViewModel.ModuleFolderName;
                                 if (!System.IO.Directory.Exists(path))
                                 {
                                     return;
@@ -1578,16 +1578,16 @@ namespace FenneFen.ViewModel
                             {
                             // ROOM
 
-                                if (!System.IO.Directory.Exists("BeamData"))
+                                if (!System.IO.Directory.Exists(FirWindowViewModel.BeamDataFolderName))
                                 {
                                     return;
                                 }
-                                if (!System.IO.Directory.Exists("BeamData\\Room_setting"))
+                                if (!System.IO.Directory.Exists(FirWindowViewModel.EnvironmentalFolderName))
                                 {
                                     return;
                                 }
 
-                                var path = "BeamData\\Room_setting\\" + groupMacCount.ToString() + "module";
+                                var path = FirWindowViewModel.EnvironmentalFolderName + "\\" + groupMacCount.ToString() + FirWindowViewModel.ModuleFolderName;
                                 if (!System.IO.Directory.Exists(path))
                                 {
                                     return;
@@ -1602,28 +1602,28 @@ namespace FenneFen.ViewModel
                                 if (_params.Params[(int)index].BeamDirectryObj.RoomSize[Bank] == 0)
                                 {
                                     firSelect[1] =  0;
-                                    path         += "_Large";
+                                    path         += "_" + FirWindowViewModel.LargeFolderName;
                                 }
                                 else if (_params.Params[(int)index].BeamDirectryObj.RoomSize[Bank] == 1)
                                 {
                                     firSelect[1] =  1;
-                                    path         += "_Medium";
+                                    path         += "_" + FirWindowViewModel.MediumFolderName;
                                 }
                                 else if (_params.Params[(int)index].BeamDirectryObj.RoomSize[Bank] == 2)
                                 {
                                     firSelect[1] =  2;
-                                    path         += "_Small";
+                                    path         += "_" + FirWindowViewModel.SmallFolderName;
                                 }
 
                                 if (_params.Params[(int)index].BeamDirectryObj.RoomSloped[Bank] == 0)
                                 {
                                     firSelect[2] =  0;
-                                    path         += "_Flat";
+                                    path         += "_" + FirWindowViewModel.FlatFolderName;
                                 }
                                 else if (_params.Params[(int)index].BeamDirectryObj.RoomSloped[Bank] == 1)
                                 {
                                     firSelect[2] =  1;
-                                    path         += "_Slant";
+                                    path         += "_" + FirWindowViewModel.SlantFolderName;
                                 }
 
                                 if (!System.IO.Directory.Exists(path))
