@@ -773,9 +773,9 @@ namespace FenneFen.ViewModel
                 bool  duplicateSelection = false;
                 // Choosing the same device for two rows is an error on both rows. The check also
                 // compares against header rows.
-                foreach (ImportDestinationDevice device1 in DestinationDevices)
+                foreach (ImportDestinationDevice otherDevice in DestinationDevices)
                 {
-                    if ((destinationDevice != device1) && (destinationDevice.SelVal.Equals(device1.SelVal) == true))
+                    if ((destinationDevice != otherDevice) && (destinationDevice.SelVal.Equals(otherDevice.SelVal) == true))
                     {
                         duplicateSelection = true;
                         break;
@@ -1396,7 +1396,7 @@ namespace FenneFen.ViewModel
                         }
 
                         sbyte[]     firSelect = new sbyte[3];
-                        List<List<float>> tryData = new List<List<float>>();
+                        List<List<float>> coefficients = new List<List<float>>();
 
                         // Filter 0 sends an all-zero selection and no coefficients. Types 1 to 3
                         // load groupMacCount*8 files of exactly 1024 numbers each.
@@ -1420,7 +1420,7 @@ namespace FenneFen.ViewModel
                                     return;
                                 }
 
-                                var  tryFiles = new List<string>();
+                                var  sortedFiles = new List<string>();
 
                                 for (int arrayIndex = 1; arrayIndex <= groupMacCount*8; arrayIndex++)
                                 {
@@ -1431,24 +1431,24 @@ namespace FenneFen.ViewModel
                                         return;
                                     }
 
-                                    tryFiles.Add(files[0]);
+                                    sortedFiles.Add(files[0]);
                                 }
 
                                 for (int arrayIndex = 0; arrayIndex < groupMacCount*8; arrayIndex++)
                                 {
-                                    if (tryFiles.Count < arrayIndex + 1)
+                                    if (sortedFiles.Count < arrayIndex + 1)
                                     {
                                         return;
                                     }
 
-                                    var fileName = tryFiles[arrayIndex];
+                                    var fileName = sortedFiles[arrayIndex];
 
                                     if (!System.IO.File.Exists(fileName))
                                     {
                                         return;
                                     }
 
-                                    tryData.Add(new List<float>());
+                                    coefficients.Add(new List<float>());
                                     using (TextFieldParser parser = new TextFieldParser(fileName))
                                     {
                                         parser.CommentTokens = new string[] { "#" };
@@ -1468,12 +1468,12 @@ namespace FenneFen.ViewModel
                                                 return;
                                             }
 
-                                            tryData[tryData.Count - 1].Add(result);
+                                            coefficients[coefficients.Count - 1].Add(result);
                                         }
 
                                         // Every file must hold exactly 1024 values, one per line.
                                         // Lines starting with '#' are skipped.
-                                        if (tryData[tryData.Count - 1].Count != 1024)
+                                        if (coefficients[coefficients.Count - 1].Count != 1024)
                                         {
                                             return;
                                         }
@@ -1525,15 +1525,15 @@ namespace FenneFen.ViewModel
 
                                 for (int arrayIndex = 1; arrayIndex <= groupMacCount*8; arrayIndex++)
                                 {
-                                    var path2 = path + "\\" + arrayIndex.ToString() + ".csv";
+                                    var fileName = path + "\\" + arrayIndex.ToString() + ".csv";
 
-                                    if (!System.IO.File.Exists(path2))
+                                    if (!System.IO.File.Exists(fileName))
                                     {
                                         return;
                                     }
 
-                                    tryData.Add(new List<float>());
-                                    using (TextFieldParser parser = new TextFieldParser(path2))
+                                    coefficients.Add(new List<float>());
+                                    using (TextFieldParser parser = new TextFieldParser(fileName))
                                     {
                                         parser.CommentTokens = new string[] { "#" };
                                         parser.SetDelimiters(new string[] { "," });
@@ -1552,10 +1552,10 @@ namespace FenneFen.ViewModel
                                                 return;
                                             }
 
-                                            tryData[tryData.Count - 1].Add(result);
+                                            coefficients[coefficients.Count - 1].Add(result);
                                         }
 
-                                        if (tryData[tryData.Count - 1].Count != 1024)
+                                        if (coefficients[coefficients.Count - 1].Count != 1024)
                                         {
                                             return;
                                         }
@@ -1567,7 +1567,7 @@ namespace FenneFen.ViewModel
                                 // their order.
                                 if (invInterp)
                                 {
-                                    tryData.Reverse();
+                                    coefficients.Reverse();
                                 }
 
                                 firSelect[0] = 2;
@@ -1634,15 +1634,15 @@ namespace FenneFen.ViewModel
 
                                 for (int arrayIndex = 1; arrayIndex <= groupMacCount*8; arrayIndex++)
                                 {
-                                    var path2 = path + "\\" + arrayIndex.ToString() + ".csv";
+                                    var fileName = path + "\\" + arrayIndex.ToString() + ".csv";
 
-                                    if (!System.IO.File.Exists(path2))
+                                    if (!System.IO.File.Exists(fileName))
                                     {
                                         return;
                                     }
 
-                                    tryData.Add(new List<float>());
-                                    using (TextFieldParser parser = new TextFieldParser(path2))
+                                    coefficients.Add(new List<float>());
+                                    using (TextFieldParser parser = new TextFieldParser(fileName))
                                     {
                                         parser.CommentTokens = new string[] { "#" };
                                         parser.SetDelimiters(new string[] { "," });
@@ -1661,10 +1661,10 @@ namespace FenneFen.ViewModel
                                                 return;
                                             }
 
-                                            tryData[tryData.Count - 1].Add(result);
+                                            coefficients[coefficients.Count - 1].Add(result);
                                         }
 
-                                        if (tryData[tryData.Count - 1].Count != 1024)
+                                        if (coefficients[coefficients.Count - 1].Count != 1024)
                                         {
                                             return;
                                         }
@@ -1701,12 +1701,12 @@ namespace FenneFen.ViewModel
 
                             for (byte channel = 1; channel <= 8; channel++)
                             {
-                                var data0 = Array.Empty<byte>();
-                                foreach (float data1 in tryData[i])
+                                var channelBytes = Array.Empty<byte>();
+                                foreach (float coefficient in coefficients[i])
                                 {
                                     // Each float is written as 4 bytes with their order reversed,
                                     // so 1024 floats become 4096 bytes.
-                                    data0 = data0.Concat(BitConverter.GetBytes(data1).Reverse()).ToArray<byte>();
+                                    channelBytes = channelBytes.Concat(BitConverter.GetBytes(coefficient).Reverse()).ToArray<byte>();
                                 }
 
                                 // The 4096 bytes are sent in four chunks of 1024. Each chunk is
@@ -1717,7 +1717,7 @@ namespace FenneFen.ViewModel
                                     var dataSend = new byte[2 + 1024];
                                     dataSend[0] = channel;
                                     dataSend[1] = chunk;
-                                    Array.Copy(data0, 1024 * (chunk - 1), dataSend, 2, 1024);
+                                    Array.Copy(channelBytes, 1024 * (chunk - 1), dataSend, 2, 1024);
 
                                     errorCodes[(int)index] = device.Dante.SetVendorFIRFilter(dataSend);
                                     if (errorCodes[(int)index] != DapiErrorCode.AUD_SUCCESS)
