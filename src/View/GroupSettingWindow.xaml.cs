@@ -59,22 +59,17 @@ namespace FenneFen.View
         /// </summary>
         private void Button_Up_Click(object sender, RoutedEventArgs e)
         {
-            // Repeats the Button test so later code can use the typed variable.
-            if (sender is not Button _button)
-            {
-                return;
-            }
-            if (ExtMethodClass.Parent(_button) is null)
-            {
-                return;
-            }
             if (sender is not Button button)
+            {
+                return;
+            }
+            if (ExtMethodClass.Parent(button) is null)
             {
                 return;
             }
             // Finds the owning ItemsControl to get the item's index; a null here is not checked,
             // unlike the other handlers.
-            ItemsControl itemsControl = SearchParentItem<ItemsControl>(sender as Button);
+            ItemsControl itemsControl = SearchParentItem<ItemsControl>(button);
             // Index of the clicked item, found by reference match against its DataContext; stays
             // at the item count if nothing matches.
             int num = 0;
@@ -86,7 +81,7 @@ namespace FenneFen.View
                 }
                 num++;
             }
-            if (((FrameworkElement)itemsControl).DataContext is not GroupSettingWindowViewModel viewModel)
+            if (itemsControl.DataContext is not GroupSettingWindowViewModel viewModel)
             {
                 return;
             }
@@ -138,7 +133,7 @@ namespace FenneFen.View
             {
                 return;
             }
-            ItemsControl itemsControl = SearchParentItem<ItemsControl>(sender as Button);
+            ItemsControl itemsControl = SearchParentItem<ItemsControl>(_button);
             if (itemsControl is null)
             {
                 return;
@@ -152,7 +147,7 @@ namespace FenneFen.View
                 }
                 num++;
             }
-            if (((FrameworkElement)itemsControl).DataContext is not GroupSettingWindowViewModel viewModel)
+            if (itemsControl.DataContext is not GroupSettingWindowViewModel viewModel)
             {
                 return;
             }
@@ -193,11 +188,11 @@ namespace FenneFen.View
         /// </summary>
         private void CheckBox_Click(object sender, RoutedEventArgs e)
         {
-            if (sender is not CheckBox _button)
+            if (sender is not CheckBox checkBox)
             {
                 return;
             }
-            ItemsControl itemsControl = SearchParentItem<ItemsControl>(sender as CheckBox);
+            ItemsControl itemsControl = SearchParentItem<ItemsControl>(checkBox);
             if (itemsControl is null)
             {
                 return;
@@ -207,17 +202,13 @@ namespace FenneFen.View
             int SearchDest = 0;
             foreach (var item in itemsControl.ItemsSource)
             {
-                if (item == _button.DataContext)
+                if (item == checkBox.DataContext)
                 {
                     break;
                 }
                 SearchDest++;
             }
-            if (((FrameworkElement)itemsControl).DataContext is not GroupSettingWindowViewModel viewModel)
-            {
-                return;
-            }
-            if (sender is not CheckBox checkBox)
+            if (itemsControl.DataContext is not GroupSettingWindowViewModel viewModel)
             {
                 return;
             }
