@@ -224,8 +224,8 @@ namespace FenneFen.View
                     count++;
                 }
                 // Six is the cap on real groups. The new group replaces the first placeholder at
-                // index count, so that slot must exist when count < 6.
-                if (count < 6)
+                // index count, so that slot must exist when count < MaxGroupDevices.
+                if (count < Constant.MaxGroupDevices)
                 {
                     viewModel.GroupItemOrders[count] = new(viewModel.GroupSets[SearchDest].Name);
                 }
