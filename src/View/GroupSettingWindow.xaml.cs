@@ -72,23 +72,23 @@ namespace FenneFen.View
             ItemsControl itemsControl = SearchParentItem<ItemsControl>(button);
             // Index of the clicked item, found by reference match against its DataContext; stays
             // at the item count if nothing matches.
-            int num = 0;
+            int index = 0;
             foreach (var item in itemsControl.ItemsSource)
             {
                 if (item == button.DataContext)
                 {
                     break;
                 }
-                num++;
+                index++;
             }
             if (itemsControl.DataContext is not GroupSettingWindowViewModel viewModel)
             {
                 return;
             }
-            // Move(num - 1, num) swaps the item with its upper neighbour, e.g. index 2 goes to 1.
-            // With num 0 the index -1 throws, so the Up button is expected to be unusable on the
+            // Move(index - 1, index) swaps the item with its upper neighbour, e.g. index 2 goes to 1.
+            // With index 0 the target -1 throws, so the Up button is expected to be unusable on the
             // first row.
-            viewModel.GroupItemOrders.Move(num - 1, num);
+            viewModel.GroupItemOrders.Move(index - 1, index);
             // Filled groups sit before the first IsSpace placeholder, so count is the number of
             // real groups.
             int count = 0;
@@ -129,31 +129,31 @@ namespace FenneFen.View
         /// </summary>
         private void Button_Down_Click(object sender, RoutedEventArgs e)
         {
-            if (sender is not Button _button)
+            if (sender is not Button button)
             {
                 return;
             }
-            ItemsControl itemsControl = SearchParentItem<ItemsControl>(_button);
+            ItemsControl itemsControl = SearchParentItem<ItemsControl>(button);
             if (itemsControl is null)
             {
                 return;
             }
-            int num = 0;
+            int index = 0;
             foreach (var item in itemsControl.ItemsSource)
             {
-                if (item == _button.DataContext)
+                if (item == button.DataContext)
                 {
                     break;
                 }
-                num++;
+                index++;
             }
             if (itemsControl.DataContext is not GroupSettingWindowViewModel viewModel)
             {
                 return;
             }
-            // Move(num, num + 1) swaps with the lower neighbour; on the last slot num + 1 is out
+            // Move(index, index + 1) swaps with the lower neighbour; on the last slot index + 1 is out
             // of range and throws.
-            viewModel.GroupItemOrders.Move(num, num + 1);
+            viewModel.GroupItemOrders.Move(index, index + 1);
             int count = 0;
             for (int i = 0; i < viewModel.GroupItemOrders.Count; i++)
             {
@@ -259,19 +259,19 @@ namespace FenneFen.View
                     }
                 }
             }
-            int count2 = 0;
+            int filledCount = 0;
             for (int i = 0; i < viewModel.GroupItemOrders.Count; i++)
             {
                 if (viewModel.GroupItemOrders[i].IsSpace)
                 {
                     break;
                 }
-                count2++;
+                filledCount++;
             }
             // GroupCount is recomputed after either branch, so it matches the real groups even
             // when a check was rejected.
-            viewModel.GroupCount = count2;
-            for (int i = 0; i < count2; i++)
+            viewModel.GroupCount = filledCount;
+            for (int i = 0; i < filledCount; i++)
             {
                 viewModel.GroupItemOrders[i].Top = false;
                 viewModel.GroupItemOrders[i].Btm = false;
@@ -279,7 +279,7 @@ namespace FenneFen.View
                 {
                     viewModel.GroupItemOrders[i].Top = true;
                 }
-                if (i == count2 - 1)
+                if (i == filledCount - 1)
                 {
                     viewModel.GroupItemOrders[i].Btm = true;
                 }
