@@ -12,6 +12,7 @@ using System.Windows.Threading;
 
 using FenneFen.ViewModel;
 using FenneFen.Model;
+using FenneFen.Model.DanteControl;
 
 namespace FenneFen.View
 {
@@ -89,8 +90,8 @@ namespace FenneFen.View
         private async void Window_ContentRendered(object sender, EventArgs e)
         { 
             // Communication starts only after the first render, so the window is already visible;
-            // any non-zero result closes it again.
-            if (await ViewModel.InitializeCommunication(this) != 0)
+            // any result other than AUD_SUCCESS closes it again.
+            if (await ViewModel.InitializeCommunication(this) != DapiErrorCode.AUD_SUCCESS)
             {
                 Close();
             }
