@@ -29,13 +29,13 @@ namespace FenneFen.View
         /// </summary>
         public static EQWindow Create(List<LA1Device> Devices, double WScale)
         {
-            EQWindow EQWindow = new EQWindow();
-            EQWindow.Initialize(Devices, WScale);
-            if (EQWindow.ViewModel == null)
+            EQWindow NewWindow = new EQWindow();
+            NewWindow.Initialize(Devices, WScale);
+            if (NewWindow.ViewModel == null)
             {
                 return null;
             }
-            return EQWindow;
+            return NewWindow;
         }
 
         /// <summary>
