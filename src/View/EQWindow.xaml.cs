@@ -72,7 +72,7 @@ namespace FenneFen.View
 
             // The screen is found from the application's main window, so the limits below follow
             // the monitor the main window is on, not the one this window may later move to.
-            System.Windows.Interop.WindowInteropHelper windowInteropHelper = new WindowInteropHelper(Application.Current.MainWindow);
+            WindowInteropHelper windowInteropHelper = new WindowInteropHelper(Application.Current.MainWindow);
             System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(windowInteropHelper.Handle);
 
             // MaxWidth is scaled first and then capped, e.g. 1000 × 1.5 = 1500 becomes 1366 on a
