@@ -1,3 +1,4 @@
+using FenneFen.Model;
 using FenneFen.Model.DanteControl;
 using FenneFen.ViewModel;
 using System;
@@ -72,17 +73,17 @@ namespace FenneFen.View
 
         private void MenuItemSmall_Click(object sender, RoutedEventArgs e)
         {
-            SetFontSize(0, 0.75);
+            SetFontSize(Constant.FontSizeSmall, 0.75);
         }
 
         private void MenuItemMedium_Click(object sender, RoutedEventArgs e)
         {
-            SetFontSize(1, 1.0);
+            SetFontSize(Constant.FontSizeMedium, 1.0);
         }
 
         private void MenuItemLarge_Click(object sender, RoutedEventArgs e)
         {
-            SetFontSize(2, 1.25);
+            SetFontSize(Constant.FontSizeLarge, 1.25);
         }
 
         /// <summary>
@@ -92,9 +93,9 @@ namespace FenneFen.View
         private void SetFontSize(int FontSize, double WScale)
         {
             ViewModel.WScale = WScale;
-            ViewModel.M075 = FontSize == 0;
-            ViewModel.M100 = FontSize == 1;
-            ViewModel.M125 = FontSize == 2;
+            ViewModel.M075 = FontSize == Constant.FontSizeSmall;
+            ViewModel.M100 = FontSize == Constant.FontSizeMedium;
+            ViewModel.M125 = FontSize == Constant.FontSizeLarge;
 
             ViewModel.Settings.FontSize = FontSize;
             ViewModel.Settings.SaveParams(ViewModel.SettingsPath);
@@ -102,12 +103,12 @@ namespace FenneFen.View
 
         private void MenuItemMeter_Click(object sender, RoutedEventArgs e)
         {
-            SetDispUnit(0);
+            SetDispUnit(Constant.DispUnitMeter);
         }
 
         private void MenuItemFtIn_Click(object sender, RoutedEventArgs e)
         {
-            SetDispUnit(1);
+            SetDispUnit(Constant.DispUnitFtIn);
         }
 
         /// <summary>
@@ -115,8 +116,8 @@ namespace FenneFen.View
         /// </summary>
         private void SetDispUnit(int DispUnit)
         {
-            ViewModel.UnitMeter = DispUnit == 0;
-            ViewModel.UnitFtIn = DispUnit == 1;
+            ViewModel.UnitMeter = DispUnit == Constant.DispUnitMeter;
+            ViewModel.UnitFtIn = DispUnit == Constant.DispUnitFtIn;
 
             ViewModel.Settings.DispUnit = DispUnit;
             ViewModel.Settings.SaveParams(ViewModel.SettingsPath);
