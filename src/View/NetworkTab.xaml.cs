@@ -29,12 +29,12 @@ namespace FenneFen.View
 
             // Tag marks the top or bottom edge for styling; with no scroll range both offsets are
             // 0, so "Up" wins.
-            if (ScrollViewerItem.VerticalOffset == 0) ScrollViewerItem.Tag = ("Up");
-            else if (ScrollViewerItem.VerticalOffset == ((ScrollViewerItem.ScrollableHeight))) ScrollViewerItem.Tag = ("Down");
+            if (ScrollViewerItem.VerticalOffset == 0) ScrollViewerItem.Tag = "Up";
+            else if (ScrollViewerItem.VerticalOffset == ScrollViewerItem.ScrollableHeight) ScrollViewerItem.Tag = "Down";
             else ScrollViewerItem.Tag = null;
 
             // A title Tag of 1 means the list can scroll vertically; null means everything fits.
-            if (ScrollViewerItem.ScrollableHeight == 0) ScrollViewerTitle.Tag = null; else ScrollViewerTitle.Tag = (1);
+            if (ScrollViewerItem.ScrollableHeight == 0) ScrollViewerTitle.Tag = null; else ScrollViewerTitle.Tag = 1;
         }
 
         #endregion

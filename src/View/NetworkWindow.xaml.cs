@@ -85,8 +85,8 @@ namespace FenneFen.View
             // Tag is "Up" at the top and "Down" at the bottom, null in between. When nothing
             // scrolls, 0 equals ScrollableHeight and "Up" is chosen. This window has no header to
             // keep in sync.
-            if (ScrollViewerItem.VerticalOffset == 0) ScrollViewerItem.Tag = ("Up");
-            else if (ScrollViewerItem.VerticalOffset == ((ScrollViewerItem.ScrollableHeight))) ScrollViewerItem.Tag = ("Down");
+            if (ScrollViewerItem.VerticalOffset == 0) ScrollViewerItem.Tag = "Up";
+            else if (ScrollViewerItem.VerticalOffset == ScrollViewerItem.ScrollableHeight) ScrollViewerItem.Tag = "Down";
             else ScrollViewerItem.Tag = null;
         }
 

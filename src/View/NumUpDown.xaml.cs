@@ -237,7 +237,7 @@ namespace FenneFen.View
             // Lets a lone "-" through when negatives are allowed so a negative number can be
             // started; any other partial text must parse and be in range.
             bool IsUInt = int.TryParse(check_str, NumberStyles.Number | NumberStyles.AllowExponent, Constant.CultureInformation, out int n);// return true是Int
-            if (MinValue < 0 && check_str == ("-"))
+            if (MinValue < 0 && check_str == "-")
             {
                 //输入-  
             }

@@ -25,12 +25,12 @@ namespace FenneFen.View
             // Mirrors the list's horizontal offset onto the header so the columns stay aligned.
             ScrollViewerTitle.ScrollToHorizontalOffset(HorizontalOffset);
 
-            if (ScrollViewerItem.VerticalOffset == 0) ScrollViewerItem.Tag = ("Up");
-            else if (ScrollViewerItem.VerticalOffset == ((ScrollViewerItem.ScrollableHeight))) ScrollViewerItem.Tag = ("Down");
+            if (ScrollViewerItem.VerticalOffset == 0) ScrollViewerItem.Tag = "Up";
+            else if (ScrollViewerItem.VerticalOffset == ScrollViewerItem.ScrollableHeight) ScrollViewerItem.Tag = "Down";
             else ScrollViewerItem.Tag = null;
 
             // The title Tag is 1 only while vertical scrolling is possible.
-            if (ScrollViewerItem.ScrollableHeight == 0) ScrollViewerTitle.Tag = null; else ScrollViewerTitle.Tag = (1);
+            if (ScrollViewerItem.ScrollableHeight == 0) ScrollViewerTitle.Tag = null; else ScrollViewerTitle.Tag = 1;
         }
 
         #endregion
