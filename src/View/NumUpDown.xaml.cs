@@ -236,12 +236,12 @@ namespace FenneFen.View
             string check_str = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
             // Lets a lone "-" through when negatives are allowed so a negative number can be
             // started; any other partial text must parse and be in range.
-            bool IsUInt = int.TryParse(check_str, NumberStyles.Number | NumberStyles.AllowExponent, Constant.CultureInformation, out int n);// return true是Int
+            bool IsInt = int.TryParse(check_str, NumberStyles.Number | NumberStyles.AllowExponent, Constant.CultureInformation, out int n);// return true是Int
             if (MinValue < 0 && check_str == "-")
             {
                 //输入-  
             }
-            else if (IsUInt == false)
+            else if (IsInt == false)
             {
                 e.Handled = true;    //会阻止内部处理
                 return;
