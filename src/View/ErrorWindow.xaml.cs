@@ -59,7 +59,7 @@ namespace FenneFen.View
         #endregion
 
         #region ウィンドウ初期化(通常起動)
-        private void XDetectWindow_SourceInitialized(object sender, EventArgs e)
+        private void XErrorWindow_SourceInitialized(object sender, EventArgs e)
         {
             WindowCtrl.Window_SourceInitialized_MaxMin(sender, e);
         }
