@@ -58,12 +58,12 @@ namespace FenneFen.View
         }
 
         public static readonly DependencyProperty UpDownMouseLeftDownProperty =
-            DependencyProperty.Register(nameof(UpDonwMouseLeftDown), typeof(bool), typeof(FUpDown), new PropertyMetadata(false));
+            DependencyProperty.Register(nameof(UpDownMouseLeftDown), typeof(bool), typeof(FUpDown), new PropertyMetadata(false));
         /// <summary>
         /// Set by a left press on either arrow and cleared on release. It makes MouseChange fire
         /// only for a press that started on the buttons.
         /// </summary>
-        public bool UpDonwMouseLeftDown
+        public bool UpDownMouseLeftDown
         {
             get { return (bool)GetValue(UpDownMouseLeftDownProperty); }
             set { SetValue(UpDownMouseLeftDownProperty, value); }
@@ -150,22 +150,22 @@ namespace FenneFen.View
 
         private void UpButton_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if ((MouseChange != null) && UpDonwMouseLeftDown)
+            if ((MouseChange != null) && UpDownMouseLeftDown)
             {
                 MouseChange(this, e);
             }
 
-            UpDonwMouseLeftDown = false;
+            UpDownMouseLeftDown = false;
         }
 
         private void DownButton_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if ((MouseChange != null) && UpDonwMouseLeftDown)
+            if ((MouseChange != null) && UpDownMouseLeftDown)
             {
                 MouseChange(this, e);
             }
 
-            UpDonwMouseLeftDown = false;
+            UpDownMouseLeftDown = false;
         }
 
         /// <summary>
@@ -411,12 +411,12 @@ namespace FenneFen.View
 
         private void RepeatButton_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            UpDonwMouseLeftDown = true;
+            UpDownMouseLeftDown = true;
         }
 
         private void RepeatButton_PreviewMouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
         {
-            UpDonwMouseLeftDown = true;
+            UpDownMouseLeftDown = true;
         }
     }
 }
