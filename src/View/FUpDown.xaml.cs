@@ -197,7 +197,7 @@ namespace FenneFen.View
 
                 if (Value_Buf == Value)
                 {
-                    thisControl.Text = Value.ToString("F1",FenneFen.Model.Constant.CultureInformation);
+                    thisControl.Text = Value.ToString("F1",Constant.CultureInformation);
                     // F1 formatting can produce "-0.0" for small negative values or negative zero,
                     // so it is shown as "0.0".
                     if (thisControl.Text.Equals("-0.0"))
@@ -214,7 +214,7 @@ namespace FenneFen.View
                         Multi = false;
                         Value = Value_Buf;
                         PrevVal = Value;
-                        thisControl.Text = Value.ToString("F1", FenneFen.Model.Constant.CultureInformation);
+                        thisControl.Text = Value.ToString("F1", Constant.CultureInformation);
                         if (thisControl.Text.Equals("-0.0"))
                         {
                             thisControl.Text = "0.0";
@@ -223,7 +223,7 @@ namespace FenneFen.View
                     else
                     {
                         Multi = false;
-                        thisControl.Text = Value.ToString("F1", FenneFen.Model.Constant.CultureInformation);
+                        thisControl.Text = Value.ToString("F1", Constant.CultureInformation);
                         if (thisControl.Text.Equals("-0.0"))
                         {
                             thisControl.Text = "0.0";
@@ -244,7 +244,7 @@ namespace FenneFen.View
                 }
                 else
                 {
-                    thisControl.Text = Value.ToString("F1",FenneFen.Model.Constant.CultureInformation);
+                    thisControl.Text = Value.ToString("F1",Constant.CultureInformation);
                 }
             }
 
