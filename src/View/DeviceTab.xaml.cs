@@ -35,7 +35,7 @@ namespace FenneFen.View
             // change style when a scrollbar is present.
             if (ScrollViewerItem.ScrollableHeight == 0)
             {
-                ScrollViewerTitle.Tag = null;      //可以移動
+                ScrollViewerTitle.Tag = null;
             }
             else
             {

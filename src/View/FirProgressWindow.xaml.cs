@@ -66,7 +66,7 @@ namespace FenneFen.View
 
         #region ウィンドウ初期化(通常起動)
         /// <summary>
-        /// This uses a different WindowCtrl initializer from the other windows.
+        /// Removes the caption buttons, close included, like the message and progress windows.
         /// </summary>
         private void Window_SourceInitialized(object sender, EventArgs e) { WindowCtrl.Window_SourceInitialized_MaxMinSys(sender, e); }
         #endregion
